@@ -11,6 +11,7 @@ public class GameData
 	public bool		can_request_review			= false;
 	public List<long> caching_new_item			= new List<long>();
 	public long		off_time					= 0;
+	public int		use_bomb					= CONSTANTS.NONE;
 }
 
 [System.Serializable]

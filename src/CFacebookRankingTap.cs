@@ -61,7 +61,7 @@ public class CFacebookRankingTap : MonoBehaviour {
 		for (int i = 0; i < result.list.Count; ++i) {
 			FriendScoreSlot data = result.list[i];
 
-			CFacebookRankingSlotUI slot = scroll_list.add_slot<CFacebookRankingSlotUI>();
+			CFacebookRankingSlotUI slot = (CFacebookRankingSlotUI)scroll_list.add_slot<CFacebookRankingSlotUI>();
 			slot.set_data(data);
 		}
 

@@ -324,7 +324,7 @@ public class CHeroSlot : CSlot
                         team_slot.initialize(this.ref_data.idx);
                         team_slot.update_slot_number(obj.slot_number);
 
-                        team_slot.update_equip_items(GameServer.Models.userdata.EQUIP_GROUP.Weapon, 0, ref_data.basic_item_id);
+                        team_slot.update_equip_items(EQUIP_GROUP.Weapon, 0, ref_data.basic_item_id);
                         team_preset.slots.Add(team_slot);
                     }
                     // Saved before spawning so the local data already holds the new slots when the

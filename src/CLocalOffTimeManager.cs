@@ -16,7 +16,7 @@ public class CLocalOffTimeManager : CSubManager
 	void OnApplicationPause(bool status)
 	{
 		// 게임이 시작이 아니면 체크안함
-		if ( CSingletonMonobehaviour<CGameManager>.Instance.state == GAME_STATE.START ) return;
+		if ( CSingletonMonobehaviour<CGameManager>.Instance.state == GameState.NONE ) return;
 
 		Debug.Log("OnApplicationPause ; " + status);
 
@@ -70,7 +70,7 @@ public class CLocalOffTimeManager : CSubManager
 		// Under 10 minutes offline earns no gold, and gold keeps its earlier value.
 		if ( 10 * 60 <= off_duration )
 		{
-			UserStageData progress = CSingletonMonobehaviour<CDataManager>.Instance.user.stage_progress;
+			StageProgress progress = CSingletonMonobehaviour<CDataManager>.Instance.user.stage_progress;
 			int stage = progress.stage;
 			int wave = progress.wave;
 			

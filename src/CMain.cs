@@ -566,7 +566,7 @@ public class CMain : MonoBehaviour {
         int index = 0;
         foreach (var elem in CDataManager.Instance.user.heroes.elements) {
             RefSkillList skill_elem = RefSkillList.get_skill(elem.active_skill.ref_skill_idx);
-            if (SkillType.NATURE == skill_elem.skill_type) { continue; }
+            if ((int)SKILL_TYPE.Active_C == skill_elem.skill_type) { continue; }
             ActiveSkill skill = CGameManager.Instance.skill_manager.find_in_active_skill_by_skill_idx(skill_elem.idx);
             skill_info[index].set_active_skill(skill);
             skill_info[index].refresh();

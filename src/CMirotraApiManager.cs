@@ -15,9 +15,9 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
 {
     public delegate void Func();
     public delegate void LoginFunc(User user);
-    private delegate IEnumerator ApiQueue(string api, WWWForm form, OnApiSuccessCallback callback);
+    private delegate IEnumerator ApiQueue(string api, WWWForm form, OnApiSuccessCallbackByString callback);
 
-    private string GATEWAY_SERVER_URL = "https://gateway.example/api";
+    public static string GATEWAY_SERVER_URL = "https://gateway.example/api"; // a setting: the start and tests point it at the server stand-in
     private string API_SERVER_URL = string.Empty;
 
     [SerializeField] bool fake_network_error = false;
@@ -160,7 +160,7 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
             switch (request.server_type)
             {
                 case CApiRequest.SERVER_TYPE.GATEWAY_SERVER:
-                    server_url = this.GATEWAY_SERVER_URL;
+                    server_url = GATEWAY_SERVER_URL;
                     break;
                 case CApiRequest.SERVER_TYPE.GAME_SERVER:
                     // The game server address is empty until set_apiserver_addr is called, so game

@@ -93,9 +93,9 @@ public class CPopupEquip : MonoBehaviour
         // ref_item_idx, higher level, and finally newer item_idx first so the order is total.
         slots.Sort((CEquipSlot x, CEquipSlot y) =>
         {
-            if (x.state == CEquipSlot.STATE.SLOT_EQUIP && y.state != CEquipSlot.STATE.SLOT_EQUIP)
+            if (x.state == CEquipSlot.State.Equip && y.state != CEquipSlot.State.Equip)
                 return -1;
-            if (x.state != CEquipSlot.STATE.SLOT_EQUIP && y.state == CEquipSlot.STATE.SLOT_EQUIP)
+            if (x.state != CEquipSlot.State.Equip && y.state == CEquipSlot.State.Equip)
                 return 1;
             if (x.item.state == Item.ITEM_STATE.EQUIP && y.item.state != Item.ITEM_STATE.EQUIP)
                 return -1;

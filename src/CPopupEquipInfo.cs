@@ -328,7 +328,7 @@ public class CPopupEquipInfo : MonoBehaviour
 
             // 장전수
             // 사거리
-            int reload_count = ref_data.reload_count;
+            int reload_count = (int)ref_data.reload_count;
             temp.Append("\n").Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_ammo"),
                                                     ref_data.ammo, reload_count));
             temp.Append("\n").Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_range"),

@@ -18,7 +18,7 @@ public class CTouch : MonoBehaviour
 	void on_touch()
 	{
 		// 게임 동작 중이 아니거나 이미 게임이 끝났으면 무시
-		if ( CSingletonMonobehaviour< CGameManager >.Instance.state == CGameState.eSTATE_NONE || CSingletonMonobehaviour< CGameManager >.Instance.is_gameover )
+		if ( CSingletonMonobehaviour< CGameManager >.Instance.state == GameState.NONE || CSingletonMonobehaviour< CGameManager >.Instance.is_gameover )
 			return;
 
 		// Only taps during a live, unfinished game reach the controller.

@@ -18,6 +18,8 @@ public struct DamageInfo
 	/// </summary>
 	public Vector3 force_direction;
 
+	public DamageInfo (double damage) : this (damage, false, false, false, 0, 0f, Vector3.zero) { }
+
 	public DamageInfo (
 		double damage,
 		bool critical,

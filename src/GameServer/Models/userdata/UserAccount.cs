@@ -41,6 +41,7 @@ namespace GameServer.Models.userdata
         public long best_score_expedition { get; set; }
         public byte facebook_like_count { get; set; }
         public List<LimitedInapp> limited_inapps { get; set; }
+        public int item_bomb_count { get; set; }
 
         public UserAccount()
         {
