@@ -6,7 +6,7 @@ using UnityEngine;
 public class CSpawnPointMonster : CSingletonMonobehaviour<CSpawnPointMonster>
 {
     //========== [멤버 변수 선언부]
-    [SerializeField] private Transform[] spawn_point;
+    public Transform[] spawn_point;
     //==========
 
 

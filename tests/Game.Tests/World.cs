@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// A fresh world for a test: the engine emptied, saved prefs wiped, and a game server stand-in on a
+// free loopback port that the game's gateway setting points at.
+static class World
+{
+    static GameServerStandIn.GameServerHost server;
+
+    public static void fresh()
+    {
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(Path.GetTempPath(), "game_tests_" + Environment.ProcessId));
+        EngineLoop.reset();
+        PlayerPrefs.DeleteAll();
+        server?.stop();
+        server = new GameServerStandIn.GameServerHost(seed: 1);
+        CMirotraApiManager.GATEWAY_SERVER_URL = server.start(0);
+    }
+
+    public static void run_until(Func<bool> done, float seconds = 10)
+    {
+        for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.run_frames(1);
+        Xunit.Assert.True(done(), "timed out");
+    }
+}
