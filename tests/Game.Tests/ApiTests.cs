@@ -7,10 +7,7 @@ public class ApiTests
     public void A_new_guest_logs_in_and_a_second_request_with_its_token_changes_the_account()
     {
         World.fresh();
-        User user = null;
-        CMirotraApiManager.Instance.add_login_callback(u => user = u);
-        new UnityEngine.GameObject("login").AddComponent<CServerInfoManager>().get_serverinfo(CMirotraApiManager.Instance.login_guest);
-        World.run_until(() => user != null);
+        User user = World.login();
 
         Assert.False(string.IsNullOrEmpty(user.account.token));
         Assert.Equal(1, user.stage_progress.stage);

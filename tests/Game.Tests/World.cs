@@ -18,6 +18,16 @@ static class World
         CMirotraApiManager.GATEWAY_SERVER_URL = server.start(0);
     }
 
+    // Logs in as a new guest through the game's API manager and returns the server's user.
+    public static GameServer.Models.userdata.User login()
+    {
+        GameServer.Models.userdata.User user = null;
+        CMirotraApiManager.Instance.add_login_callback(u => user = u);
+        new GameObject("login").AddComponent<CServerInfoManager>().get_serverinfo(CMirotraApiManager.Instance.login_guest);
+        run_until(() => user != null);
+        return user;
+    }
+
     public static void run_until(Func<bool> done, float seconds = 10)
     {
         for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.run_frames(1);

@@ -183,8 +183,12 @@ namespace UnityEngine
             for (Type t = target.GetType(); t != null && t != stop && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!is_serialized(f) || f.GetValue(target) != null) continue;
+                    if (!is_serialized(f)) continue;
                     Type ft = f.FieldType;
+                    if (f.GetValue(target) is Array arr && is_serializable_class(ft.GetElementType()))
+                        for (int i = 0; i < arr.Length; i++)
+                            if (arr.GetValue(i) == null) { var e = new_instance(ft.GetElementType()); fill_serialized(e, depth + 1); arr.SetValue(e, i); }
+                    if (f.GetValue(target) != null) continue;
                     if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (is_serializable_class(ft))
