@@ -44,7 +44,7 @@ public class CNormalGameState : MonoBehaviour, IState
                 game_manager.stage_manager.item_drop((Vector3)param);
                 break;
             case GameStateDefine.MESSAGE.SAVE:
-                game_manager.save_user_game_info();
+                CSingletonMonobehaviour<CDataManager>.Instance.save_to_client();
                 break;
             case GameStateDefine.MESSAGE.ON_APPLICATION_PAUSE:
                 // Saved when the app goes to the background, so nothing is lost if it is killed

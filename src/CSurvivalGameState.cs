@@ -56,7 +56,7 @@ public class CSurvivalGameState : MonoBehaviour, IState, IStageGetter
                 StartCoroutine("routine_game_over");
                 break;
             case GameStateDefine.MESSAGE.SAVE:
-                game_manager.save_user_game_info();
+                CSingletonMonobehaviour<CDataManager>.Instance.save_to_client();
                 break;
             case GameStateDefine.MESSAGE.ON_APPLICATION_PAUSE:
                 if ((bool)param)

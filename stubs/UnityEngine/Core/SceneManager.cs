@@ -18,6 +18,11 @@ namespace UnityEngine.SceneManagement
         internal SceneData data;
         public string name => data?.name;
         public bool isLoaded => data != null && data.loaded;
+        public GameObject[] GetRootGameObjects()
+        {
+            SceneData sd = data;
+            return EngineLoop.objects.FindAll(go => !go.destroyed && go.transform.parent_t == null && go.scene_data == sd).ToArray();
+        }
     }
 
     public static class SceneManager
