@@ -18,7 +18,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-static class Program
+public static class Program
 {
     static int Main(string[] args)
     {
@@ -41,7 +41,7 @@ static class Program
     }
 
     // One typed command; false on quit.
-    static bool run(string line)
+    public static bool run(string line)
     {
         int cut = line.IndexOf(' ');
         string command = cut < 0 ? line : line.Substring(0, cut), rest = cut < 0 ? "" : line.Substring(cut + 1).Trim();

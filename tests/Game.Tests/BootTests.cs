@@ -6,12 +6,7 @@ public class BootTests
     [Fact]
     public void Booting_from_the_start_scene_logs_in_and_reaches_the_first_wave_of_stage_1()
     {
-        World.fresh();
-        Scenes.register();
-        EngineLoop.load_first_scene("start");
-
-        CGameManager game = null;
-        World.run_until(() => (game = Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE, 30);
+        CGameManager game = World.boot();
 
         Assert.False(string.IsNullOrEmpty(CDataManager.Instance.user.account.token));
         Assert.True(game.spawn_manager.get_monster_count() > 0);

@@ -18,6 +18,17 @@ static class World
         CMirotraApiManager.GATEWAY_SERVER_URL = server.start(0);
     }
 
+    // Boots the game from the start's first scene, as the start does, until the battle runs.
+    public static CGameManager boot()
+    {
+        fresh();
+        Scenes.register();
+        EngineLoop.load_first_scene("start");
+        CGameManager game = null;
+        run_until(() => (game = UnityEngine.Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE, 30);
+        return game;
+    }
+
     // Logs in as a new guest through the game's API manager and returns the server's user.
     public static GameServer.Models.userdata.User login()
     {
