@@ -25,4 +25,26 @@ public class ApiTests
         Assert.Equal(craftsmen + 1, account.craftsman_inven);
         Assert.True(account.cash < cash);
     }
+
+    [Fact]
+    public void A_request_the_account_cannot_afford_reaches_the_game_managers_error_handler_as_NotEnoughCash()
+    {
+        World.boot();
+        UserAccount account = CDataManager.Instance.user.account;
+        int answers = 0;
+        while (account.cash >= 100)
+        {
+            CMirotraApiSender.add_craftsman(ack => answers++);
+            int before = answers;
+            World.run_until(() => answers > before);
+        }
+        int craftsmen = account.craftsman_inven;
+        CMirotraApiSender.add_craftsman(ack => answers++);
+        UnityEngine.EngineLoop.run_seconds(1);
+
+        Assert.Equal(craftsmen, account.craftsman_inven);
+        UnityEngine.GameObject box = CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON);
+        Assert.True(box.activeSelf);
+        Assert.Equal(Localization.Get("popup_twobutton/title@lack_cash"), box.transform.Find("title").GetComponent<UILabel>().text);
+    }
 }
