@@ -339,6 +339,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         // it still exists.
         scene_open.GetComponent<COpening>().restore();
         DestroyImmediate(scene_open);
+        CDataManager.Instance.game_data.can_see_intro = false;
         yield return new WaitForEndOfFrame();
         initialize_battle();
     }

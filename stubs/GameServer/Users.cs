@@ -64,6 +64,9 @@ namespace GameServerStandIn
         static DateTime now => DateTime.UtcNow;
         static string new_token() => Guid.NewGuid().ToString("N");
 
+        // For tests: the user the server holds under a guest id (null when it holds none).
+        public ServerUser find_by_guest_id(string guest_id) => users.FirstOrDefault(u => u.account.guest_id == guest_id);
+
         ServerUser find_by_token(string token) =>
             string.IsNullOrEmpty(token) ? null : users.FirstOrDefault(u => u.account.token == token);
 

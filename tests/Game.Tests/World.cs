@@ -44,4 +44,15 @@ static class World
         for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.run_frames(1);
         Xunit.Assert.True(done(), "timed out");
     }
+
+    // The server stand-in of this world, for a test that reads or sets the server's side.
+    public static GameServerStandIn.GameServerHost game_server => server;
+
+    // A second run of the start: the engine emptied, the saved prefs (the same data folder) and the
+    // server kept.
+    public static void restart()
+    {
+        EngineLoop.reset();
+        EngineLoop.load_first_scene("start");
+    }
 }

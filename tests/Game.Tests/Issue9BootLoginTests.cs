@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// Issue 9: boot, login, local save, ban, network error and the developer test pages, as the start
+// joins them.
+public class Issue9BootLoginTests
+{
+    static CGameManager run_to_battle()
+    {
+        CGameManager game = null;
+        World.run_until(() => (game = Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE, 30);
+        return game;
+    }
+
+    static ServerUser server_user() => World.game_server.find_by_guest_id(CMirotraApiManager.Instance.load_guest_id());
+
+    static GameObject ui(UI_STATE panel) => CUIManager.Instance.get_object(panel);
+
+    // What the game writes to the console (Debug.Log) while the action runs.
+    static string console_of(Action action)
+    {
+        TextWriter was = Console.Out;
+        var into = new StringWriter();
+        Console.SetOut(into);
+        try { action(); }
+        finally { Console.SetOut(was); }
+        return into.ToString();
+    }
+
+    // Job 1: the loading bar, the tables, the localization, the UI, then the login scene.
+    [Fact]
+    public void Boot_moves_the_loading_bar_while_it_loads_the_tables_and_the_ui_then_opens_the_login_page()
+    {
+        World.fresh();
+        Scenes.register();
+        EngineLoop.load_first_scene("start");
+        var bar = new List<float>();
+        float bar_at_login = -1f;
+        CGameManager game = null;
+        World.run_until(() =>
+        {
+            UISlider gauge = Object.FindObjectOfType<CLoadingManager>()?.GetComponentInChildren<UISlider>();
+            if (gauge != null && (bar.Count == 0 || bar[^1] != gauge.value)) bar.Add(gauge.value);
+            if (bar_at_login < 0f && Object.FindObjectOfType<CLoginPage>() != null) bar_at_login = bar.Max();
+            return (game = Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE;
+        }, 30);
+
+        Assert.NotEqual("button_ok", Localization.Get("button_ok"));
+        Assert.NotEmpty(CTableManager.Instance.hero);
+        Assert.NotNull(ui(UI_STATE.MAIN));
+        Assert.InRange(bar_at_login, 0.15f, 0.2f);
+        Assert.Equal(bar.OrderBy(v => v), bar);
+        Assert.Contains(0.4f, bar);
+        Assert.Contains(0.6f, bar);
+        Assert.Contains(0.8f, bar);
+        Assert.InRange(bar.Max(), 0.95f, 1f);
+    }
+
+    // Job 2: a new guest: the server's user, its store sign-in and saved client data, the map, the
+    // opening once, and the battle at stage 1.
+    [Fact]
+    public void A_new_guest_logs_in_saves_its_client_data_watches_the_opening_and_starts_stage_1()
+    {
+        CGameManager game = World.boot();
+
+        ServerUser su = server_user();
+        Assert.Equal(su.account.user_idx, CDataManager.Instance.user.account.user_idx);
+        Assert.Equal("google:" + GooglePlayManager.Instance.player.playerId, su.store_key);
+        Assert.Contains("\"gold\"", su.user.game_data);
+        Assert.True(Time.time > 19f);
+        Assert.False(CDataManager.Instance.game_data.can_see_intro);
+        Assert.Equal("1", ui(UI_STATE.MAIN).transform.Find("day/no").GetComponent<UILabel>().text);
+        Assert.True(game.spawn_manager.get_monster_count() > 0);
+    }
+
+    // Job 3: a second run with the same data folder: the same account, its local gold and tutorial,
+    // and no opening again.
+    [Fact]
+    public void A_second_run_logs_in_to_the_same_account_with_the_locally_saved_gold_and_tutorial()
+    {
+        World.boot();
+        long user_idx = CDataManager.Instance.user.account.user_idx;
+        CDataManager.Instance.user.add_gold(500);
+        CDataManager.Instance.user.tutorial_state.completed_list.Add(TutorialState.TYPE.upgrade);
+        CDataManager.Instance.save();
+        double gold = CDataManager.Instance.user.gold;
+        var tutorial = CDataManager.Instance.user.tutorial_state.completed_list.ToList();
+
+        World.restart();
+        run_to_battle();
+
+        Assert.Equal(user_idx, CDataManager.Instance.user.account.user_idx);
+        Assert.Equal(gold, CDataManager.Instance.user.gold);
+        Assert.Equal(tutorial, CDataManager.Instance.user.tutorial_state.completed_list);
+        Assert.True(Time.time < 19f);
+    }
+
+    [Fact]
+    public void A_stored_guest_id_the_server_does_not_know_is_dropped_and_a_new_guest_is_made()
+    {
+        World.fresh();
+        PlayerPrefs.SetString("guest_id", "unknown");
+        Scenes.register();
+        World.restart();
+        run_to_battle();
+
+        Assert.NotEqual("unknown", CMirotraApiManager.Instance.load_guest_id());
+        Assert.Equal(server_user().account.user_idx, CDataManager.Instance.user.account.user_idx);
+    }
+
+    // Job 4: a banned account loads nothing and its message box's button quits.
+    [Fact]
+    public void A_banned_user_loads_no_data_and_sees_the_ban_time_in_a_box_whose_button_quits()
+    {
+        World.boot();
+        server_user().account.ban_remain_time = 3600;
+        World.restart();
+        World.run_until(() => Object.FindObjectOfType<CUIManager>() != null && ui(UI_STATE.POPUP_MESSAGEBOX_ONEBUTTON).activeInHierarchy);
+        EngineLoop.run_seconds(1);
+
+        Assert.Equal(0, CDataManager.Instance.user.account.user_idx);
+        Assert.Null(Object.FindObjectOfType<CSpawnPointHero>());
+        string text = ui(UI_STATE.POPUP_MESSAGEBOX_ONEBUTTON).transform.Find("normal/txt").GetComponent<UILabel>().text;
+        Assert.Contains(CMirotraUtility.convert_to_time_v4(3600), text);
+        Assert.Contains("Application.Quit", console_of(() => Program.run("click popup_onebutton/b_ok")));
+    }
+
+    // Job 5: a player's request that cannot reach the server shows the network error box; a start
+    // that cannot reach it plays from the local data.
+    [Fact]
+    public void A_request_that_cannot_reach_the_server_shows_the_network_error_box()
+    {
+        World.boot();
+        World.game_server.stop();
+        bool answered = false;
+        CMirotraApiSender.add_craftsman(ack => answered = true);
+        World.run_until(() => ui(UI_STATE.POPUP_MESSAGEBOX_ONEBUTTON).activeInHierarchy);
+
+        Assert.False(answered);
+        Assert.Equal(Localization.Get("popup_onebutton/title@network_error"),
+            ui(UI_STATE.POPUP_MESSAGEBOX_ONEBUTTON).transform.Find("title").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void A_start_that_cannot_reach_the_server_plays_from_the_local_data()
+    {
+        World.boot();
+        long user_idx = CDataManager.Instance.user.account.user_idx;
+        CDataManager.Instance.save();
+        World.game_server.stop();
+
+        World.restart();
+        run_to_battle();
+
+        Assert.Equal(user_idx, CDataManager.Instance.user.account.user_idx);
+    }
+}
