@@ -146,6 +146,9 @@ public static class Scenes
         zombie.hit_point = child(prefab, "hit_point", new Vector3(0f, 1f, 0f)).transform;
         zombie.agent = prefab.GetComponent<UnityEngine.AI.NavMeshAgent>();
         zombie.anim = prefab.GetComponent<Animation>();
+        var attack = new AnimationClip();          // its blow lands half-way through the clip
+        attack.AddEvent(new AnimationEvent { functionName = "on_attack", floatParameter = 1f, time = 0.5f });
+        zombie.anim.AddClip(attack, "attack");
         zombie.parts_of_body = new[] { prefab.GetComponent<CPartsOfBody>() };
         zombie.hit_interaction = prefab.GetComponent<CHitInteraction>();
         zombie.dissolve = prefab.GetComponent<CDissolve>();

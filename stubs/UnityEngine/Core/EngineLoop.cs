@@ -104,6 +104,10 @@ namespace UnityEngine
             foreach (var mb in live_behaviours())
                 if (mb.started && mb.is_on) send(mb, "Update");
             resume_coroutines(false);
+            foreach (var go in objects.ToArray())
+                if (is_live(go))
+                    foreach (var c in go.components.ToArray())
+                        if (c is Animation anim) anim.sample();
             run_invokes();
             foreach (var mb in live_behaviours())
                 if (mb.started && mb.is_on) send(mb, "LateUpdate");

@@ -1,0 +1,143 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The battle as the start joins it: waves, firing, kills, stage flow, skills, the wall, survival and
+// expedition runs, the battle tutorials.
+public class Issue10BattleTests
+{
+    static string label(string path) => CUIManager.Instance.get_object(UI_STATE.MAIN).transform.Find(path).GetComponent<UILabel>().text;
+
+    static CCharacter hero(CGameManager game) => game.hero_manager.characters.First(c => c != null && c.character != null).character;
+
+    // The server stand-in's own copy of the signed-in user.
+    static GameServer.Models.userdata.User server_user()
+    {
+        object host = typeof(World).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var users = (System.Collections.IList)host.GetType().GetField("users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host);
+        return ((GameServerStandIn.ServerUser)users[0]).user;
+    }
+
+    // Taps the touch zone as the player does until the condition holds.
+    static void tap_until(System.Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 10 && !done(); i++) Program.run("press touch/zone 0.1");
+        Assert.True(done(), "timed out");
+    }
+
+    [Fact]
+    public void Untouched_zombies_of_wave_1_walk_to_the_wall_and_wear_it_down_as_the_gate_label_shows()
+    {
+        CGameManager game = World.boot();
+        double full = CWall.get_current_health();
+        Assert.Equal("1", label("day/no"));
+        Assert.Equal("1", label("wave/no"));
+        Assert.StartsWith("HP ", label("level/no"));
+        hero(game).gameObject.SetActive(false);      // nobody fires
+
+        World.run_until(() => CWall.get_current_health() < full, 60);
+
+        Assert.True(game.spawn_manager.get_monster_all().All(z => z.transform.position.z < 10f));
+        Assert.Contains(CCurrencyConverter.get_currency_into_string(CWall.get_current_health()), label("gate/no"));
+    }
+
+    [Fact]
+    public void Pressing_the_touch_zone_fires_the_manual_hero_spending_ammo_and_hurting_zombies()
+    {
+        CGameManager game = World.boot();
+        CWeapon weapon = hero(game).weapon;
+        int ammo = weapon.get_bullet_count();
+        double health = game.spawn_manager.get_monster_all_health_current();
+
+        int taps = 0;
+        CGameEventNotifier.Instance.on_tap += () => taps++;
+        tap_until(() => game.spawn_manager.get_monster_all_health_current() < health, 10);
+
+        Assert.True(weapon.get_bullet_count() < ammo);
+        Assert.True(taps > 0);
+        Assert.NotNull(Object.FindObjectOfType<HUDDamage>());
+    }
+
+    [Fact]
+    public void An_empty_weapon_needs_its_reload_taps_before_it_fires_again()
+    {
+        CGameManager game = World.boot();
+        CWeapon weapon = hero(game).weapon;
+        tap_until(() => weapon.is_reload_state(), 60);
+
+        tap_until(() => !weapon.is_reload_state(), 10);
+        Assert.True(weapon.get_bullet_count() > 0);
+    }
+
+    [Fact]
+    public void A_killed_zombie_drops_gold_that_raises_the_gold_label_and_the_dps_labels()
+    {
+        CGameManager game = World.boot();
+        double gold = CDataManager.Instance.user.gold;
+        string dps = label("info/dps_action/Label");
+
+        tap_until(() => CDataManager.Instance.user.gold > gold, 30);
+
+        Assert.NotNull(Object.FindObjectOfType<HUDCoin>());
+        World.run_until(() => label("main_coin/no") == CCurrencyConverter.get_currency_into_string(CDataManager.Instance.user.gold), 5);
+        Assert.NotEqual(dps, label("info/dps_action/Label"));
+    }
+
+    [Fact]
+    public void Clearing_the_boss_wave_sends_the_next_stage_to_the_server_and_shows_it()
+    {
+        CGameManager game = World.boot();
+
+        tap_until(() => CDataManager.Instance.user.stage_progress.stage == 2, 120);
+        World.run_until(() => server_user().stage_progress.stage == 2, 5);
+
+        Assert.Equal("2", label("day/no"));
+        Assert.Equal(1, server_user().stage_progress.wave);
+    }
+
+    [Fact]
+    public void The_wall_at_zero_health_ends_the_game_steps_the_stage_back_and_restarts_the_run()
+    {
+        CGameManager game = World.boot();
+        CDataManager.Instance.user.stage_progress.stage = 10;
+        CDataManager.Instance.user.stage_progress.wave = 4;      // one wave short of the boss
+
+        game.wall.on_damage(CWall.get_current_health());
+        World.run_until(() => game.is_gameover, 2);
+        World.run_until(() => !game.is_gameover && game.state == GameState.IDLE, 20);
+
+        Assert.Equal(9, CDataManager.Instance.user.stage_progress.stage);
+        Assert.Equal(1, CDataManager.Instance.user.stage_progress.wave);
+        Assert.Equal("9", label("day/no"));
+        Assert.Equal(CWall.get_max_health(), CWall.get_current_health());
+    }
+
+    [Fact]
+    public void Pause_holds_the_next_wave_until_play()
+    {
+        CGameManager game = World.boot();
+        Program.run("click main/b_puase/b_pause");
+        Assert.True(game.is_wave_pause);
+
+        tap_until(() => game.state == GameState.WAIT && game.spawn_manager.get_monster_count() == 0, 30);
+        EngineLoop.run_seconds(5);
+        Assert.Equal(0, game.spawn_manager.get_monster_count());
+
+        Program.run("click main/b_play");
+        World.run_until(() => game.spawn_manager.get_monster_count() > 0, 5);
+        Assert.Equal("2", label("wave/no"));
+    }
+
+    [Fact]
+    public void The_wall_regains_a_mana_point_a_minute_into_the_gauge()
+    {
+        CGameManager game = World.boot();
+        CDataManager.Instance.game_data.resource = 0;
+
+        EngineLoop.run_seconds(61);
+
+        Assert.Equal(1, CWall.get_current_mana());
+        Assert.StartsWith("[59fef0]" + CWall.get_current_mana() + "[-]", label("skill/gauge/no"));
+    }
+}
