@@ -8,7 +8,8 @@
 //   key NAME              a key let go, such as escape
 //   show [PATH]           the active objects under the path: labels' text, sprite names, what takes clicks
 //   quit
-// PATH is a '/'-separated path of object names from a root, or the end of one (a unique name will do).
+// PATH is a '/'-separated path of object names from a root, or the end of one (a unique name will do);
+// PATH#N takes the Nth of several objects at that path (list rows cloned under one name).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -141,9 +142,12 @@ public static class Program
             Console.WriteLine("give the path or name of an object");
             return null;
         }
+        int nth = 0, hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
         var all = roots().SelectMany(r => active_tree(r, r.name)).ToList();
         var found = all.Where(e => e.path == path).ToList();
         if (found.Count == 0) found = all.Where(e => e.path.EndsWith("/" + path)).ToList();
+        if (nth > 0 && nth <= found.Count) return found[nth - 1].go;
         if (found.Count == 1) return found[0].go;
         Console.WriteLine(found.Count == 0 ? "no active object at '" + path + "'" : found.Count + " objects at '" + path + "': give more of the path");
         return null;

@@ -88,4 +88,95 @@ public class Issue11HeroTests
         Assert.True(CCoreManager.Instance.get_hero_data(1).damage > damage);
         Assert.False(slot.Find("up").gameObject.activeSelf);
     }
+
+    // --- 3. Hero detail ---
+
+    [Fact]
+    public void The_hero_icon_opens_the_detail_with_the_heros_level_stats_skill_passives_and_weapon()
+    {
+        open_hero_list(0);
+        Program.run("click slot02(Clone)/icon#1");
+
+        Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_CHARACTER).transform;
+        CCoreManager.HeroData data = CCoreManager.Instance.get_hero_data(1);
+        string text(string path) => popup.Find(path).GetComponent<UILabel>().text;
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal(string.Format(Localization.Get("popup_character/character/name"), "Nelson", 1), text("character/name"));
+        Assert.Equal(string.Format(Localization.Get("popup_character/character/info2"), CCurrencyConverter.get_currency_into_string(data.damage), data.attack_count), text("character/info2"));
+        Assert.Equal(string.Format(Localization.Get("popup_character/character/info5"), data.range), text("character/info5"));
+        Assert.Equal("Lv.1", text("skill/lv"));
+        Assert.Equal("1", text("passive1/img/no"));
+        Assert.Equal(RefItemList.get_item(CTableManager.Instance.hero[1].basic_item_id).icon_name, popup.Find("equip1/item").GetComponent<UISprite>().spriteName);
+    }
+
+    // --- 4. Skill tree ---
+
+    // Opens Nelson's skill tree from his slot's b_skill, with the skill points the shop's pack gives.
+    static Transform open_skill_tree(bool with_points)
+    {
+        open_hero_list(0);
+        bool bought = !with_points;
+        if (with_points) CMirotraApiSender.buy_store_item(20001, ack => bought = true);
+        World.run_until(() => bought);
+        Program.run("click b_skill");
+        return CUIManager.Instance.get_object(UI_STATE.POPUP_SKILLTREE).transform;
+    }
+
+    static void click_and_wait(string path, int skill_point_before)
+    {
+        Program.run("click " + path);
+        World.run_until(() => user.account.skill_point != skill_point_before);
+    }
+
+    [Fact]
+    public void Opening_and_upgrading_passives_and_the_active_skill_spends_skill_points_and_raises_the_heros_stats()
+    {
+        Transform tree = open_skill_tree(true);
+        Assert.Equal(50, user.account.skill_point);
+        double damage = CCoreManager.Instance.get_hero_data(1).damage;
+
+        Program.run("click popup_skilltree/skill1/a2");
+        click_and_wait("character/upgrade/b_skillpoint", 50);
+        Assert.Equal(1, user.skill_inven.find(1, 21102).level);
+        Assert.Equal(49, user.account.skill_point);
+
+        Program.run("click popup_skilltree/skill1/a1");
+        click_and_wait("character/upgrade/b_skillpoint", 49);
+        Assert.Equal(2, user.skill_inven.find(1, 21101).level);
+        Assert.Equal(47, user.account.skill_point);
+        Assert.Equal("Lv.2", tree.Find("character/info/txt1").GetComponent<UILabel>().text);
+
+        click_and_wait("popup_skilltree/character/b_levelup", 47);
+        Assert.Equal(2, user.skill_inven.find(1, 10201).level);
+        Assert.Equal(27, user.account.skill_point);
+        Assert.Equal("27", tree.Find("skillpoint").GetComponent<UILabel>().text);
+
+        CCoreManager.Instance.refresh();
+        Assert.True(CCoreManager.Instance.get_hero_data(1).damage > damage);
+    }
+
+    [Fact]
+    public void A_node_without_the_points_or_with_a_preceding_skill_too_low_is_refused_through_on_error()
+    {
+        Transform tree = open_skill_tree(false);
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            Program.run("click popup_skilltree/skill1/a2");
+            tree.SendMessage("on_passive_skill_upgrade");
+            EngineLoop.run_seconds(1);
+            Program.run("click popup_skilltree/skill1/a4");
+            tree.SendMessage("on_passive_skill_upgrade");
+            EngineLoop.run_seconds(1);
+        }
+        finally { System.Console.SetOut(console); }
+
+        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotenoughSkillPoint + ", NotenoughSkillPoint, skillopen", log.ToString());
+        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotEnoughSkillLevel + ", NotEnoughSkillLevel, skillopen", log.ToString());
+        Assert.Null(user.skill_inven.find(1, 21102));
+        Assert.Null(user.skill_inven.find(1, 21201));
+        Assert.Equal(0, user.account.skill_point);
+    }
 }
