@@ -1,0 +1,182 @@
+using System.Linq;
+using GameServer.Models.userdata;
+using UnityEngine;
+using Xunit;
+
+// Issue 11: heroes, skill trees, costumes, the gate and team presets, from the start's menu.
+public class Issue11HeroTests
+{
+    static User user => CDataManager.Instance.user;
+    static CHeroManager heroes => CGameManager.Instance.hero_manager;
+
+    // Boots to the battle and opens the hero list (menu button_hero) with the gold given.
+    static CMainListHero open_hero_list(double gold)
+    {
+        World.boot();
+        user.add_gold(gold - user.gold);
+        Program.run("click button_hero");
+        EngineLoop.run_frames(2);
+        return CUIManager.Instance.get_component<CMainList>().hero;
+    }
+
+    static void press(GameObject go, float seconds)
+    {
+        go.SendMessage("OnPress", true);
+        EngineLoop.run_seconds(seconds);
+        go.SendMessage("OnPress", false);
+    }
+
+    // --- 1. Hire a hero ---
+
+    [Fact]
+    public void Hiring_Mirana_pays_her_open_cost_puts_her_in_every_preset_with_her_basic_weapon_and_spawns_her()
+    {
+        CMainListHero list = open_hero_list(100);
+        double cost = heroes.get_hero_open_cost(2);
+
+        Program.run("click b_hire");
+        World.run_until(() => user.heroes.exists(x => x.ref_char_idx == 2));
+        EngineLoop.run_frames(2);
+
+        Assert.True(user.gold <= 100 - cost + 20);   // a zombie may have dropped some gold meanwhile
+        RefHero mirana = CTableManager.Instance.hero[2];
+        for (int i = 0; i < user.team_presets.get_count(); i++)
+            Assert.Equal(mirana.basic_item_id, user.team_presets.get_at(i).find_slot(2).equip_items[0].ref_item_idx);
+        CHeroManager.CCharacterInfo info = heroes.get_hero_info(2);
+        Assert.NotNull(info.character.weapon);
+        Assert.True(CCoreManager.Instance.get_hero_data(2).damage > 0);
+        Transform slot = list.find_slot(2);
+        Assert.True(slot.Find("b_levelup").gameObject.activeSelf || slot.Find("b_levelup_gray").gameObject.activeSelf);
+        Assert.False(slot.Find("b_hire").gameObject.activeSelf);
+        Assert.StartsWith("Lv.", slot.Find("info1").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void Hiring_without_the_gold_leaves_the_gold_the_heroes_and_the_slot_as_they_were()
+    {
+        CMainListHero list = open_hero_list(0);
+        Transform slot = list.find_slot(2);
+        Assert.True(slot.Find("b_hire_gray").gameObject.activeSelf);
+
+        slot.SendMessage("on_hire");
+        EngineLoop.run_seconds(1);
+
+        Assert.False(user.heroes.exists(x => x.ref_char_idx == 2));
+        Assert.Null(heroes.get_hero_info(2));
+        Assert.True(slot.Find("b_hire_gray").gameObject.activeSelf);
+        Assert.Null(user.team_presets.get_at(0).find_slot(2));
+    }
+
+    // --- 2. Level up a hero ---
+
+    [Fact]
+    public void Holding_level_up_repeats_spends_the_upgrade_costs_raises_the_damage_and_shows_the_milestone_at_20()
+    {
+        CMainListHero list = open_hero_list(10000);
+        Transform slot = list.find_slot(1);
+        double damage = CCoreManager.Instance.get_hero_data(1).damage;
+        double cost = heroes.get_hero_upgrade_cost(1);
+
+        press(slot.Find("b_levelup").gameObject, 1.6f);
+
+        int level = user.heroes.find(x => x.ref_char_idx == 1).level;
+        Assert.True(level >= 20, "level " + level);
+        Assert.True(user.gold < 10000 - cost * (level - 1));
+        Assert.True(slot.Find("up").gameObject.activeSelf);
+        Assert.Equal(string.Format("Lv.[{0}]{1}[-]", CCoreSettings.get_hero_level_color(level), level), slot.Find("info1").GetComponent<UILabel>().text);
+        EngineLoop.run_seconds(1.1f);
+        Assert.True(CCoreManager.Instance.get_hero_data(1).damage > damage);
+        Assert.False(slot.Find("up").gameObject.activeSelf);
+    }
+
+    // --- 3. Hero detail ---
+
+    [Fact]
+    public void The_hero_icon_opens_the_detail_with_the_heros_level_stats_skill_passives_and_weapon()
+    {
+        open_hero_list(0);
+        Program.run("click slot02(Clone)/icon#1");
+
+        Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_CHARACTER).transform;
+        CCoreManager.HeroData data = CCoreManager.Instance.get_hero_data(1);
+        string text(string path) => popup.Find(path).GetComponent<UILabel>().text;
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal(string.Format(Localization.Get("popup_character/character/name"), "Nelson", 1), text("character/name"));
+        Assert.Equal(string.Format(Localization.Get("popup_character/character/info2"), CCurrencyConverter.get_currency_into_string(data.damage), data.attack_count), text("character/info2"));
+        Assert.Equal(string.Format(Localization.Get("popup_character/character/info5"), data.range), text("character/info5"));
+        Assert.Equal("Lv.1", text("skill/lv"));
+        Assert.Equal("1", text("passive1/img/no"));
+        Assert.Equal(RefItemList.get_item(CTableManager.Instance.hero[1].basic_item_id).icon_name, popup.Find("equip1/item").GetComponent<UISprite>().spriteName);
+    }
+
+    // --- 4. Skill tree ---
+
+    // Opens Nelson's skill tree from his slot's b_skill, with the skill points the shop's pack gives.
+    static Transform open_skill_tree(bool with_points)
+    {
+        open_hero_list(0);
+        bool bought = !with_points;
+        if (with_points) CMirotraApiSender.buy_store_item(20001, ack => bought = true);
+        World.run_until(() => bought);
+        Program.run("click b_skill");
+        return CUIManager.Instance.get_object(UI_STATE.POPUP_SKILLTREE).transform;
+    }
+
+    static void click_and_wait(string path, int skill_point_before)
+    {
+        Program.run("click " + path);
+        World.run_until(() => user.account.skill_point != skill_point_before);
+    }
+
+    [Fact]
+    public void Opening_and_upgrading_passives_and_the_active_skill_spends_skill_points_and_raises_the_heros_stats()
+    {
+        Transform tree = open_skill_tree(true);
+        Assert.Equal(50, user.account.skill_point);
+        double damage = CCoreManager.Instance.get_hero_data(1).damage;
+
+        Program.run("click popup_skilltree/skill1/a2");
+        click_and_wait("character/upgrade/b_skillpoint", 50);
+        Assert.Equal(1, user.skill_inven.find(1, 21102).level);
+        Assert.Equal(49, user.account.skill_point);
+
+        Program.run("click popup_skilltree/skill1/a1");
+        click_and_wait("character/upgrade/b_skillpoint", 49);
+        Assert.Equal(2, user.skill_inven.find(1, 21101).level);
+        Assert.Equal(47, user.account.skill_point);
+        Assert.Equal("Lv.2", tree.Find("character/info/txt1").GetComponent<UILabel>().text);
+
+        click_and_wait("popup_skilltree/character/b_levelup", 47);
+        Assert.Equal(2, user.skill_inven.find(1, 10201).level);
+        Assert.Equal(27, user.account.skill_point);
+        Assert.Equal("27", tree.Find("skillpoint").GetComponent<UILabel>().text);
+
+        CCoreManager.Instance.refresh();
+        Assert.True(CCoreManager.Instance.get_hero_data(1).damage > damage);
+    }
+
+    [Fact]
+    public void A_node_without_the_points_or_with_a_preceding_skill_too_low_is_refused_through_on_error()
+    {
+        Transform tree = open_skill_tree(false);
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            Program.run("click popup_skilltree/skill1/a2");
+            tree.SendMessage("on_passive_skill_upgrade");
+            EngineLoop.run_seconds(1);
+            Program.run("click popup_skilltree/skill1/a4");
+            tree.SendMessage("on_passive_skill_upgrade");
+            EngineLoop.run_seconds(1);
+        }
+        finally { System.Console.SetOut(console); }
+
+        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotenoughSkillPoint + ", NotenoughSkillPoint, skillopen", log.ToString());
+        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotEnoughSkillLevel + ", NotEnoughSkillLevel, skillopen", log.ToString());
+        Assert.Null(user.skill_inven.find(1, 21102));
+        Assert.Null(user.skill_inven.find(1, 21201));
+        Assert.Equal(0, user.account.skill_point);
+    }
+}
