@@ -72,6 +72,7 @@ public static class Program
             case "click":
                 if ((go = find(rest)) == null) break;
                 send(go, "OnPress", true);
+                send(go, "OnMouseDown", null); // Unity's mouse on a collider (a drop box, the drone box)
                 send(go, "OnPress", false);
                 send(go, "OnClick", null);
                 // A uGUI button (the developer test pages) hears the same tap through its onClick.

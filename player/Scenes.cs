@@ -106,6 +106,7 @@ public static class Scenes
     {
         GameObject ui = Resources.Load<GameObject>("Export/UI_2D");
         foreach (string panel in ui_panels) child(ui, "Anchor_center/" + panel).SetActive(false);
+        child(ui, "Camera").AddComponent<UICamera>(); // NGUI's camera, UICamera.mainCamera (CMain.show_item_up)
 
         GameObject go = root("main", "game_manager");
         CGameManager gm = go.AddComponent<CGameManager>();
