@@ -18,7 +18,7 @@ namespace GameServerStandIn
     {
         const int TOURNAMENT_SEC = 86400;
         const int TOURNAMENT_JOIN_CLOSE_SEC = 3600;   // joining closes this long before the end
-        const int RANKING_TOP = 100, RANKING_AROUND = 5;
+        const int RANKING_TOP = 10, RANKING_AROUND = 1;   // the lists' ten rows, and one above and below the user
 
         readonly DateTime tournament_epoch = DateTime.UtcNow;
         // Tournament idx -> user_idx -> best stage of that round.
@@ -219,7 +219,7 @@ namespace GameServerStandIn
             UserRankingInfo info(int i) => new UserRankingInfo
             {
                 user_idx = ordered[i].account.user_idx, nickname = ordered[i].account.nickname, language_idx = ordered[i].language,
-                flag = ordered[i].account.national_flag, rank = i + 1, percentage = (float)(i + 1) / ordered.Count, score = score(ordered[i]),
+                flag = ordered[i].account.national_flag, rank = i + 1, percentage = 100f * (i + 1) / ordered.Count, score = score(ordered[i]),
                 grade = ordered[i].grade, rank_first = ordered[i].tournament_places[0], rank_second = ordered[i].tournament_places[1], rank_third = ordered[i].tournament_places[2],
             };
             int at = ordered.IndexOf(me);

@@ -61,7 +61,9 @@ namespace GameServerStandIn
         readonly List<ServerUser> users = new List<ServerUser>();
         long last_user_idx, last_item_idx = 1000, last_mail_idx, last_drop_idx;
 
-        static DateTime now => DateTime.UtcNow;
+        // The server's clock; a test moves it on (clock_ahead) to see what a later hour brings.
+        public static TimeSpan clock_ahead;
+        static DateTime now => DateTime.UtcNow + clock_ahead;
         static string new_token() => Guid.NewGuid().ToString("N");
 
         ServerUser find_by_token(string token) =>

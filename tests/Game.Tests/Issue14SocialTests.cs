@@ -1,0 +1,93 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 14: achievements, rankings, the expedition tournament, survival tickets, Facebook friends
+// and leaderboards, from the booted game.
+public class Issue14SocialTests
+{
+    static GameObject ui(UI_STATE state) => CUIManager.Instance.get_object(state);
+    static string text(GameObject top, string path) => top.transform.Find(path).GetComponent<UILabel>().text;
+    static void tap(GameObject go) { go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); EngineLoop.run_frames(1); }
+    static CGameEventNotifier events => CGameEventNotifier.Instance;
+
+    static CAchievementSlotUI achievement_slot(int group) =>
+        ui(UI_STATE.POPUP_ACHIEVEMENT).GetComponentsInChildren<CAchievementSlotUI>().FirstOrDefault(s => s.achievement_group_id == group);
+
+    // ---- 1. achievements
+
+    [Fact]
+    public void Boss_kills_are_saved_read_back_into_the_popup_and_a_reached_tier_pays_and_moves_the_stars()
+    {
+        World.boot();
+        for (int i = 0; i < 10; i++) events.on_boss_killed();
+        EngineLoop.run_seconds(2);
+        CDataManager.Instance.user.account.achievement_manager.find(RefAchievement.Type.KILL_BOSSES).progress = 0;
+
+        Program.run("click left/b_ach");
+        World.run_until(() => achievement_slot(3) != null && text(achievement_slot(3).gameObject, "level/no") == "10/10");
+        GameObject slot = achievement_slot(3).gameObject;
+        Assert.True(slot.transform.Find("button").gameObject.activeSelf);
+
+        long cash = CDataManager.Instance.user.account.cash;
+        tap(slot.transform.Find("button").gameObject);
+        World.run_until(() => CDataManager.Instance.user.account.cash == cash + 10);
+        Assert.Equal("10/50", text(slot, "level/no"));
+        Assert.Equal("+20", text(slot, "button_off/no"));
+        Assert.True(slot.transform.Find("star/star1/star").gameObject.activeSelf);
+        Assert.False(slot.transform.Find("star/star2/star").gameObject.activeSelf);
+        Assert.Equal((cash + 10).ToString(), text(ui(UI_STATE.POPUP_ACHIEVEMENT), "jewel"));
+    }
+
+    [Fact]
+    public void A_tier_not_reached_pays_nothing_and_the_last_tier_leaves_next_reward_tier_on_the_last()
+    {
+        World.boot();
+        var manager = CDataManager.Instance.user.account.achievement_manager;
+        GameServer.Models.Account.Achievement boss = manager.find(RefAchievement.Type.KILL_BOSSES);
+        GameServer.Models.Account.AchievementRewardAck ack = null;
+        long cash = CDataManager.Instance.user.account.cash;
+        CMirotraApiSender.take_achievement_reward(boss, a => ack = a);
+        EngineLoop.run_seconds(2);
+        Assert.Null(ack);
+        Assert.Equal(cash, CDataManager.Instance.user.account.cash);
+
+        int tiers = RefAchievement.calculate_total_count_in_group(boss.group_id);
+        boss.progress = RefAchievement.find(boss.group_id, tiers).condition;
+        CMirotraApiSender.save_achievements(boss, s => { });
+        for (int t = 1; t <= tiers; t++)
+        {
+            ack = null;
+            CMirotraApiSender.take_achievement_reward(manager.find(RefAchievement.Type.KILL_BOSSES), a => ack = a);
+            World.run_until(() => ack != null);
+            Assert.Equal(t, ack.achievement.reward_tier);
+            Assert.Equal(System.Math.Min(t + 1, tiers), ack.achievement.next_reward_tier);
+        }
+        Assert.True(manager.find(RefAchievement.Type.KILL_BOSSES).is_finished());
+    }
+
+    // ---- 2. rankings
+
+    [Fact]
+    public void A_stage_clear_saves_the_classic_score_and_the_rank_tabs_show_the_player_with_flag_and_grade()
+    {
+        World.boot();
+        events.on_reach_stage(8);
+        EngineLoop.run_seconds(2);
+
+        Program.run("click left/b_rank");
+        GameObject rank = ui(UI_STATE.POPUP_RANK);
+        World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && text(rank, "rank1/rank_day/no") == "7");
+        Assert.Equal(CDataManager.Instance.user.account.nickname, text(rank, "rank1/name"));
+        Assert.Equal("7", text(rank, "rank11/rank_day/no"));
+        Assert.Equal("-", text(rank, "rank12/name"));
+        Assert.False(string.IsNullOrEmpty(rank.transform.Find("rank1/flag").GetComponent<UISprite>().spriteName));
+        Assert.Equal("icon_grade_0", rank.transform.Find("rank1/grade").GetComponent<UISprite>().spriteName);
+
+        Program.run("click popup_rank/tab4");
+        World.run_until(() => text(rank, "rank1/rank_day/no") == "0");
+        Assert.Equal("b_brown_over", rank.transform.Find("tab4").GetComponent<UISprite>().spriteName);
+        Program.run("click popup_rank/tab3");
+        World.run_until(() => rank.transform.Find("rank1/fame").gameObject.activeSelf);
+    }
+}
