@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 15: options, language, flag, rate prompt, back button, notifications, tutorials, analytics
+// and stage lighting, each driven from the booted game as the start joins it.
+public class Issue15OptionsTests
+{
+    static string label(string path) => GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponent<UILabel>().text;
+
+    // What the game logs (Debug.Log and the stand-ins' logs) while the action runs.
+    static string logged(Action action)
+    {
+        TextWriter was = Console.Out;
+        var into = new StringWriter();
+        Console.SetOut(into);
+        try { action(); }
+        finally { Console.SetOut(was); }
+        return into.ToString();
+    }
+
+    // ---- 1. options
+    [Fact]
+    public void Options_pause_the_game_cycle_and_save_the_volumes_and_alarm_open_contact_and_resume_on_cancel()
+    {
+        World.boot();
+        Program.run("click main/setting/b_setting");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("Music: Low", label("popup_option/b_music/Label"));
+
+        Program.run("click popup_option/b_music");   // Low -> Off
+        Program.run("click popup_option/b_music");   // Off -> High
+        Program.run("click popup_option/b_effect");  // Middle -> Low
+        Program.run("click popup_option/b_alram");   // On -> Off
+        Assert.Equal("Music: High", label("popup_option/b_music/Label"));
+        GameOption saved = PlayerPrefsPro.GetClass<GameOption>("game_option");
+        Assert.Equal((SOUND_VOLUME.High, SOUND_VOLUME.Low, ALARM_STATE.Off), (saved.sound_bgm, saved.sound_fx, saved.alarm));
+
+        Assert.Contains("Application.OpenURL: mailto:cs@support.example?subject=LAST%20ZOMBIE%20-%20CS",
+            logged(() => Program.run("click popup_option/b_contact")));
+
+        Program.run("click popup_option/button_cancel");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // ---- 2. language
+    [Fact]
+    public void Choosing_a_language_sets_it_tints_its_button_relabels_and_keeps_it_for_the_next_start()
+    {
+        World.boot();
+        Program.run("click main/setting/b_setting");
+        Program.run("click popup_option/b_language");
+        var localize = new GameObject("probe").AddComponent<UILabel>().gameObject.AddComponent<UILocalize>();
+        localize.key = "button_ok";
+        EngineLoop.run_frames(1);
+        Assert.Equal("OK", localize.GetComponent<UILabel>().text);
+
+        Program.run("click popup_language/b_lan11");
+        Assert.Equal("French", Localization.language);
+        Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_LANGUAGE).transform;
+        Assert.Equal(CMirotraUtility.hexToColor("FFC600FF"), popup.Find("b_lan11").GetComponent<UISprite>().color);
+        Assert.Equal(Color.white, popup.Find("b_lan02").GetComponent<UISprite>().color);
+        Assert.Equal("button_ok", localize.GetComponent<UILabel>().text);   // French has no texts yet: the key shows
+        Assert.Equal("French", PlayerPrefs.GetString("Language"));
+    }
+
+    // ---- 3. national flag
+    [Fact]
+    public void Picking_a_flag_changes_it_on_the_server_and_account_and_shows_it_in_the_rankings()
+    {
+        World.boot();
+        Program.run("click main/setting/b_setting");
+        Program.run("click popup_option/b_flag");
+        Assert.Equal("Japan", label("popup_flag/b_flag03/Label"));
+        Program.run("click popup_flag/b_flag03");
+        Program.run("click popup_flag/b_ok");
+        Program.run("click popup_twobutton/b_ok");
+        World.run_until(() => CDataManager.Instance.user.account.national_flag == 3);
+
+        Program.run("click popup_option/button_cancel");
+        Program.run("click left/b_rank");
+        World.run_until(() => CUIManager.Instance.get_object(UI_STATE.POPUP_RANK).transform.Find("rank1/flag").gameObject.activeSelf);
+        Assert.Equal("flag_jp", CUIManager.Instance.get_object(UI_STATE.POPUP_RANK).transform.Find("rank1/flag").GetComponent<UISprite>().spriteName);
+    }
+
+    [Fact]
+    public void Flag_pages_stop_at_the_last_page_and_a_second_change_asks_for_cash()
+    {
+        World.boot();
+        Program.run("click main/setting/b_setting");
+        Program.run("click popup_option/b_flag");
+        Program.run("click popup_flag/b_right");
+        Program.run("click popup_flag/b_right");
+        Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_FLAG).transform;
+        Assert.Equal(new[] { "b_flag01" }, Enumerable.Range(1, 20).Select(i => popup.Find($"b_flag{i:D2}")).Where(t => t.gameObject.activeSelf).Select(t => t.name));
+        Program.run("click popup_flag/b_ok");
+        Program.run("click popup_twobutton/b_ok");
+        World.run_until(() => CDataManager.Instance.user.account.national_flag == 21);
+
+        Program.run("click popup_option/b_flag");
+        Program.run("click popup_flag/b_left");
+        Program.run("click popup_flag/b_flag02");
+        Program.run("click popup_flag/b_ok");
+        Assert.True(CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON_BUY).activeSelf);
+    }
+}
