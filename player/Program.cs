@@ -6,6 +6,7 @@
 //   press PATH [SECONDS]  OnPress(true), held for the seconds (a frame by default), OnPress(false)
 //   drag PATH [DX DY]     OnPress(true), OnDragStart, OnDrag(delta, 100 0 by default), OnDragEnd, OnPress(false)
 //   key NAME              a key let go, such as escape
+//   pause / resume        the player leaves the app / comes back to it (OnApplicationPause)
 //   show [PATH]           the active objects under the path: labels' text, sprite names, what takes clicks
 //   quit
 // PATH is a '/'-separated path of object names from a root, or the end of one (a unique name will do).
@@ -65,6 +66,11 @@ public static class Program
                 }
                 else Console.WriteLine("key: no key named '" + rest + "'");
                 break;
+            case "pause":
+            case "resume":
+                EngineLoop.application_pause(command == "pause");
+                EngineLoop.run_frames(1);
+                break;
             case "show":
                 if (rest.Length == 0 ? !roots().Select(show).ToList().Contains(true) : (go = find(rest)) != null && !show(go))
                     Console.WriteLine("nothing to show");
@@ -97,7 +103,7 @@ public static class Program
                 EngineLoop.run_frames(1);
                 break;
             default:
-                Console.WriteLine("unknown command '" + command + "' (wait, click, press, drag, key, show, quit)");
+                Console.WriteLine("unknown command '" + command + "' (wait, click, press, drag, key, pause, resume, show, quit)");
                 break;
         }
         return true;

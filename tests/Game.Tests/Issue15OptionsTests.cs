@@ -105,4 +105,49 @@ public class Issue15OptionsTests
         Program.run("click popup_flag/b_ok");
         Assert.True(CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON_BUY).activeSelf);
     }
+    // ---- 5. back button
+    [Fact]
+    public void Back_closes_the_open_popup_then_at_the_main_screen_asks_to_quit_and_schedules_the_reminders()
+    {
+        World.boot();
+        World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.MAIN_DAY).activeSelf);   // back is ignored while the day shows
+        Program.run("click main/setting/b_setting");
+        Program.run("key escape");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(LocalNotification.scheduled);
+
+        Program.run("key escape");
+        Assert.Equal("Do you want to quit the game?", label("popup_twobutton/txt"));
+        Assert.Contains((int)NotificationType.EXPEDTION_START, LocalNotification.scheduled.Keys);
+        Assert.Contains("Application.Quit", logged(() => Program.run("click popup_twobutton/b_ok")));
+    }
+
+    // ---- 6. local notifications
+    [Fact]
+    public void Leaving_the_game_schedules_the_reminders_at_their_times_and_coming_back_cancels_them()
+    {
+        World.boot();
+        CDataManager.Instance.game_data.resource = 10;   // MP spent below the full 30
+        CDataManager.Instance.user.items.elements.Add(new GameServer.Models.userdata.Item { state = GameServer.Models.userdata.Item.ITEM_STATE.REPAIR, repair_remain_time = 600 });
+
+        Program.run("pause");
+        Assert.Equal("in 600 s: LAST ZOMBIE / " + Localization.Get("push@craft_completed"), LocalNotification.scheduled[(int)NotificationType.REPAIR_COMPLETED]);
+        Assert.Matches(@"^in 1[12]\d\d s: LAST ZOMBIE / " + Localization.Get("push@mp_max"), LocalNotification.scheduled[(int)NotificationType.MP_MAX]);   // 20 MP at the lab's regen
+        Assert.StartsWith("in " + CTournamentManager.Instance.remain_to_start + " s", LocalNotification.scheduled[(int)NotificationType.EXPEDTION_START]);
+        if (DateTime.Now.Hour < 20)
+            Assert.StartsWith("every day at 20:01", LocalNotification.scheduled[(int)NotificationType.REWARD_DAILY_TIME_EVENT_2]);
+
+        Program.run("resume");
+        Assert.Empty(LocalNotification.scheduled);
+    }
+
+    [Fact]
+    public void With_the_alarm_switched_off_leaving_the_game_schedules_nothing()
+    {
+        World.boot();
+        Program.run("click main/setting/b_setting");
+        Program.run("click popup_option/b_alram");
+        Program.run("pause");
+        Assert.Empty(LocalNotification.scheduled);
+    }
 }

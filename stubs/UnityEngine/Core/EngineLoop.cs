@@ -81,6 +81,14 @@ namespace UnityEngine
 
         public static void run_seconds(float s) => run_frames((int)Math.Ceiling(s / frame_step - 1e-4));
 
+        // The player leaving the app (true) or coming back to it (false): Unity sends OnApplicationPause
+        // to every active script.
+        public static void application_pause(bool paused)
+        {
+            foreach (var mb in live_behaviours())
+                if (find_message(mb.GetType(), "OnApplicationPause", paused) is MethodInfo m) call(mb, m, paused);
+        }
+
         static void step()
         {
             frame_count++;
