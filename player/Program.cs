@@ -2,13 +2,14 @@
 // (or takes the address in GAME_SERVER_URL), points the game's gateway at it, loads the first scene
 // ("start", or the scene named on the command line) and runs frames on typed commands, one a line:
 //   wait SECONDS          run frames for that much game time
-//   click PATH            NGUI's tap on the object: OnPress(true), OnPress(false), OnClick
+//   click PATH            NGUI's tap on the object: OnPress(true), OnPress(false), OnClick (and OnMouseDown)
 //   press PATH [SECONDS]  OnPress(true), held for the seconds (a frame by default), OnPress(false)
 //   drag PATH [DX DY]     OnPress(true), OnDragStart, OnDrag(delta, 100 0 by default), OnDragEnd, OnPress(false)
 //   key NAME              a key let go, such as escape
 //   show [PATH]           the active objects under the path: labels' text, sprite names, what takes clicks
 //   quit
-// PATH is a '/'-separated path of object names from a root, or the end of one (a unique name will do).
+// PATH is a '/'-separated path of object names from a root, or the end of one (a unique name will do);
+// PATH#N takes the Nth of several objects at that path (list rows cloned under one name).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -72,6 +73,7 @@ public static class Program
             case "click":
                 if ((go = find(rest)) == null) break;
                 send(go, "OnPress", true);
+                send(go, "OnMouseDown", null); // a tap on a 3D object with a collider
                 send(go, "OnPress", false);
                 send(go, "OnClick", null);
                 // A uGUI button (the developer test pages) hears the same tap through its onClick.
@@ -141,9 +143,12 @@ public static class Program
             Console.WriteLine("give the path or name of an object");
             return null;
         }
+        int nth = 0, hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
         var all = roots().SelectMany(r => active_tree(r, r.name)).ToList();
         var found = all.Where(e => e.path == path).ToList();
         if (found.Count == 0) found = all.Where(e => e.path.EndsWith("/" + path)).ToList();
+        if (nth > 0 && nth <= found.Count) return found[nth - 1].go;
         if (found.Count == 1) return found[0].go;
         Console.WriteLine(found.Count == 0 ? "no active object at '" + path + "'" : found.Count + " objects at '" + path + "': give more of the path");
         return null;

@@ -106,6 +106,7 @@ public static class Scenes
     {
         GameObject ui = Resources.Load<GameObject>("Export/UI_2D");
         foreach (string panel in ui_panels) child(ui, "Anchor_center/" + panel).SetActive(false);
+        child(ui, "Camera").AddComponent<UICamera>();
 
         GameObject go = root("main", "game_manager");
         CGameManager gm = go.AddComponent<CGameManager>();
@@ -128,6 +129,13 @@ public static class Scenes
         set(skills.GetComponentInChildren<AS_CarpetBombing>(), "projectile", Resources.Load<GameObject>("prefab/projectile/mortar"));
         set(skills.GetComponentInChildren<AS_MissileBombing>(), "bomb_shadow_effect", child(skills, "AS_MissileBombing/bomb_shadow_effect"));
         set(skills.GetComponentInChildren<AS_MissileBombing>(), "bomb_object", Resources.Load<GameObject>("prefab/hit_effect/missile_bombing"));
+
+        // The supply drone prefab carries its box (tapped, it falls by physics) under it; the
+        // costume shop's preview stage holds its camera, spawn root and drag zone.
+        GameObject box = child(Resources.Load<GameObject>("prefab/item/Drone"), "box", new Vector3(0f, -1f, 0f));
+        box.AddComponent<CSupplyDroneBox>();
+        box.AddComponent<BoxCollider>();
+        root("main", "preview_manager").AddComponent<CPreviewManager>();
 
         set(gm.spawn_manager, "small", new[] { zombie("zombie_small", 2f) });
         set(gm.spawn_manager, "medium", new[] { zombie("zombie_medium", 1.5f) });

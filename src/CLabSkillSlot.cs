@@ -239,7 +239,7 @@ public class CLabSkillSlot : MonoBehaviour {
                 next_value = 60 / (1 + next_value);
 
                 desc.text = string.Format(Localization.Get(ref_data.description_text), cur_value.ToString("F1"));
-                string sub_text = string.Format("-{0:F1}s", next_value - cur_value);
+                string sub_text = string.Format("-{0:F1}s", cur_value - next_value);
                 label_button_buy_line2.text = sub_text;
                 label_button_buy_off_line2.text = sub_text;
             }

@@ -55,7 +55,7 @@ namespace GameServerStandIn
         const int REPAIR_AD_COOLDOWN_SEC = 600;
         const int DRONE_INTERVAL_SEC = 300;
         const int FRIEND_SUPPORT_COOLDOWN_SEC = 86400;
-        const int FACEBOOK_LIKE_CASH = 10;
+        const int FACEBOOK_LIKE_CASH = 50;
         const int STORE_INVEN_ADD = 10002, STORE_CRAFTSMAN_ADD = 10003, STORE_FLAG_CHANGE = 10004;
 
         readonly List<ServerUser> users = new List<ServerUser>();
