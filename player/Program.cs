@@ -2,7 +2,7 @@
 // (or takes the address in GAME_SERVER_URL), points the game's gateway at it, loads the first scene
 // ("start", or the scene named on the command line) and runs frames on typed commands, one a line:
 //   wait SECONDS          run frames for that much game time
-//   click PATH            NGUI's tap on the object: OnPress(true), OnPress(false), OnClick
+//   click PATH            NGUI's tap on the object: OnPress(true), OnPress(false), OnClick (and OnMouseDown)
 //   press PATH [SECONDS]  OnPress(true), held for the seconds (a frame by default), OnPress(false)
 //   drag PATH [DX DY]     OnPress(true), OnDragStart, OnDrag(delta, 100 0 by default), OnDragEnd, OnPress(false)
 //   key NAME              a key let go, such as escape
