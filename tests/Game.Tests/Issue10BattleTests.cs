@@ -140,4 +140,23 @@ public class Issue10BattleTests
         Assert.Equal(1, CWall.get_current_mana());
         Assert.StartsWith("[59fef0]" + CWall.get_current_mana() + "[-]", label("skill/gauge/no"));
     }
+
+    [Fact]
+    public void Each_skill_button_skill_takes_its_mana_and_runs_then_cools_down_and_none_fires_without_mana()
+    {
+        CGameManager game = World.boot();
+        foreach (int idx in new[] { 10101, 10102, 10103, 10203, 10205, 10206 })      // the six skill buttons' skills
+        {
+            CDataManager.Instance.game_data.resource = 100;
+            Assert.True(game.skill_manager.is_enough_mana(idx));
+            game.skill_manager.use_mana(idx);
+            game.skill_manager.use_skill(idx);
+            EngineLoop.run_seconds(1f);
+            ActiveSkill skill = game.skill_manager.find_in_active_skill_by_skill_idx(idx);
+            Assert.Equal(100 - skill.ref_skill.mp_use, CWall.get_current_mana());
+            Assert.True(skill.is_duration() || skill.is_cooltime(), skill.ref_skill.name);
+        }
+        CDataManager.Instance.game_data.resource = 0;
+        Assert.False(game.skill_manager.is_enough_mana(10103));
+    }
 }
