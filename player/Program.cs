@@ -75,7 +75,9 @@ public static class Program
                 send(go, "OnPress", false);
                 send(go, "OnClick", null);
                 // A uGUI button (the developer test pages) hears the same tap through its onClick.
-                foreach (var button in go.GetComponentsInChildren<UnityEngine.UI.Button>().Where(b => b.gameObject == go)) button.onClick.Invoke();
+                // A listener that throws is logged and the run goes on, as Unity's event system does.
+                foreach (var button in go.GetComponentsInChildren<UnityEngine.UI.Button>().Where(b => b.gameObject == go))
+                    try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 EngineLoop.run_frames(1);
                 break;
             case "press":

@@ -52,7 +52,14 @@ public static class Scenes
 
     // The developer pages log in without asking the gateway for the API server (serverinfo): the API
     // server is the one the gateway setting names, as the game server stand-in answers serverinfo.
-    static void dev_api_server() => CMirotraApiManager.Instance.set_apiserver_addr(CMirotraApiManager.GATEWAY_SERVER_URL);
+    // Their logins fill the user through User.update_from_server, which reads the design tables
+    // (achievements): the page's scene holds the table manager with its tables loaded, as main's
+    // game manager loads them.
+    static void dev_api_server()
+    {
+        CMirotraApiManager.Instance.set_apiserver_addr(CMirotraApiManager.GATEWAY_SERVER_URL);
+        CTableManager.Instance.initialize();
+    }
 
     // scene "lab_apiserver", the developer page of API calls (CApiTestManager reloads it by this name),
     // with its login and ranking panels.

@@ -160,4 +160,59 @@ public class Issue9BootLoginTests
 
         Assert.Equal(user_idx, CDataManager.Instance.user.account.user_idx);
     }
+
+    // Job 6: the developer test pages, each loaded by its scene name as the start does.
+    static T open_page<T>(string scene) where T : Component
+    {
+        World.fresh();
+        Scenes.register();
+        EngineLoop.load_first_scene(scene);
+        EngineLoop.run_frames(2);
+        return Object.FindObjectOfType<T>();
+    }
+
+    static string field(Component page, string path) => page.transform.Find(path).GetComponent<UnityEngine.UI.InputField>().text;
+
+    [Fact]
+    public void The_ui_test_login_page_logs_in_a_guest_and_shows_its_name_on_the_option_page()
+    {
+        open_page<CUITest_Login>("CUITest_Login");
+        Program.run("click b_start");
+        World.run_until(() => Object.FindObjectOfType<CUITest_Option>() != null);
+
+        Assert.Equal(server_user().account.nickname, Object.FindObjectOfType<CUITest_Option>().transform.Find("title").GetComponent<UILabel>().text);
+        Program.run("click button_cancel");
+        Assert.NotNull(Object.FindObjectOfType<CUITest_Login>());
+    }
+
+    [Fact]
+    public void The_api_test_page_logs_in_a_guest_sends_a_request_and_prints_the_account()
+    {
+        CApiTestManager page = open_page<CApiTestManager>("lab_apiserver");
+        Program.run("click button_guest");
+        World.run_until(() => field(page, "input_console").Contains("Login completed."));
+        Program.run("click button_dev_add_craftsman");
+        World.run_until(() => field(page, "input_console").Contains("DEV ADD CRAFTSMAN"));
+        Program.run("click button_view_account");
+
+        Assert.Equal(2, server_user().account.craftsman_inven);
+        Assert.Contains("crafts (0/2)", field(page, "input_userinfo"));
+    }
+
+    [Fact]
+    public void The_test_ranking_page_saves_a_score_and_shows_it_in_the_world_ranking()
+    {
+        CApiTestManager page = open_page<CApiTestManager>("lab_apiserver");
+        Program.run("click button_guest");
+        World.run_until(() => field(page, "input_console").Contains("Login completed."));
+        Program.run("click button_ranking");
+        CTestRankingPage ranking = Object.FindObjectOfType<CTestRankingPage>();
+        ranking.transform.Find("input_save_score").GetComponent<UnityEngine.UI.InputField>().text = "7";
+        Program.run("click button_save_score");
+        EngineLoop.run_seconds(1);
+        Program.run("click button_single_world");
+        World.run_until(() => field(ranking, "input_userinfo").Contains("My Info"));
+
+        Assert.Contains("score 7", field(ranking, "input_userinfo"));
+    }
 }
