@@ -90,4 +90,52 @@ public class Issue14SocialTests
         Program.run("click popup_rank/tab3");
         World.run_until(() => rank.transform.Find("rank1/fame").gameObject.activeSelf);
     }
+
+    // ---- 3. expedition tournament
+
+    static bool relogged_in() => CGameManager.Instance != null && CGameManager.Instance.state == GameState.IDLE;
+
+    [Fact]
+    public void Joining_the_tournament_shows_its_join_reward_then_its_ranking_and_prizes_and_after_the_end_the_reward_comes_as_mail()
+    {
+        World.boot();
+        try
+        {
+            events.on_reach_stage(51);
+            EngineLoop.run_seconds(2);
+            Program.run("click left/b_visit");
+            GameObject expedition = ui(UI_STATE.POPUP_EXPEDITION);
+            Assert.True(expedition.activeSelf);
+            tap(expedition.transform.Find("b_expedition").gameObject);
+            GameObject start = ui(UI_STATE.POPUP_EXPEDITION_START);
+            RefExpeditionRewardJoin join = RefExpeditionRewardJoin.find(CDataManager.Instance.user.stage_progress.stage);
+            Assert.EndsWith("x" + join.gacha_count, text(start, "txt_reward"));
+
+            tap(start.transform.Find("b_ok").gameObject);
+            World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && relogged_in(), 30);
+            Assert.True(CDataManager.Instance.user.account.mailbox_count > 0);
+
+            Program.run("click left/b_visit");
+            GameObject rank = ui(UI_STATE.POPUP_EXPEDITION_RANK);
+            World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && rank.transform.Find("rank6").gameObject.activeSelf);
+            Assert.False(rank.transform.Find("wait").gameObject.activeSelf);
+            Assert.False(rank.transform.Find("rank2").gameObject.activeSelf);
+            Assert.Contains("23", text(rank, "time"));
+            tap(rank.transform.Find("b_reward_list").gameObject);
+            Assert.EndsWith("+300", text(ui(UI_STATE.POPUP_EXPEDITION_PRIZE), "equipment/slot01/txt"));
+
+            int mails = CDataManager.Instance.user.account.mailbox_count;
+            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromDays(1);
+            CGameManager.Instance.move_to_login_page();
+            World.run_until(() => CDataManager.Instance.user.account.expedition_now == 0, 30);
+            EngineLoop.run_seconds(40);
+            GameServer.Models.Tournament.TournamentAck round = null;
+            CMirotraApiSender.get_current_joinable_tournament(a => round = a);
+            World.run_until(() => round != null);
+            Assert.True(round.joined_info.reward_received);
+            Assert.Equal(1, round.joined_info.grade);
+            Assert.True(CDataManager.Instance.user.account.mailbox_count > mails + 1);
+        }
+        finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
+    }
 }
