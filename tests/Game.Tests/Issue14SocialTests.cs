@@ -138,4 +138,38 @@ public class Issue14SocialTests
         }
         finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
     }
+
+    // ---- 4. survival tickets
+
+    [Fact]
+    public void A_spent_survival_ticket_counts_down_and_comes_back_at_the_end_and_the_start_button_shows_the_arrow_and_the_presets()
+    {
+        World.boot();
+        try
+        {
+            GameObject buttons = ui(UI_STATE.MAIN_BUTTON);
+            Transform start = buttons.transform.Find("right/b_survival");
+            events.on_reach_stage(51);
+            World.run_until(() => start.GetComponentInChildren<CTutorialPointer>() is CTutorialPointer p && p.transform.Find("arrow").gameObject.activeSelf);
+
+            bool spent = false;
+            CMirotraApiSender.start_survival(s => { CGameManager.Instance.survival_manager.restart_countdown(); CMirotraApiSender.end_survival(e => spent = true); });
+            World.run_until(() => spent);
+            events.on_refresh_survival_ticket();
+            EngineLoop.run_seconds(3);
+            Assert.Equal("[ffa800]2[-]/3", text(buttons, "right/b_survival/no"));
+            Assert.StartsWith("29:5", text(buttons, "right/b_survival/time"));
+
+            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromSeconds(1800);
+            CDataManager.Instance.user.survival_state.update_remain_time(2);
+            World.run_until(() => text(buttons, "right/b_survival/no") == "[ffa800]3[-]/3");
+            Assert.Equal(3, CDataManager.Instance.user.survival_state.ticket);
+
+            CMain.show_survival_mode();
+            GameObject menu = ui(UI_STATE.SURVIVAL_MENU_BUTTON);
+            Assert.Equal("menu_back_green", menu.transform.Find("button_team1").GetComponent<UISprite>().spriteName);
+            Assert.False(menu.transform.Find("button_team2").gameObject.activeSelf);
+        }
+        finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
+    }
 }
