@@ -172,4 +172,36 @@ public class Issue14SocialTests
         }
         finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
     }
+
+    // ---- 5. Facebook friends
+
+    [Fact]
+    public void The_friend_button_logs_in_first_and_then_lists_the_friends_scores_with_the_player_in_it()
+    {
+        World.boot();
+        events.on_reach_stage(4);
+        Program.run("click right/b_friends");
+        World.run_until(() => FacebookLoginManager.Instance.is_loggedin());
+        Assert.False(ui(UI_STATE.POPUP_FACEBOOK).activeSelf);
+
+        Program.run("click right/b_friends");
+        GameObject popup = ui(UI_STATE.POPUP_FACEBOOK);
+        World.run_until(() => popup.GetComponentsInChildren<CFacebookRankingSlotUI>().Length == 1);
+        GameObject row = popup.GetComponentsInChildren<CFacebookRankingSlotUI>()[0].gameObject;
+        Assert.Equal(CDataManager.Instance.user.account.nickname, text(row, "name"));
+        Assert.Equal("Day 3", text(row, "day"));
+    }
+
+    // ---- 6. leaderboards
+
+    [Fact]
+    public void Opening_the_leaderboard_signed_out_signs_in_through_google_play_first()
+    {
+        World.boot();
+        Assert.True(CGameCenterPluginManager.Instance.is_signed_in());
+        CGameCenterPluginManager.Instance.logout();
+        Assert.False(CGameCenterPluginManager.Instance.is_signed_in());
+        CGameCenterPluginManager.Instance.show_leaderboard();
+        World.run_until(() => CGameCenterPluginManager.Instance.is_signed_in());
+    }
 }
