@@ -90,4 +90,118 @@ public class Issue14SocialTests
         Program.run("click popup_rank/tab3");
         World.run_until(() => rank.transform.Find("rank1/fame").gameObject.activeSelf);
     }
+
+    // ---- 3. expedition tournament
+
+    static bool relogged_in() => CGameManager.Instance != null && CGameManager.Instance.state == GameState.IDLE;
+
+    [Fact]
+    public void Joining_the_tournament_shows_its_join_reward_then_its_ranking_and_prizes_and_after_the_end_the_reward_comes_as_mail()
+    {
+        World.boot();
+        try
+        {
+            events.on_reach_stage(51);
+            EngineLoop.run_seconds(2);
+            Program.run("click left/b_visit");
+            GameObject expedition = ui(UI_STATE.POPUP_EXPEDITION);
+            Assert.True(expedition.activeSelf);
+            tap(expedition.transform.Find("b_expedition").gameObject);
+            GameObject start = ui(UI_STATE.POPUP_EXPEDITION_START);
+            RefExpeditionRewardJoin join = RefExpeditionRewardJoin.find(CDataManager.Instance.user.stage_progress.stage);
+            Assert.EndsWith("x" + join.gacha_count, text(start, "txt_reward"));
+
+            tap(start.transform.Find("b_ok").gameObject);
+            World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && relogged_in(), 30);
+            Assert.True(CDataManager.Instance.user.account.mailbox_count > 0);
+
+            Program.run("click left/b_visit");
+            GameObject rank = ui(UI_STATE.POPUP_EXPEDITION_RANK);
+            World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && rank.transform.Find("rank6").gameObject.activeSelf);
+            Assert.False(rank.transform.Find("wait").gameObject.activeSelf);
+            Assert.False(rank.transform.Find("rank2").gameObject.activeSelf);
+            Assert.Contains("23", text(rank, "time"));
+            tap(rank.transform.Find("b_reward_list").gameObject);
+            Assert.EndsWith("+300", text(ui(UI_STATE.POPUP_EXPEDITION_PRIZE), "equipment/slot01/txt"));
+
+            int mails = CDataManager.Instance.user.account.mailbox_count;
+            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromDays(1);
+            CGameManager.Instance.move_to_login_page();
+            World.run_until(() => CDataManager.Instance.user.account.expedition_now == 0, 30);
+            EngineLoop.run_seconds(40);
+            GameServer.Models.Tournament.TournamentAck round = null;
+            CMirotraApiSender.get_current_joinable_tournament(a => round = a);
+            World.run_until(() => round != null);
+            Assert.True(round.joined_info.reward_received);
+            Assert.Equal(1, round.joined_info.grade);
+            Assert.True(CDataManager.Instance.user.account.mailbox_count > mails + 1);
+        }
+        finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
+    }
+
+    // ---- 4. survival tickets
+
+    [Fact]
+    public void A_spent_survival_ticket_counts_down_and_comes_back_at_the_end_and_the_start_button_shows_the_arrow_and_the_presets()
+    {
+        World.boot();
+        try
+        {
+            GameObject buttons = ui(UI_STATE.MAIN_BUTTON);
+            Transform start = buttons.transform.Find("right/b_survival");
+            events.on_reach_stage(51);
+            World.run_until(() => start.GetComponentInChildren<CTutorialPointer>() is CTutorialPointer p && p.transform.Find("arrow").gameObject.activeSelf);
+
+            bool spent = false;
+            CMirotraApiSender.start_survival(s => { CGameManager.Instance.survival_manager.restart_countdown(); CMirotraApiSender.end_survival(e => spent = true); });
+            World.run_until(() => spent);
+            events.on_refresh_survival_ticket();
+            EngineLoop.run_seconds(3);
+            Assert.Equal("[ffa800]2[-]/3", text(buttons, "right/b_survival/no"));
+            Assert.StartsWith("29:5", text(buttons, "right/b_survival/time"));
+
+            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromSeconds(1800);
+            CDataManager.Instance.user.survival_state.update_remain_time(2);
+            World.run_until(() => text(buttons, "right/b_survival/no") == "[ffa800]3[-]/3");
+            Assert.Equal(3, CDataManager.Instance.user.survival_state.ticket);
+
+            CMain.show_survival_mode();
+            GameObject menu = ui(UI_STATE.SURVIVAL_MENU_BUTTON);
+            Assert.Equal("menu_back_green", menu.transform.Find("button_team1").GetComponent<UISprite>().spriteName);
+            Assert.False(menu.transform.Find("button_team2").gameObject.activeSelf);
+        }
+        finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
+    }
+
+    // ---- 5. Facebook friends
+
+    [Fact]
+    public void The_friend_button_logs_in_first_and_then_lists_the_friends_scores_with_the_player_in_it()
+    {
+        World.boot();
+        events.on_reach_stage(4);
+        Program.run("click right/b_friends");
+        World.run_until(() => FacebookLoginManager.Instance.is_loggedin());
+        Assert.False(ui(UI_STATE.POPUP_FACEBOOK).activeSelf);
+
+        Program.run("click right/b_friends");
+        GameObject popup = ui(UI_STATE.POPUP_FACEBOOK);
+        World.run_until(() => popup.GetComponentsInChildren<CFacebookRankingSlotUI>().Length == 1);
+        GameObject row = popup.GetComponentsInChildren<CFacebookRankingSlotUI>()[0].gameObject;
+        Assert.Equal(CDataManager.Instance.user.account.nickname, text(row, "name"));
+        Assert.Equal("Day 3", text(row, "day"));
+    }
+
+    // ---- 6. leaderboards
+
+    [Fact]
+    public void Opening_the_leaderboard_signed_out_signs_in_through_google_play_first()
+    {
+        World.boot();
+        Assert.True(CGameCenterPluginManager.Instance.is_signed_in());
+        CGameCenterPluginManager.Instance.logout();
+        Assert.False(CGameCenterPluginManager.Instance.is_signed_in());
+        CGameCenterPluginManager.Instance.show_leaderboard();
+        World.run_until(() => CGameCenterPluginManager.Instance.is_signed_in());
+    }
 }
