@@ -150,4 +150,77 @@ public class Issue15OptionsTests
         Program.run("pause");
         Assert.Empty(LocalNotification.scheduled);
     }
+    // ---- 4. rate prompt
+    [Fact]
+    public void At_stage_21_the_rate_prompt_shows_once_freezing_the_game_until_answered()
+    {
+        CGameManager game = World.boot();
+        CDataManager.Instance.user.stage_progress.stage = 21;
+        GameObject rate = CUIManager.Instance.get_object(UI_STATE.POPUP_RATE);
+        World.run_until(() => rate.activeSelf, 60);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(PlayerPrefsPro.GetClass<GameData>(CDataManager.key_game_data).can_request_review);
+        EngineLoop.run_seconds(3);
+        Assert.Equal(GameState.WAIT, game.state);   // the wave waits for the answer
+
+        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details", logged(() => Program.run("click popup_rate/b_ok")));
+        Assert.False(rate.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        World.run_until(() => game.state == GameState.IDLE);
+    }
+
+    // ---- 8. analytics
+    [Fact]
+    public void First_time_events_fire_once_and_every_time_events_at_each_login_and_clear()
+    {
+        // The flags are a static of the game: a new process starts with them all false, as this test does.
+        typeof(CAnalyticsManager).GetField("first_time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new AnalyticsFirsttime());
+        string first = logged(() => World.boot());
+        Assert.Contains("[Analytics] CustomEvent every_login", first);
+        Assert.Contains("[Analytics] CustomEvent first_loadingtime", first);
+        Assert.True(JsonFx.Json.JsonReader.Deserialize<AnalyticsFirsttime>(PlayerPrefs.GetString(CAnalyticsManager.key_analytics)).first_loading_time);
+
+        string clear = logged(() => { play_until_the_stage_is_cleared(); });
+        Assert.Contains("[Analytics] CustomEvent every_clear {day=1}", clear);
+        Assert.Contains("[Analytics] CustomEvent first_clear", clear);
+
+        string again = logged(() =>
+        {
+            CGameManager.Instance.move_to_login_page_v2();
+            CGameManager game = null;
+            World.run_until(() => (game = UnityEngine.Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE, 30);
+            play_until_the_stage_is_cleared();
+        });
+        Assert.Contains("[Analytics] CustomEvent every_login", again);
+        Assert.Contains("[Analytics] CustomEvent every_clear {day=2}", again);
+        Assert.DoesNotContain("first_loadingtime", again);
+        Assert.DoesNotContain("first_clear", again);
+    }
+
+    // Plays on until the current stage is cleared (its boss wave beaten).
+    static void play_until_the_stage_is_cleared()
+    {
+        int stage = CDataManager.Instance.user.stage_progress.stage;
+        World.run_until(() => CDataManager.Instance.user.stage_progress.stage > stage, 200);
+    }
+
+    // ---- 9. stage lighting and weather
+    [Fact]
+    public void Lighting_steps_a_fifth_toward_the_next_row_each_wave_with_the_rows_weather()
+    {
+        CGameManager game = World.boot();
+        CStageLightingManager lighting = game.stage_lighting_manager;
+        RefLighting cur = lighting.cur_data, next = lighting.next_data;
+        Assert.Equal(cur.time_num % 6 + 1, next.time_num);
+        Assert.Equal(cur.weather_type == 2, lighting.ef_rain.activeSelf);
+        Assert.Equal(cur.weather_type == 3, lighting.ef_snow.activeSelf);
+        EngineLoop.run_seconds(1.1f);
+        Assert.Equal(cur.fog_color, RenderSettings.fogColor);
+        Assert.Equal(cur.ground_color, lighting.ref_ground_mat.color);
+
+        World.run_until(() => CDataManager.Instance.user.stage_progress.wave == 2, 60);
+        EngineLoop.run_seconds(1.1f);
+        Assert.Equal(cur.fog_end - (cur.fog_end - next.fog_end) * 0.2f, RenderSettings.fogEndDistance, 3);
+        Assert.Equal(cur.prop_color - (cur.prop_color - next.prop_color) * 0.2f, lighting.ref_prop_mat.color);
+    }
 }
