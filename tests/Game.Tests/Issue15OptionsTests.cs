@@ -223,4 +223,64 @@ public class Issue15OptionsTests
         Assert.Equal(cur.fog_end - (cur.fog_end - next.fog_end) * 0.2f, RenderSettings.fogEndDistance, 3);
         Assert.Equal(cur.prop_color - (cur.prop_color - next.prop_color) * 0.2f, lighting.ref_prop_mat.color);
     }
+    // ---- 7. tutorials
+    static CTutorialPointer pointer_on(string path) =>
+        GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponentsInChildren<CTutorialPointer>().SingleOrDefault(p => p.is_visible());
+
+    [Fact]
+    public void Skill_info_points_at_the_hero_list_and_skill_button_once_hired_with_10_points_and_saves_its_completion()
+    {
+        World.boot();
+        EngineLoop.run_frames(1);
+        Assert.Null(pointer_on("menu_button/button_hero"));   // not before the hire tutorial
+        CDataManager.Instance.user.tutorial_state.complete(TutorialState.TYPE.hire);
+        CDataManager.Instance.user.account.skill_point = 10;
+        EngineLoop.run_frames(1);
+        Assert.NotNull(pointer_on("menu_button/button_hero"));
+
+        Program.run("click menu_button/button_hero");
+        Assert.Null(pointer_on("menu_button/button_hero"));
+        Assert.NotNull(pointer_on("main_list/hero/Scroll view/UIGrid/slot02(Clone)/b_skill"));
+        Program.run("click main_list/hero/Scroll view/UIGrid/slot02(Clone)/b_skill");
+        Assert.True(CDataManager.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.skill_info));
+
+        string guest = CMirotraApiManager.Instance.load_guest_id();
+        World.run_until(() => PlayerPrefsPro.GetClass<GameServer.Models.userdata.User>(guest).tutorial_state.is_completed(TutorialState.TYPE.skill_info));
+        Assert.Contains("skill_info", CDataManager.Instance.user.make_gamedata());
+        Program.run("click popup_skilltree/button_cancel");
+        EngineLoop.run_frames(2);
+        Assert.Null(pointer_on("menu_button/button_hero"));
+    }
+
+    [Fact]
+    public void The_common_pointer_shows_on_the_expedition_button_from_stage_50_and_completes_once_on_its_click()
+    {
+        World.boot();
+        EngineLoop.run_frames(1);
+        Assert.Null(pointer_on("main_button/left/b_visit"));
+        CDataManager.Instance.user.account.achievement_manager.find(RefAchievement.Type.REACH_STAGE).progress = 50;
+        EngineLoop.run_frames(1);
+        Assert.NotNull(pointer_on("main_button/left/b_visit"));
+
+        Program.run("click main_button/left/b_visit");
+        Assert.Equal(new[] { TutorialState.TYPE.tournament }, CDataManager.Instance.user.tutorial_state.completed_list.Where(t => t == TutorialState.TYPE.tournament));
+        Assert.Null(pointer_on("main_button/left/b_visit"));
+    }
+
+    [Fact]
+    public void The_completed_list_comes_back_from_the_saved_game_data_and_a_longer_local_list_wins()
+    {
+        var user = new GameServer.Models.userdata.User();
+        user.tutorial_state.complete(TutorialState.TYPE.att);
+        user.tutorial_state.complete(TutorialState.TYPE.skill_info);
+        var server = new GameServer.Models.userdata.User { game_data = user.make_gamedata() };
+        server.restore_gamedata();
+        Assert.Equal(new[] { TutorialState.TYPE.att, TutorialState.TYPE.skill_info }, server.tutorial_state.completed_list);
+
+        var local = new GameServer.Models.userdata.User();
+        local.tutorial_state = new TutorialState(new[] { "att", "skill_info", "tournament" });
+        server.update(local);
+        Assert.True(server.tutorial_state.is_completed(TutorialState.TYPE.tournament));
+        Assert.Throws<Exception>(() => new TutorialState(new[] { "Att" }));
+    }
 }
