@@ -101,7 +101,7 @@ public static class Scenes
     };
 
     // scene "main": the game manager, the sub-managers its inspector points at (the skill manager with
-    // its skills), and the zombie prefabs of the spawn manager.
+    // its skills), the zombie prefabs of the spawn manager, and the dress shop's preview.
     static void main()
     {
         GameObject ui = Resources.Load<GameObject>("Export/UI_2D");
@@ -132,6 +132,9 @@ public static class Scenes
         set(gm.spawn_manager, "small", new[] { zombie("zombie_small", 2f) });
         set(gm.spawn_manager, "medium", new[] { zombie("zombie_medium", 1.5f) });
         set(gm.spawn_manager, "large", new[] { zombie("zombie_large", 1f) });
+
+        // The dress shop's 3D preview: its camera, the root the costume turns on and the drag zone.
+        root("main", "preview_manager").AddComponent<CPreviewManager>();
     }
 
     // A zombie prefab: the parts its script points at, its stats and clip names, and its collider

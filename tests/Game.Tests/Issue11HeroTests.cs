@@ -179,4 +179,61 @@ public class Issue11HeroTests
         Assert.Null(user.skill_inven.find(1, 21201));
         Assert.Equal(0, user.account.skill_point);
     }
+
+    // --- 5. Costumes ---
+
+    // Opens the dress shop from the shop list and picks Nelson's Commander costume (skin 102, 300 cash).
+    static Transform open_dress_shop_on_the_commander()
+    {
+        Program.run("click button_shop");
+        EngineLoop.run_frames(2);
+        Program.run("click b_dressshop");
+        EngineLoop.run_frames(2);
+        Program.run("click dress/Scroll view/UIGrid/slot01(Clone)#2");
+        return CUIManager.Instance.get_object(UI_STATE.POPUP_DRESS_SHOP).transform;
+    }
+
+    [Fact]
+    public void Buying_a_costume_with_cash_and_wearing_it_respawns_the_hero_in_it()
+    {
+        World.boot();
+        Transform shop = open_dress_shop_on_the_commander();
+        Assert.Equal(300, user.account.cash);
+
+        Program.run("click popup_dressshop/b_buy");
+        World.run_until(() => user.hero_skin_inventory.list.Exists(x => x.ref_skin_idx == 102));
+        Assert.Equal(0, user.account.cash);
+        Assert.Equal(1, user.hero_skin_inventory.purchase_count);
+
+        Program.run("click dress/Scroll view/UIGrid/slot01(Clone)#2");
+        Program.run("click popup_dressshop/b_ok");
+        World.run_until(() => HeroSkinInventory.get_hero_skin_idx(1) == 102);
+        EngineLoop.run_frames(2);
+
+        Assert.StartsWith("hero_1_skin2", heroes.get_hero_info(1).character.name);
+        Assert.True(shop.Find("b_ok_gray").gameObject.activeSelf);
+        Assert.Equal("icon_hero_1_skin2", CUIManager.Instance.get_component<CMainList>().hero.find_slot(1).Find("icon").GetComponent<UISprite>().spriteName);
+    }
+
+    [Fact]
+    public void Buying_a_costume_without_the_cash_offers_the_in_app_shop_and_leaves_the_costume_unowned()
+    {
+        World.boot();
+        bool bought = false;
+        CMirotraApiSender.buy_store_item(20001, ack => bought = true);   // 100 of the 300 cash
+        World.run_until(() => bought);
+        open_dress_shop_on_the_commander();
+
+        Program.run("click popup_dressshop/b_buy");
+        GameObject box = CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON);
+        World.run_until(() => box.activeSelf);
+        Assert.Equal(Localization.Get("popup_twobutton/title@lack_cash"), box.transform.Find("title").GetComponent<UILabel>().text);
+        Assert.False(user.hero_skin_inventory.list.Exists(x => x.ref_skin_idx == 102));
+        Assert.Equal(200, user.account.cash);
+
+        Program.run("click popup_twobutton/b_ok");
+        EngineLoop.run_seconds(1);
+        Assert.False(CUIManager.Instance.get_object(UI_STATE.POPUP_DRESS_SHOP).activeSelf);
+        Assert.True(CUIManager.Instance.get_component<CMainList>().shop.gameObject.activeSelf);
+    }
 }
