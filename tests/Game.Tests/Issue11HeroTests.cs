@@ -236,4 +236,38 @@ public class Issue11HeroTests
         Assert.False(CUIManager.Instance.get_object(UI_STATE.POPUP_DRESS_SHOP).activeSelf);
         Assert.True(CUIManager.Instance.get_component<CMainList>().shop.gameObject.activeSelf);
     }
+
+    // --- 6. The gate ---
+
+    // The server's copy of the account, read through the game's own guest login request.
+    static User server_user()
+    {
+        User found = null;
+        CMirotraApiManager.Instance.send(CRequestMaker.login(CMirotraApiManager.Instance.load_guest_id(), json => found = JsonFx.Json.JsonReader.Deserialize<User>(json)));
+        World.run_until(() => found != null);
+        return found;
+    }
+
+    [Fact]
+    public void The_gates_level_up_spends_gold_raises_its_health_and_mana_and_the_stage_save_sends_the_wall()
+    {
+        CMainListHero list = open_hero_list(10000);
+        Transform slot = list.find_slot(0);
+        double health = CWall.health, cost = CGameManager.Instance.wall_manager.get_wall_upgrade_cost();
+
+        press(slot.Find("button").gameObject, 0.5f);
+
+        int level = user.wall.level;
+        Assert.True(level > 2, "level " + level);
+        Assert.True(user.gold < 10000 - cost * (level - 1));
+        Assert.Equal(CCoreSettings.get_wall_health(level), CWall.max_health);
+        Assert.Equal(CCoreSettings.get_wall_mana(level), CWall.max_mana);
+        Assert.True(CWall.health > health);
+        Assert.Equal(string.Format("Lv.[ffc000]{0}[-]", level), slot.Find("info1").GetComponent<UILabel>().text);
+        Assert.Equal(CCurrencyConverter.get_currency_into_string(CWall.max_health), slot.Find("info2").GetComponent<UILabel>().text);
+
+        CGameEventNotifier.Instance.on_reach_stage(2);
+        EngineLoop.run_seconds(1);
+        Assert.Equal(level, server_user().wall.level);
+    }
 }
