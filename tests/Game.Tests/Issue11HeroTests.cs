@@ -33,6 +33,7 @@ public class Issue11HeroTests
     {
         CMainListHero list = open_hero_list(100);
         double cost = heroes.get_hero_open_cost(2);
+        Assert.True(list.find_slot(2).Find("b_hire").GetComponent<CTutorialHire>().is_visible());
 
         Program.run("click b_hire");
         World.run_until(() => user.heroes.exists(x => x.ref_char_idx == 2));
@@ -49,6 +50,7 @@ public class Issue11HeroTests
         Assert.True(slot.Find("b_levelup").gameObject.activeSelf || slot.Find("b_levelup_gray").gameObject.activeSelf);
         Assert.False(slot.Find("b_hire").gameObject.activeSelf);
         Assert.StartsWith("Lv.", slot.Find("info1").GetComponent<UILabel>().text);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.hire));
     }
 
     [Fact]
@@ -76,6 +78,7 @@ public class Issue11HeroTests
         Transform slot = list.find_slot(1);
         double damage = CCoreManager.Instance.get_hero_data(1).damage;
         double cost = heroes.get_hero_upgrade_cost(1);
+        Assert.True(slot.Find("b_levelup").GetComponent<CTutorialUpgrade>().is_visible());
 
         press(slot.Find("b_levelup").gameObject, 1.6f);
 
@@ -87,6 +90,7 @@ public class Issue11HeroTests
         EngineLoop.run_seconds(1.1f);
         Assert.True(CCoreManager.Instance.get_hero_data(1).damage > damage);
         Assert.False(slot.Find("up").gameObject.activeSelf);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.upgrade));
     }
 
     // --- 3. Hero detail ---
@@ -269,5 +273,87 @@ public class Issue11HeroTests
         CGameEventNotifier.Instance.on_reach_stage(2);
         EngineLoop.run_seconds(1);
         Assert.Equal(level, server_user().wall.level);
+    }
+
+    // --- 7. Team presets ---
+
+    static void hire_mirana()
+    {
+        Program.run("click button_hero");
+        Program.run("click b_hire");
+        World.run_until(() => user.heroes.exists(x => x.ref_char_idx == 2));
+        Program.run("click main_list/hero/b_exit");
+    }
+
+    static CMainListTeam open_team()
+    {
+        Program.run("click button_team");
+        EngineLoop.run_frames(2);
+        return CUIManager.Instance.get_component<CMainList>().team;
+    }
+
+    // An empty preset's button asks whether to copy the active team: b_ok copies it, b_no makes it from every hero.
+    static void add_preset(int number, string answer)
+    {
+        Program.run("click b_page" + number);
+        Program.run("click popup_threebutton/" + answer);
+        World.run_until(() => user.team_presets.find(x => x.preset_number == number) != null);
+        EngineLoop.run_frames(2);
+    }
+
+    [Fact]
+    public void Presets_made_from_a_copy_and_from_nothing_then_a_hired_hero_joins_every_one_on_both_sides()
+    {
+        World.boot();
+        user.add_gold(100);
+        open_team();
+        add_preset(2, "b_ok");
+        Assert.Equal(2, user.get_active_preset_number());
+        add_preset(3, "b_no");
+        Assert.Equal(3, user.get_active_preset_number());
+        Program.run("click main_list/team/b_exit");
+
+        hire_mirana();
+
+        User server = server_user();
+        foreach (User side in new[] { user, server })
+        {
+            Assert.Equal(3, side.team_presets.get_count());
+            for (int i = 0; i < 3; i++)
+            {
+                TeamPreset preset = side.team_presets.get_at(i);
+                Assert.Equal(CTableManager.Instance.hero[1].basic_item_id, preset.find_slot(1).equip_items[0].ref_item_idx);
+                Assert.Equal(CTableManager.Instance.hero[2].basic_item_id, preset.find_slot(2).equip_items[0].ref_item_idx);
+            }
+        }
+    }
+
+    [Fact]
+    public void Selecting_two_slots_swaps_their_heroes_and_switching_presets_changes_who_fights_where()
+    {
+        open_hero_list(100);
+        Program.run("click main_list/hero/b_exit");
+        hire_mirana();
+        open_team();
+        add_preset(2, "b_ok");
+        Program.run("click b_page1");
+        EngineLoop.run_frames(2);
+        Assert.Equal(1, user.get_active_preset_number());
+
+        Program.run("click b_select#1");
+        Program.run("click b_switch");
+        World.run_until(() => user.team_presets.get_at(0).find_slot(2).slot_num == 1);
+        EngineLoop.run_frames(2);
+
+        Assert.Equal(2, heroes.characters[0].hero_idx);
+        Assert.Equal(1, heroes.characters[1].hero_idx);
+        Assert.Same(heroes.characters[0].character.transform.parent, CSpawnPointHero.Instance.hero_spawn_point[0]);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.team));
+        Assert.Equal(1, server_user().team_presets.find(x => x.preset_number == 1).find_slot(2).slot_num);
+
+        Program.run("click b_page2");
+        EngineLoop.run_frames(2);
+        Assert.Equal(1, heroes.characters[0].hero_idx);
+        Assert.Equal(2, heroes.characters[1].hero_idx);
     }
 }
