@@ -33,6 +33,7 @@ public class Issue11HeroTests
     {
         CMainListHero list = open_hero_list(100);
         double cost = heroes.get_hero_open_cost(2);
+        Assert.True(list.find_slot(2).Find("b_hire").GetComponent<CTutorialHire>().is_visible());
 
         Program.run("click b_hire");
         World.run_until(() => user.heroes.exists(x => x.ref_char_idx == 2));
@@ -49,6 +50,7 @@ public class Issue11HeroTests
         Assert.True(slot.Find("b_levelup").gameObject.activeSelf || slot.Find("b_levelup_gray").gameObject.activeSelf);
         Assert.False(slot.Find("b_hire").gameObject.activeSelf);
         Assert.StartsWith("Lv.", slot.Find("info1").GetComponent<UILabel>().text);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.hire));
     }
 
     [Fact]
@@ -76,6 +78,7 @@ public class Issue11HeroTests
         Transform slot = list.find_slot(1);
         double damage = CCoreManager.Instance.get_hero_data(1).damage;
         double cost = heroes.get_hero_upgrade_cost(1);
+        Assert.True(slot.Find("b_levelup").GetComponent<CTutorialUpgrade>().is_visible());
 
         press(slot.Find("b_levelup").gameObject, 1.6f);
 
@@ -87,6 +90,7 @@ public class Issue11HeroTests
         EngineLoop.run_seconds(1.1f);
         Assert.True(CCoreManager.Instance.get_hero_data(1).damage > damage);
         Assert.False(slot.Find("up").gameObject.activeSelf);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.upgrade));
     }
 
     // --- 3. Hero detail ---
@@ -178,5 +182,178 @@ public class Issue11HeroTests
         Assert.Null(user.skill_inven.find(1, 21102));
         Assert.Null(user.skill_inven.find(1, 21201));
         Assert.Equal(0, user.account.skill_point);
+    }
+
+    // --- 5. Costumes ---
+
+    // Opens the dress shop from the shop list and picks Nelson's Commander costume (skin 102, 300 cash).
+    static Transform open_dress_shop_on_the_commander()
+    {
+        Program.run("click button_shop");
+        EngineLoop.run_frames(2);
+        Program.run("click b_dressshop");
+        EngineLoop.run_frames(2);
+        Program.run("click dress/Scroll view/UIGrid/slot01(Clone)#2");
+        return CUIManager.Instance.get_object(UI_STATE.POPUP_DRESS_SHOP).transform;
+    }
+
+    [Fact]
+    public void Buying_a_costume_with_cash_and_wearing_it_respawns_the_hero_in_it()
+    {
+        World.boot();
+        Transform shop = open_dress_shop_on_the_commander();
+        Assert.Equal(300, user.account.cash);
+
+        Program.run("click popup_dressshop/b_buy");
+        World.run_until(() => user.hero_skin_inventory.list.Exists(x => x.ref_skin_idx == 102));
+        Assert.Equal(0, user.account.cash);
+        Assert.Equal(1, user.hero_skin_inventory.purchase_count);
+
+        Program.run("click dress/Scroll view/UIGrid/slot01(Clone)#2");
+        Program.run("click popup_dressshop/b_ok");
+        World.run_until(() => HeroSkinInventory.get_hero_skin_idx(1) == 102);
+        EngineLoop.run_frames(2);
+
+        Assert.StartsWith("hero_1_skin2", heroes.get_hero_info(1).character.name);
+        Assert.True(shop.Find("b_ok_gray").gameObject.activeSelf);
+        Assert.Equal("icon_hero_1_skin2", CUIManager.Instance.get_component<CMainList>().hero.find_slot(1).Find("icon").GetComponent<UISprite>().spriteName);
+    }
+
+    [Fact]
+    public void Buying_a_costume_without_the_cash_offers_the_in_app_shop_and_leaves_the_costume_unowned()
+    {
+        World.boot();
+        bool bought = false;
+        CMirotraApiSender.buy_store_item(20001, ack => bought = true);   // 100 of the 300 cash
+        World.run_until(() => bought);
+        open_dress_shop_on_the_commander();
+
+        Program.run("click popup_dressshop/b_buy");
+        GameObject box = CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON);
+        World.run_until(() => box.activeSelf);
+        Assert.Equal(Localization.Get("popup_twobutton/title@lack_cash"), box.transform.Find("title").GetComponent<UILabel>().text);
+        Assert.False(user.hero_skin_inventory.list.Exists(x => x.ref_skin_idx == 102));
+        Assert.Equal(200, user.account.cash);
+
+        Program.run("click popup_twobutton/b_ok");
+        EngineLoop.run_seconds(1);
+        Assert.False(CUIManager.Instance.get_object(UI_STATE.POPUP_DRESS_SHOP).activeSelf);
+        Assert.True(CUIManager.Instance.get_component<CMainList>().shop.gameObject.activeSelf);
+    }
+
+    // --- 6. The gate ---
+
+    // The server's copy of the account, read through the game's own guest login request.
+    static User server_user()
+    {
+        User found = null;
+        CMirotraApiManager.Instance.send(CRequestMaker.login(CMirotraApiManager.Instance.load_guest_id(), json => found = JsonFx.Json.JsonReader.Deserialize<User>(json)));
+        World.run_until(() => found != null);
+        return found;
+    }
+
+    [Fact]
+    public void The_gates_level_up_spends_gold_raises_its_health_and_mana_and_the_stage_save_sends_the_wall()
+    {
+        CMainListHero list = open_hero_list(10000);
+        Transform slot = list.find_slot(0);
+        double health = CWall.health, cost = CGameManager.Instance.wall_manager.get_wall_upgrade_cost();
+
+        press(slot.Find("button").gameObject, 0.5f);
+
+        int level = user.wall.level;
+        Assert.True(level > 2, "level " + level);
+        Assert.True(user.gold < 10000 - cost * (level - 1));
+        Assert.Equal(CCoreSettings.get_wall_health(level), CWall.max_health);
+        Assert.Equal(CCoreSettings.get_wall_mana(level), CWall.max_mana);
+        Assert.True(CWall.health > health);
+        Assert.Equal(string.Format("Lv.[ffc000]{0}[-]", level), slot.Find("info1").GetComponent<UILabel>().text);
+        Assert.Equal(CCurrencyConverter.get_currency_into_string(CWall.max_health), slot.Find("info2").GetComponent<UILabel>().text);
+
+        CGameEventNotifier.Instance.on_reach_stage(2);
+        EngineLoop.run_seconds(1);
+        Assert.Equal(level, server_user().wall.level);
+    }
+
+    // --- 7. Team presets ---
+
+    static void hire_mirana()
+    {
+        Program.run("click button_hero");
+        Program.run("click b_hire");
+        World.run_until(() => user.heroes.exists(x => x.ref_char_idx == 2));
+        Program.run("click main_list/hero/b_exit");
+    }
+
+    static CMainListTeam open_team()
+    {
+        Program.run("click button_team");
+        EngineLoop.run_frames(2);
+        return CUIManager.Instance.get_component<CMainList>().team;
+    }
+
+    // An empty preset's button asks whether to copy the active team: b_ok copies it, b_no makes it from every hero.
+    static void add_preset(int number, string answer)
+    {
+        Program.run("click b_page" + number);
+        Program.run("click popup_threebutton/" + answer);
+        World.run_until(() => user.team_presets.find(x => x.preset_number == number) != null);
+        EngineLoop.run_frames(2);
+    }
+
+    [Fact]
+    public void Presets_made_from_a_copy_and_from_nothing_then_a_hired_hero_joins_every_one_on_both_sides()
+    {
+        World.boot();
+        user.add_gold(100);
+        open_team();
+        add_preset(2, "b_ok");
+        Assert.Equal(2, user.get_active_preset_number());
+        add_preset(3, "b_no");
+        Assert.Equal(3, user.get_active_preset_number());
+        Program.run("click main_list/team/b_exit");
+
+        hire_mirana();
+
+        User server = server_user();
+        foreach (User side in new[] { user, server })
+        {
+            Assert.Equal(3, side.team_presets.get_count());
+            for (int i = 0; i < 3; i++)
+            {
+                TeamPreset preset = side.team_presets.get_at(i);
+                Assert.Equal(CTableManager.Instance.hero[1].basic_item_id, preset.find_slot(1).equip_items[0].ref_item_idx);
+                Assert.Equal(CTableManager.Instance.hero[2].basic_item_id, preset.find_slot(2).equip_items[0].ref_item_idx);
+            }
+        }
+    }
+
+    [Fact]
+    public void Selecting_two_slots_swaps_their_heroes_and_switching_presets_changes_who_fights_where()
+    {
+        open_hero_list(100);
+        Program.run("click main_list/hero/b_exit");
+        hire_mirana();
+        open_team();
+        add_preset(2, "b_ok");
+        Program.run("click b_page1");
+        EngineLoop.run_frames(2);
+        Assert.Equal(1, user.get_active_preset_number());
+
+        Program.run("click b_select#1");
+        Program.run("click b_switch");
+        World.run_until(() => user.team_presets.get_at(0).find_slot(2).slot_num == 1);
+        EngineLoop.run_frames(2);
+
+        Assert.Equal(2, heroes.characters[0].hero_idx);
+        Assert.Equal(1, heroes.characters[1].hero_idx);
+        Assert.Same(heroes.characters[0].character.transform.parent, CSpawnPointHero.Instance.hero_spawn_point[0]);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.team));
+        Assert.Equal(1, server_user().team_presets.find(x => x.preset_number == 1).find_slot(2).slot_num);
+
+        Program.run("click b_page2");
+        EngineLoop.run_frames(2);
+        Assert.Equal(1, heroes.characters[0].hero_idx);
+        Assert.Equal(2, heroes.characters[1].hero_idx);
     }
 }
