@@ -46,6 +46,13 @@ public class Issue12EquipmentTests
         World.run_until(() => now >= 0);
     }
 
+    // The tap of the start's click on an object the path can't single out (slots of one name).
+    static void tap(GameObject go)
+    {
+        go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+        EngineLoop.run_frames(1);
+    }
+
     static void wait(float seconds) => EngineLoop.run_seconds(seconds);
     static TeamSlot hero_slot => TeamPresetInventory.get_team_preset(user.get_active_preset_number()).slots[0];
     static CCharacter hero => CGameManager.Instance.hero_manager.get_hero_info(hero_slot.ref_char_idx).character;
@@ -103,5 +110,80 @@ public class Issue12EquipmentTests
         World.run_until(() => hero_slot.equip_items[0].item_idx != smg.item_idx);
         wait(0.5f);
         Assert.Equal(RIFLE, hero.weapon.ref_item.idx);
+    }
+
+    // The item's info pop-up from its slot in the equipment list.
+    static CPopupEquipInfo open_info()
+    {
+        click("button_item");
+        wait(0.5f);
+        click("main_list/item/Scroll view/UIGrid/item(Clone)");
+        return ui<CPopupEquipInfo>();
+    }
+
+    static bool pointer_on(Transform button)
+    {
+        CTutorialPointer pointer = button.GetComponentInChildren<CTutorialPointer>();
+        return pointer != null && pointer.is_visible();
+    }
+
+    // ---- 4. enhance
+    [Fact]
+    public void Enhancing_raises_the_level_for_its_skill_point_cost_and_the_damage_follows()
+    {
+        World.boot();
+        Item smg = dev_item(SMG);
+        dev_skill_point(1000);
+        int cost = CCoreSettings.get_item_upgrade_cost(smg.normal_payback, 0);
+        open_info();
+        click("popup_equip_info/powered/b_repair");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => smg.level == 1);
+
+        Assert.Equal(1000 - cost, user.account.skill_point);
+        string damage = CCoreSettings.damage_to_string_F2(CCoreSettings.get_item_damage(Item.ITEM_STATE.NORMAL, RefItemList.get_item(SMG).damage, 1));
+        Assert.Contains("[54FF00]" + damage + "[-]", find(UI_STATE.POPUP_EQUIP_INFO, "info/info1").GetComponent<UILabel>().text);
+    }
+
+    // ---- 5. disassemble
+    [Fact]
+    public void Disassembling_a_broken_box_item_turns_it_into_skill_points_and_completes_its_tutorial()
+    {
+        World.boot();
+        Item item = open_first_box();
+        user.tutorial_state.complete(TutorialState.TYPE.equip);
+        user.tutorial_state.complete(TutorialState.TYPE.repair);
+        int points = user.account.skill_point;
+        open_info();
+        Assert.True(pointer_on(find(UI_STATE.POPUP_EQUIP_INFO, "repair/b_break")));
+
+        click("popup_equip_info/repair/b_break");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => user.items.get_count() == 0);
+
+        Assert.Equal(points + item.broken_payback, user.account.skill_point);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.disassemble));
+    }
+
+    [Fact]
+    public void Disassemble_all_of_a_rarity_takes_every_broken_item_of_it_for_their_payback()
+    {
+        World.boot();
+        Item first = open_first_box();
+        World.run_until(() => Object.FindObjectOfType<CDropItem>() != null, 30);
+        click("DropItem(Clone)");
+        World.run_until(() => user.items.get_count() == 2);
+        Item second = user.items.elements[1];
+        Assert.Equal(RefItemList.get_item(first.ref_item_idx).rarity, RefItemList.get_item(second.ref_item_idx).rarity);
+        int points = user.account.skill_point;
+        click("button_item");
+        wait(0.5f);
+        tap(item_slots[0].gameObject);
+        click("popup_equip_info/repair/b_break");
+        click("popup_threebutton/b_no");
+        World.run_until(() => user.items.get_count() == 0);
+
+        Assert.Equal(points + first.broken_payback + second.broken_payback, user.account.skill_point);
+        Assert.Empty(item_slots);
     }
 }
