@@ -452,14 +452,14 @@ public class CPopupEquipInfo : MonoBehaviour
 
                 List<GameServer.Models.userdata.Item> items = new List<GameServer.Models.userdata.Item>();
                 items.Add(item);
-                // The finished item goes through the same path as newly received items, in a
-                // one-element list.
-                CSingletonMonobehaviour<CGameManager>.Instance.on_new_item_received(items);
-
                 // The state must change before ref_item_slot.initialize(), so the slot draws the
                 // item as repaired. This line also stops the next frame from entering the REPAIR
                 // branch again.
                 item.state = GameServer.Models.userdata.Item.ITEM_STATE.NORMAL;
+                // The finished item goes through the same path as newly received items, in a
+                // one-element list.
+                CSingletonMonobehaviour<CGameManager>.Instance.on_new_item_received(items);
+
                 ref_item_slot.initialize();
 
                 // This frees the craftsman the repair was holding, so show_broken can offer the

@@ -112,13 +112,14 @@ public class Issue12EquipmentTests
         Assert.Equal(RIFLE, hero.weapon.ref_item.idx);
     }
 
-    // The item's info pop-up from its slot in the equipment list.
-    static CPopupEquipInfo open_info()
+    // The item's info pop-up from its slot in its tab of the equipment list.
+    static void open_info(Item item = null)
     {
-        click("button_item");
+        item ??= user.items.elements[0];
+        if (!CUIManager.Instance.get_object(UI_STATE.MAIN_LIST).activeSelf) click("button_item");
+        click("main_list/item/tab" + RefItemList.get_item(item.ref_item_idx).equip_group);
         wait(0.5f);
-        click("main_list/item/Scroll view/UIGrid/item(Clone)");
-        return ui<CPopupEquipInfo>();
+        tap(item_slots.Single(x => x.item == item).gameObject);
     }
 
     static bool pointer_on(Transform button)
@@ -185,5 +186,88 @@ public class Issue12EquipmentTests
 
         Assert.Equal(points + first.broken_payback + second.broken_payback, user.account.skill_point);
         Assert.Empty(item_slots);
+    }
+
+    // ---- 6. repair
+    [Fact]
+    public void A_broken_item_goes_to_a_repairer_with_its_countdown_on_the_slot_and_cash_finishes_it_at_once()
+    {
+        World.boot();
+        Item item = open_first_box();
+        dev_cash(100);
+        long cash = user.account.cash;
+        open_info();
+        Assert.True(pointer_on(find(UI_STATE.POPUP_EQUIP_INFO, "repair/b_repair")));
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        wait(0.5f);
+
+        Assert.Equal(1, user.account.working_craftsmen);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.repair));
+        Assert.Equal(CCoreSettings.convert_remain_time(item.repair_remain_time), item_slots.Single().transform.Find("repair/time").GetComponent<UILabel>().text);
+        int cost = CCoreSettings.get_repair_finish_cost(item.repair_remain_time);
+        click("popup_equip_info/time/b_repair");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL);
+
+        Assert.Equal(cash - cost, user.account.cash);
+        Assert.Equal(0, user.account.working_craftsmen);
+    }
+
+    [Fact]
+    public void A_repair_left_to_run_out_frees_its_repairer_once()
+    {
+        World.boot();
+        Item item = open_first_box();
+        open_info();
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL, item.repair_remain_time + 3);
+        wait(1);
+
+        Assert.Equal(0, user.account.working_craftsmen);
+    }
+
+    [Fact]
+    public void A_cancel_gives_the_repair_back_broken_and_an_ad_cuts_its_time_to_the_end()
+    {
+        World.boot();
+        Item item = open_first_box();
+        open_info();
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        click("popup_equip_info/time/b_allclear");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => item.state == Item.ITEM_STATE.BROKEN);
+        Assert.Equal(0, user.account.working_craftsmen);
+
+        open_info();
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        click("popup_equip_info/time/b_break");
+        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL); // the minute's repair less the ad's cut
+        Assert.Equal(0, user.account.working_craftsmen);
+    }
+
+    [Fact]
+    public void With_no_free_repairer_the_message_box_offers_to_hire_one()
+    {
+        World.boot();
+        Item first = open_first_box();
+        World.run_until(() => Object.FindObjectOfType<CDropItem>() != null, 30);
+        click("DropItem(Clone)");
+        World.run_until(() => user.items.get_count() == 2);
+        foreach (Item item in user.items.elements.ToList())
+        {
+            open_info(item);
+            click("popup_equip_info/repair/b_repair");
+            wait(0.5f);
+            click("popup_equip_info/b_exit");
+        }
+
+        Assert.Equal(Localization.Get("popup_twobutton/title@lack_craftsman"), find(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON, "title").GetComponent<UILabel>().text);
+        click("popup_twobutton/b_ok");
+        wait(0.5f);
+        Assert.True(CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON_BUY).activeSelf);
     }
 }
