@@ -270,4 +270,82 @@ public class Issue12EquipmentTests
         wait(0.5f);
         Assert.True(CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON_BUY).activeSelf);
     }
+
+    [Fact]
+    public void A_worn_item_offers_taking_it_off_everywhere_in_place_of_disassemble()
+    {
+        World.boot();
+        Item smg = dev_item(SMG);
+        click("button_team");
+        click("slot01(Clone)/b_item1");
+        wait(0.5f);
+        click("popup_equip/equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        World.run_until(() => TeamPresetInventory.wearing_this_item(smg.item_idx));
+        click("popup_equip/equipment/b_exit");
+        click("main_list/team/b_exit");
+        open_info(smg);
+        Assert.False(find(UI_STATE.POPUP_EQUIP_INFO, "powered/b_break").gameObject.activeSelf);
+
+        click("popup_equip_info/powered/b_allclear");
+        World.run_until(() => !TeamPresetInventory.wearing_this_item(smg.item_idx));
+        Assert.True(find(UI_STATE.POPUP_EQUIP_INFO, "powered/b_break").gameObject.activeSelf);
+        Assert.Equal(RIFLE, hero_slot.equip_items[0].ref_item_idx);
+    }
+
+    // ---- 7. storage and repairers
+    [Fact]
+    public void Buying_storage_and_a_repairer_for_cash_raises_the_counts()
+    {
+        World.boot();
+        dev_cash(1000);
+        long cash = user.account.cash;
+        int storage = user.account.item_inven, repairers = user.account.craftsman_inven;
+        click("button_item");
+        click("main_list/item/equipment/b_add");
+        click("popup_twobutton_buy/b_money");
+        World.run_until(() => user.account.item_inven > storage);
+        click("main_list/item/repairment/b_add");
+        click("popup_twobutton_buy/b_money");
+        World.run_until(() => user.account.craftsman_inven > repairers);
+
+        Assert.Equal(storage + 5, user.account.item_inven);
+        Assert.Equal(repairers + 1, user.account.craftsman_inven);
+        Assert.Equal(cash - RefStoreList.find(10002).buy_cash - RefStoreList.find(10003).buy_cash, user.account.cash);
+        Assert.Equal("[ffc500]0[-]/" + (storage + 5), find(UI_STATE.MAIN_LIST, "item/equipment/no").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void Without_the_cash_the_lack_of_cash_box_opens_the_shop()
+    {
+        World.boot();
+        click("button_item");
+        for (int i = 0; i < 20 && CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON).activeSelf == false; i++)
+        {
+            click("main_list/item/repairment/b_add");
+            click("popup_twobutton_buy/b_money");
+            wait(0.5f);
+        }
+
+        Assert.Equal(Localization.Get("popup_twobutton/title@lack_cash"), find(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON, "title").GetComponent<UILabel>().text);
+        click("popup_twobutton/b_ok");
+        wait(0.5f);
+        Assert.True(ui<CMainList>().shop.gameObject.activeSelf);
+    }
+
+    // ---- 8. equip tutorial
+    [Fact]
+    public void The_equip_tutorial_points_at_equip_while_an_item_fits_and_completes_on_equipping()
+    {
+        World.boot();
+        dev_item(SMG);
+        click("button_team");
+        click("slot01(Clone)/b_item1");
+        wait(0.5f);
+        Transform equip = find(UI_STATE.POPUP_EQUIP, "equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        Assert.True(pointer_on(equip));
+
+        click("popup_equip/equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        World.run_until(() => user.tutorial_state.is_completed(TutorialState.TYPE.equip));
+        Assert.False(pointer_on(equip));
+    }
 }
