@@ -46,6 +46,13 @@ public class Issue12EquipmentTests
         World.run_until(() => now >= 0);
     }
 
+    // The tap of the start's click on an object the path can't single out (slots of one name).
+    static void tap(GameObject go)
+    {
+        go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+        EngineLoop.run_frames(1);
+    }
+
     static void wait(float seconds) => EngineLoop.run_seconds(seconds);
     static TeamSlot hero_slot => TeamPresetInventory.get_team_preset(user.get_active_preset_number()).slots[0];
     static CCharacter hero => CGameManager.Instance.hero_manager.get_hero_info(hero_slot.ref_char_idx).character;
@@ -103,5 +110,242 @@ public class Issue12EquipmentTests
         World.run_until(() => hero_slot.equip_items[0].item_idx != smg.item_idx);
         wait(0.5f);
         Assert.Equal(RIFLE, hero.weapon.ref_item.idx);
+    }
+
+    // The item's info pop-up from its slot in its tab of the equipment list.
+    static void open_info(Item item = null)
+    {
+        item ??= user.items.elements[0];
+        if (!CUIManager.Instance.get_object(UI_STATE.MAIN_LIST).activeSelf) click("button_item");
+        click("main_list/item/tab" + RefItemList.get_item(item.ref_item_idx).equip_group);
+        wait(0.5f);
+        tap(item_slots.Single(x => x.item == item).gameObject);
+    }
+
+    static bool pointer_on(Transform button)
+    {
+        CTutorialPointer pointer = button.GetComponentInChildren<CTutorialPointer>();
+        return pointer != null && pointer.is_visible();
+    }
+
+    // ---- 4. enhance
+    [Fact]
+    public void Enhancing_raises_the_level_for_its_skill_point_cost_and_the_damage_follows()
+    {
+        World.boot();
+        Item smg = dev_item(SMG);
+        dev_skill_point(1000);
+        int cost = CCoreSettings.get_item_upgrade_cost(smg.normal_payback, 0);
+        open_info();
+        click("popup_equip_info/powered/b_repair");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => smg.level == 1);
+
+        Assert.Equal(1000 - cost, user.account.skill_point);
+        string damage = CCoreSettings.damage_to_string_F2(CCoreSettings.get_item_damage(Item.ITEM_STATE.NORMAL, RefItemList.get_item(SMG).damage, 1));
+        Assert.Contains("[54FF00]" + damage + "[-]", find(UI_STATE.POPUP_EQUIP_INFO, "info/info1").GetComponent<UILabel>().text);
+    }
+
+    // ---- 5. disassemble
+    [Fact]
+    public void Disassembling_a_broken_box_item_turns_it_into_skill_points_and_completes_its_tutorial()
+    {
+        World.boot();
+        Item item = open_first_box();
+        user.tutorial_state.complete(TutorialState.TYPE.equip);
+        user.tutorial_state.complete(TutorialState.TYPE.repair);
+        int points = user.account.skill_point;
+        open_info();
+        Assert.True(pointer_on(find(UI_STATE.POPUP_EQUIP_INFO, "repair/b_break")));
+
+        click("popup_equip_info/repair/b_break");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => user.items.get_count() == 0);
+
+        Assert.Equal(points + item.broken_payback, user.account.skill_point);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.disassemble));
+    }
+
+    [Fact]
+    public void Disassemble_all_of_a_rarity_takes_every_broken_item_of_it_for_their_payback()
+    {
+        World.boot();
+        Item first = open_first_box();
+        World.run_until(() => Object.FindObjectOfType<CDropItem>() != null, 30);
+        click("DropItem(Clone)");
+        World.run_until(() => user.items.get_count() == 2);
+        Item second = user.items.elements[1];
+        Assert.Equal(RefItemList.get_item(first.ref_item_idx).rarity, RefItemList.get_item(second.ref_item_idx).rarity);
+        int points = user.account.skill_point;
+        click("button_item");
+        wait(0.5f);
+        tap(item_slots[0].gameObject);
+        click("popup_equip_info/repair/b_break");
+        click("popup_threebutton/b_no");
+        World.run_until(() => user.items.get_count() == 0);
+
+        Assert.Equal(points + first.broken_payback + second.broken_payback, user.account.skill_point);
+        Assert.Empty(item_slots);
+    }
+
+    // ---- 6. repair
+    [Fact]
+    public void A_broken_item_goes_to_a_repairer_with_its_countdown_on_the_slot_and_cash_finishes_it_at_once()
+    {
+        World.boot();
+        Item item = open_first_box();
+        dev_cash(100);
+        long cash = user.account.cash;
+        open_info();
+        Assert.True(pointer_on(find(UI_STATE.POPUP_EQUIP_INFO, "repair/b_repair")));
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        wait(0.5f);
+
+        Assert.Equal(1, user.account.working_craftsmen);
+        Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.repair));
+        Assert.Equal(CCoreSettings.convert_remain_time(item.repair_remain_time), item_slots.Single().transform.Find("repair/time").GetComponent<UILabel>().text);
+        int cost = CCoreSettings.get_repair_finish_cost(item.repair_remain_time);
+        click("popup_equip_info/time/b_repair");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL);
+
+        Assert.Equal(cash - cost, user.account.cash);
+        Assert.Equal(0, user.account.working_craftsmen);
+    }
+
+    [Fact]
+    public void A_repair_left_to_run_out_frees_its_repairer_once()
+    {
+        World.boot();
+        Item item = open_first_box();
+        open_info();
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL, item.repair_remain_time + 3);
+        wait(1);
+
+        Assert.Equal(0, user.account.working_craftsmen);
+    }
+
+    [Fact]
+    public void A_cancel_gives_the_repair_back_broken_and_an_ad_cuts_its_time_to_the_end()
+    {
+        World.boot();
+        Item item = open_first_box();
+        open_info();
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        click("popup_equip_info/time/b_allclear");
+        click("popup_twobutton/b_ok");
+        World.run_until(() => item.state == Item.ITEM_STATE.BROKEN);
+        Assert.Equal(0, user.account.working_craftsmen);
+
+        open_info();
+        click("popup_equip_info/repair/b_repair");
+        World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
+        click("popup_equip_info/time/b_break");
+        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL); // the minute's repair less the ad's cut
+        Assert.Equal(0, user.account.working_craftsmen);
+    }
+
+    [Fact]
+    public void With_no_free_repairer_the_message_box_offers_to_hire_one()
+    {
+        World.boot();
+        Item first = open_first_box();
+        World.run_until(() => Object.FindObjectOfType<CDropItem>() != null, 30);
+        click("DropItem(Clone)");
+        World.run_until(() => user.items.get_count() == 2);
+        foreach (Item item in user.items.elements.ToList())
+        {
+            open_info(item);
+            click("popup_equip_info/repair/b_repair");
+            wait(0.5f);
+            click("popup_equip_info/b_exit");
+        }
+
+        Assert.Equal(Localization.Get("popup_twobutton/title@lack_craftsman"), find(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON, "title").GetComponent<UILabel>().text);
+        click("popup_twobutton/b_ok");
+        wait(0.5f);
+        Assert.True(CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON_BUY).activeSelf);
+    }
+
+    [Fact]
+    public void A_worn_item_offers_taking_it_off_everywhere_in_place_of_disassemble()
+    {
+        World.boot();
+        Item smg = dev_item(SMG);
+        click("button_team");
+        click("slot01(Clone)/b_item1");
+        wait(0.5f);
+        click("popup_equip/equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        World.run_until(() => TeamPresetInventory.wearing_this_item(smg.item_idx));
+        click("popup_equip/equipment/b_exit");
+        click("main_list/team/b_exit");
+        open_info(smg);
+        Assert.False(find(UI_STATE.POPUP_EQUIP_INFO, "powered/b_break").gameObject.activeSelf);
+
+        click("popup_equip_info/powered/b_allclear");
+        World.run_until(() => !TeamPresetInventory.wearing_this_item(smg.item_idx));
+        Assert.True(find(UI_STATE.POPUP_EQUIP_INFO, "powered/b_break").gameObject.activeSelf);
+        Assert.Equal(RIFLE, hero_slot.equip_items[0].ref_item_idx);
+    }
+
+    // ---- 7. storage and repairers
+    [Fact]
+    public void Buying_storage_and_a_repairer_for_cash_raises_the_counts()
+    {
+        World.boot();
+        dev_cash(1000);
+        long cash = user.account.cash;
+        int storage = user.account.item_inven, repairers = user.account.craftsman_inven;
+        click("button_item");
+        click("main_list/item/equipment/b_add");
+        click("popup_twobutton_buy/b_money");
+        World.run_until(() => user.account.item_inven > storage);
+        click("main_list/item/repairment/b_add");
+        click("popup_twobutton_buy/b_money");
+        World.run_until(() => user.account.craftsman_inven > repairers);
+
+        Assert.Equal(storage + 5, user.account.item_inven);
+        Assert.Equal(repairers + 1, user.account.craftsman_inven);
+        Assert.Equal(cash - RefStoreList.find(10002).buy_cash - RefStoreList.find(10003).buy_cash, user.account.cash);
+        Assert.Equal("[ffc500]0[-]/" + (storage + 5), find(UI_STATE.MAIN_LIST, "item/equipment/no").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void Without_the_cash_the_lack_of_cash_box_opens_the_shop()
+    {
+        World.boot();
+        click("button_item");
+        for (int i = 0; i < 20 && CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON).activeSelf == false; i++)
+        {
+            click("main_list/item/repairment/b_add");
+            click("popup_twobutton_buy/b_money");
+            wait(0.5f);
+        }
+
+        Assert.Equal(Localization.Get("popup_twobutton/title@lack_cash"), find(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON, "title").GetComponent<UILabel>().text);
+        click("popup_twobutton/b_ok");
+        wait(0.5f);
+        Assert.True(ui<CMainList>().shop.gameObject.activeSelf);
+    }
+
+    // ---- 8. equip tutorial
+    [Fact]
+    public void The_equip_tutorial_points_at_equip_while_an_item_fits_and_completes_on_equipping()
+    {
+        World.boot();
+        dev_item(SMG);
+        click("button_team");
+        click("slot01(Clone)/b_item1");
+        wait(0.5f);
+        Transform equip = find(UI_STATE.POPUP_EQUIP, "equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        Assert.True(pointer_on(equip));
+
+        click("popup_equip/equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        World.run_until(() => user.tutorial_state.is_completed(TutorialState.TYPE.equip));
+        Assert.False(pointer_on(equip));
     }
 }
