@@ -115,6 +115,7 @@ public class Issue14SocialTests
             World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && relogged_in(), 30);
             Assert.True(CDataManager.Instance.user.account.mailbox_count > 0);
 
+            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromMinutes(1);
             Program.run("click left/b_visit");
             GameObject rank = ui(UI_STATE.POPUP_EXPEDITION_RANK);
             World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && rank.transform.Find("rank6").gameObject.activeSelf);

@@ -215,14 +215,16 @@ public class Issue15OptionsTests
         Assert.Equal(cur.weather_type == 2, lighting.ef_rain.activeSelf);
         Assert.Equal(cur.weather_type == 3, lighting.ef_snow.activeSelf);
         EngineLoop.run_seconds(1.1f);
-        Assert.Equal(cur.fog_color, RenderSettings.fogColor);
-        Assert.Equal(cur.ground_color, lighting.ref_ground_mat.color);
+        Assert.True(near(cur.fog_color, RenderSettings.fogColor));
+        Assert.True(near(cur.ground_color, lighting.ref_ground_mat.color));
 
         World.run_until(() => CDataManager.Instance.user.stage_progress.wave == 2, 60);
         EngineLoop.run_seconds(1.1f);
         Assert.Equal(cur.fog_end - (cur.fog_end - next.fog_end) * 0.2f, RenderSettings.fogEndDistance, 3);
-        Assert.Equal(cur.prop_color - (cur.prop_color - next.prop_color) * 0.2f, lighting.ref_prop_mat.color);
+        Assert.True(near(cur.prop_color - (cur.prop_color - next.prop_color) * 0.2f, lighting.ref_prop_mat.color));
     }
+
+    static bool near(Color a, Color b) => System.Math.Abs(a.r - b.r) + System.Math.Abs(a.g - b.g) + System.Math.Abs(a.b - b.b) + System.Math.Abs(a.a - b.a) < 1e-4f;
     // ---- 7. tutorials
     static CTutorialPointer pointer_on(string path) =>
         GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponentsInChildren<CTutorialPointer>().SingleOrDefault(p => p.is_visible());

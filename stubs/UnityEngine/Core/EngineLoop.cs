@@ -50,6 +50,7 @@ namespace UnityEngine
 
         public static void reset()
         {
+            Random.reseed();
             foreach (var go in objects.ToArray())
                 if (!go.destroyed && go.transform.parent_t == null) destroy_now(go);
             foreach (var go in objects) mark_destroyed(go);

@@ -61,8 +61,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        // One generator with a fixed seed, so that a run repeats exactly.
-        static readonly System.Random rng = new System.Random(0);
+        // One generator with a fixed seed, so that a run repeats exactly; EngineLoop.reset seeds it anew.
+        static System.Random rng = new System.Random(0);
+        internal static void reseed() => rng = new System.Random(0);
 
         // Unity: the int form excludes max, the float form includes it.
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
