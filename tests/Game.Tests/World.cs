@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // A fresh world for a test: the engine emptied, saved prefs wiped, and a game server stand-in on a
@@ -12,6 +15,7 @@ static class World
     {
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(Path.GetTempPath(), "game_tests_" + Environment.ProcessId));
         EngineLoop.reset();
+        new_launch();
         PlayerPrefs.DeleteAll();
         server?.stop();
         server = new GameServerStandIn.GameServerHost(seed: 1);
@@ -52,7 +56,35 @@ static class World
     // server kept.
     public static void restart()
     {
+        string gateway = CMirotraApiManager.GATEWAY_SERVER_URL;
         EngineLoop.reset();
+        new_launch();
+        CMirotraApiManager.GATEWAY_SERVER_URL = gateway;
         EngineLoop.load_first_scene("start");
+    }
+
+    // A new launch of the app: the game's static fields (events, caches, singletons) as they were
+    // before its first run, so no test sees what an earlier one left there.
+    static List<(FieldInfo field, object value)> statics;
+    static void new_launch()
+    {
+        if (statics == null)
+        {
+            statics = new List<(FieldInfo, object)>();
+            foreach (Type t in typeof(CGameManager).Assembly.GetTypes())
+            {
+                if (t.ContainsGenericParameters) continue;
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, f.GetValue(null)));
+            }
+        }
+        foreach (var (f, v) in statics)
+        {
+            if (v is IDictionary d) d.Clear();
+            else if (v is IList l && !(v is Array)) l.Clear();
+            f.SetValue(null, v != null && !(v is Delegate) && !(v is string) && !(v is IEnumerable) && !f.FieldType.IsValueType && f.FieldType.GetConstructor(Type.EmptyTypes) != null
+                ? Activator.CreateInstance(f.FieldType) : v);
+        }
     }
 }

@@ -51,6 +51,7 @@ namespace UnityEngine
         public static void reset()
         {
             Random.reseed();
+            Input.reset();
             foreach (var go in objects.ToArray())
                 if (!go.destroyed && go.transform.parent_t == null) destroy_now(go);
             foreach (var go in objects) mark_destroyed(go);

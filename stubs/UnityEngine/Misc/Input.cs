@@ -21,6 +21,8 @@ namespace UnityEngine
             key_up_last_frame = Time.frameCount + 1;
         }
 
+        internal static void reset() => key_up = KeyCode.None;
+
         public static bool GetKeyUp(KeyCode key) => key != KeyCode.None && key == key_up && Time.frameCount <= key_up_last_frame;
 
         public static bool GetMouseButtonDown(int button) => false;
