@@ -193,6 +193,122 @@ public class Issue14SocialTests
         Assert.Equal("Day 3", text(row, "day"));
     }
 
+    // A friend who plays: named by the Facebook stand-in and signed in once through the game's own
+    // Facebook login request, so the server holds a second user under that social id.
+    static GameServerStandIn.ServerUser friend_who_plays(string id, string name)
+    {
+        Facebook.Unity.FB.add_friend(id, name);
+        GameServer.Models.userdata.User friend = null;
+        CMirotraApiManager.Instance.send(CRequestMaker.login_with_facebook(id, u => friend = u));
+        World.run_until(() => friend != null);
+        return World.game_server.find_by_guest_id(friend.account.guest_id);
+    }
+
+    static GameObject open_friends_popup()
+    {
+        Program.run("click right/b_friends");
+        World.run_until(() => FacebookLoginManager.Instance.is_loggedin());
+        Program.run("click right/b_friends");
+        return ui(UI_STATE.POPUP_FACEBOOK);
+    }
+
+    [Fact]
+    public void A_friends_gift_button_sends_the_support_mail_and_then_shows_the_cooldown_until_it_ends()
+    {
+        World.boot();
+        try
+        {
+            GameServerStandIn.ServerUser friend = friend_who_plays("friend-1", "Friend");
+            GameObject popup = open_friends_popup();
+            World.run_until(() => popup.GetComponentsInChildren<CFacebookRankingSlotUI>().Length == 2);
+            GameObject row = popup.GetComponentsInChildren<CFacebookRankingSlotUI>().First(s => !s.is_me()).gameObject;
+            Assert.Equal(friend.account.nickname, text(row, "name"));
+            Assert.True(row.transform.Find("button").gameObject.activeSelf);
+
+            int mails = friend.mails.Count;
+            tap(row.transform.Find("button").gameObject);
+            World.run_until(() => friend.mails.Count == mails + 1);
+            EngineLoop.run_frames(1);
+            Assert.False(row.transform.Find("button").gameObject.activeSelf);
+            Assert.Equal("24h", text(row, "button_off/Label"));
+
+            GameServer.Models.Account.FriendSupportAck again = null;
+            CMirotraApiSender.support_to_friend("friend-1", a => again = a);
+            EngineLoop.run_seconds(2);
+            Assert.Null(again);
+            Assert.Equal(mails + 1, friend.mails.Count);
+        }
+        finally { Facebook.Unity.FB.clear_friends(); Facebook.Unity.FB.LogOut(); }
+    }
+
+    [Fact]
+    public void The_invite_tab_lists_the_invitable_friend_and_an_invited_friends_reward_is_taken_once()
+    {
+        World.boot();
+        try
+        {
+            Facebook.Unity.FB.add_friend("friend-2", "Invitee");
+            GameObject popup = open_friends_popup();
+            World.run_until(() => popup.GetComponentsInChildren<CFacebookRankingSlotUI>().Length == 1);
+            Program.run("click popup_facebook/ranking/menu/b_invite");
+            World.run_until(() => popup.GetComponentsInChildren<CFacebookInviteSlotUI>().Length == 1);
+            GameObject row = popup.GetComponentsInChildren<CFacebookInviteSlotUI>()[0].gameObject;
+            Assert.Equal("Invitee", text(row, "name"));
+            tap(row.transform.Find("button").gameObject);
+            EngineLoop.run_frames(2);
+
+            // What the invite slot sends after the dialog on a phone (this build stops after it).
+            string sent = null;
+            CMirotraApiSender.invite_friend("friend-2", FacebookLoginManager.Instance.get_access_token(), id => sent = id);
+            World.run_until(() => sent == "friend-2");
+            GameServer.Models.Account.InviteListAck invited = null;
+            CMirotraApiSender.get_invited_list(a => invited = a);
+            World.run_until(() => invited != null);
+            Assert.Equal(new[] { "friend-2" }, invited.list);
+
+            string taken = null;
+            CMirotraApiSender.take_invite_reward("friend-2", id => taken = id);
+            World.run_until(() => taken == "friend-2");
+            taken = null;
+            CMirotraApiSender.take_invite_reward("friend-2", id => taken = id);
+            EngineLoop.run_seconds(2);
+            Assert.Null(taken);
+        }
+        finally { Facebook.Unity.FB.clear_friends(); Facebook.Unity.FB.LogOut(); }
+    }
+
+    [Fact]
+    public void The_options_facebook_button_links_the_account_refuses_an_id_another_user_holds_and_then_logs_out()
+    {
+        World.boot();
+        try
+        {
+            Facebook.Unity.FB.LogOut();
+            friend_who_plays("friend-3", "Other");
+            CPopupOption.show();
+            GameObject option = ui(UI_STATE.POPUP_OPTION);
+            Assert.False(option.transform.Find("b_facebook/log").gameObject.activeSelf);
+            GameServerStandIn.ServerUser me = World.game_server.find_by_guest_id(CDataManager.Instance.user.account.guest_id);
+
+            tap(option.transform.Find("b_facebook").gameObject);
+            World.run_until(() => me.account.social_id != null && option.transform.Find("b_facebook/log").gameObject.activeSelf);
+            string my_id = FacebookLoginManager.Instance.get_access_token();
+            Assert.Equal(my_id, me.account.social_id);
+
+            GameServer.Models.Account.CheckSnsAck mine = null, other = null;
+            CMirotraApiSender.check_sns_account(my_id, a => mine = a);
+            CMirotraApiSender.check_sns_account("friend-3", a => other = a);
+            EngineLoop.run_seconds(2);
+            Assert.NotNull(mine);
+            Assert.Null(other);
+
+            tap(option.transform.Find("b_facebook").gameObject);
+            Assert.False(FacebookLoginManager.Instance.is_loggedin());
+            Assert.False(option.activeSelf);
+        }
+        finally { Facebook.Unity.FB.clear_friends(); Facebook.Unity.FB.LogOut(); }
+    }
+
     // ---- 6. leaderboards
 
     [Fact]

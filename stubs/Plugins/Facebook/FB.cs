@@ -1,6 +1,8 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): sign-in only, so it initialises on the next frame,
-// logs in the local user (settings LOCAL_PLAYER_ID, LOCAL_PLAYER_NAME) with a token, and its graph
-// answers list no friends. App requests answer with the ids they were sent to.
+// logs in the local user (settings LOCAL_PLAYER_ID, LOCAL_PLAYER_NAME) with a token that is the
+// user's id (the game server stand-in reads the token as the id), and its graph answers list no
+// friends unless a test's own call names some (add_friend). App requests answer with the ids they
+// were sent to.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -59,6 +61,12 @@ namespace Facebook.Unity
     public static class FB
     {
         static int last_request;
+        static readonly List<object> friends = new List<object>();
+
+        // For tests: a friend (listed as a friend and as an invitable friend, with no picture);
+        // clear_friends empties the list again.
+        public static void add_friend(string id, string name) => friends.Add(new { id, name, picture = new { data = new { url = "" } } });
+        public static void clear_friends() => friends.Clear();
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
@@ -78,7 +86,7 @@ namespace Facebook.Unity
         {
             PluginRunner.Later(() =>
             {
-                var token = new AccessToken("local-fb-token-" + LocalPlayer.id, LocalPlayer.id, permissions ?? new string[0]);
+                var token = new AccessToken(LocalPlayer.id, LocalPlayer.id, permissions ?? new string[0]);
                 AccessToken.CurrentAccessToken = token;
                 Debug.Log("FB: logged in as " + LocalPlayer.name);
                 callback?.Invoke(new Result
@@ -91,13 +99,13 @@ namespace Facebook.Unity
 
         public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 
-        // "me" answers the local user; every list (friends, invitable friends...) is empty.
+        // "me" answers the local user; every list (friends, invitable friends) is the friends added.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             string path = query.Split('?')[0].Trim('/');
             object answer = path == "me"
                 ? new { id = LocalPlayer.id, name = LocalPlayer.name }
-                : (object)new { data = new object[0] };
+                : (object)new { data = friends.ToArray() };
             PluginRunner.Later(() => callback?.Invoke(new Result { RawResult = JsonConvert.SerializeObject(answer) }));
         }
 
