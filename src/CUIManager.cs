@@ -126,6 +126,8 @@ public class CUIManager : CSingletonMonobehaviour<CUIManager>
         add_object<CPopupDressShop>(UI_STATE.POPUP_DRESS_SHOP, "popup_dressshop");
         add_object<CPopupMoney>(UI_STATE.POPUP_MONEY, "popup_money");
         add_object<CPopupTimeMachine>(UI_STATE.POPUP_TIMEMACHINE, "popup_time");
+        add_object<CPopupExit>(UI_STATE.POPUP_EXIT, "popup_exit");
+        add_object<CPopupGift>(UI_STATE.POPUP_GIFT, "popup_gift");
         // Starts with every panel hidden except MAIN_DAY, and resets latest_opened_ui to NONE if
         // it matched.
         hide_all();

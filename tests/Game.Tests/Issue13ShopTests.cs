@@ -256,4 +256,39 @@ public class Issue13ShopTests
         CVideoAdManager.Instance.on_ad_result(ShowResult.Finished);
         Assert.True(CDataManager.Instance.user.gold > gold);
     }
+
+    // ---- 11. extra-life and exit popups (no game code opens them; their own show() is called)
+
+    static bool on(UI_STATE state, string path) => ui(state).transform.Find(path).gameObject.activeSelf;
+
+    [Fact]
+    public void The_gift_popup_offers_the_double_life_gauge_on_every_tenth_stage()
+    {
+        World.boot();
+        CDataManager.Instance.user.stage_progress.stage = 10;
+        CPopupGift.show();
+        Assert.True(on(UI_STATE.POPUP_GIFT, "b_bonus_life/gage/x2") && on(UI_STATE.POPUP_GIFT, "b_bonus_life/gage/txt"));
+        Assert.False(on(UI_STATE.POPUP_GIFT, "b_bonus_life/gage/x1"));
+
+        CUIManager.Instance.hide(UI_STATE.POPUP_GIFT);
+        CDataManager.Instance.user.stage_progress.stage = 7;
+        CPopupGift.show();
+        Assert.True(on(UI_STATE.POPUP_GIFT, "b_bonus_life/gage/x1") && on(UI_STATE.POPUP_GIFT, "b_bonus_life/gage/txt (1)"));
+        Assert.False(on(UI_STATE.POPUP_GIFT, "b_bonus_life/gage/x2"));
+    }
+
+    [Fact]
+    public void The_exit_popup_offers_a_bomb_only_to_a_player_who_owns_one_and_has_none_in_use()
+    {
+        World.boot();
+        CPopupExit.show();
+        Assert.True(on(UI_STATE.POPUP_EXIT, "b_nobomb"));
+        Assert.False(on(UI_STATE.POPUP_EXIT, "b_bomb"));
+
+        CUIManager.Instance.hide(UI_STATE.POPUP_EXIT);
+        account.item_bomb_count = 2;
+        CPopupExit.show();
+        Assert.True(on(UI_STATE.POPUP_EXIT, "b_bomb") && on(UI_STATE.POPUP_EXIT, "b_bomb/b_bomb_use"));
+        Assert.False(on(UI_STATE.POPUP_EXIT, "b_nobomb") || on(UI_STATE.POPUP_EXIT, "b_bomb/b_nobomb"));
+    }
 }
