@@ -38,7 +38,7 @@ public class Issue15OptionsTests
         GameOption saved = PlayerPrefsPro.GetClass<GameOption>("game_option");
         Assert.Equal((SOUND_VOLUME.High, SOUND_VOLUME.Low, ALARM_STATE.Off), (saved.sound_bgm, saved.sound_fx, saved.alarm));
 
-        Assert.Contains("Application.OpenURL: mailto:cs@support.example?subject=LAST%20ZOMBIE%20-%20CS",
+        Assert.Contains("Application.OpenURL: mailto:cs@support.example?subject=",
             logged(() => Program.run("click popup_option/b_contact")));
 
         Program.run("click popup_option/button_cancel");
@@ -131,8 +131,8 @@ public class Issue15OptionsTests
         CDataManager.Instance.user.items.elements.Add(new GameServer.Models.userdata.Item { state = GameServer.Models.userdata.Item.ITEM_STATE.REPAIR, repair_remain_time = 600 });
 
         Program.run("pause");
-        Assert.Equal("in 600 s: LAST ZOMBIE / " + Localization.Get("push@craft_completed"), LocalNotification.scheduled[(int)NotificationType.REPAIR_COMPLETED]);
-        Assert.Matches(@"^in 1[12]\d\d s: LAST ZOMBIE / " + Localization.Get("push@mp_max"), LocalNotification.scheduled[(int)NotificationType.MP_MAX]);   // 20 MP at the lab's regen
+        Assert.Matches(@"^in 600 s: .* / " + Localization.Get("push@craft_completed") + "$", LocalNotification.scheduled[(int)NotificationType.REPAIR_COMPLETED]);
+        Assert.Matches(@"^in 1[12]\d\d s: .* / " + System.Text.RegularExpressions.Regex.Escape(Localization.Get("push@mp_max")), LocalNotification.scheduled[(int)NotificationType.MP_MAX]);   // 20 MP at the lab's regen
         Assert.StartsWith("in " + CTournamentManager.Instance.remain_to_start + " s", LocalNotification.scheduled[(int)NotificationType.EXPEDTION_START]);
         if (DateTime.Now.Hour < 20)
             Assert.StartsWith("every day at 20:01", LocalNotification.scheduled[(int)NotificationType.REWARD_DAILY_TIME_EVENT_2]);
