@@ -62,7 +62,10 @@ public static class Scenes
     }
 
     // scene "lab_apiserver", the developer page of API calls (CApiTestManager reloads it by this name),
-    // with its login and ranking panels.
+    // with its login and ranking panels. The senders it calls save through the game manager, read its hero
+    // manager (hire cost) and the UI's main list (new items), and CNetLoading finds the UI in the scene:
+    // the scene holds a game manager (its Awake registers the API callbacks before the page's Start takes
+    // them back; with no wall it stops before making the UI and loading login) and the game's UI.
     static void lab_apiserver()
     {
         dev_api_server();
@@ -70,6 +73,9 @@ public static class Scenes
         page.AddComponent<CApiTestManager>();
         child(page, "panel_login").AddComponent<CTestLoginPage>();
         child(page, "panel_ranking").AddComponent<CTestRankingPage>();
+        GameObject gm = root("lab_apiserver", "game_manager");
+        gm.AddComponent<CGameManager>().hero_manager = child(gm, "hero_manager").AddComponent<CHeroManager>();
+        CUIManager.create_ui();
     }
 
     // scene "CUITest_Login", the developer pages of the login UI: the login page, and its option popup

@@ -185,18 +185,56 @@ public class Issue9BootLoginTests
         Assert.NotNull(Object.FindObjectOfType<CUITest_Login>());
     }
 
+    // Sets the page's number fields through its own InputFields, clicks the button as the start does
+    // and returns what the answer wrote into the field.
+    static string press(CApiTestManager page, string button, string into = "input_console", params string[] fields)
+    {
+        for (int i = 0; i + 1 < fields.Length; i += 2) page.transform.Find(fields[i]).GetComponent<UnityEngine.UI.InputField>().text = fields[i + 1];
+        page.transform.Find(into).GetComponent<UnityEngine.UI.InputField>().text = "";
+        Program.run("click " + button);
+        World.run_until(() => field(page, into) != "", 2);
+        return field(page, into);
+    }
+
+    // The page's scene holds a game manager (with its hero manager) and the game's UI: the senders'
+    // save, new-item and hire-cost calls reach them, and the page keeps its own login/error callbacks.
     [Fact]
-    public void The_api_test_page_logs_in_a_guest_sends_a_request_and_prints_the_account()
+    public void The_api_test_page_sends_each_request_and_prints_its_answer_and_the_cached_data()
     {
         CApiTestManager page = open_page<CApiTestManager>("lab_apiserver");
-        Program.run("click button_guest");
-        World.run_until(() => field(page, "input_console").Contains("Login completed."));
-        Program.run("click button_dev_add_craftsman");
-        World.run_until(() => field(page, "input_console").Contains("DEV ADD CRAFTSMAN"));
-        Program.run("click button_view_account");
-
-        Assert.Equal(2, server_user().account.craftsman_inven);
-        Assert.Contains("crafts (0/2)", field(page, "input_userinfo"));
+        Assert.Contains("Login completed.", press(page, "button_guest"));
+        string answer;
+        answer = press(page, "button_dev_add_cash", "input_console", "input_dev_cash_quantity", "100");
+        Assert.Contains($"current cash {server_user().account.cash}", answer);
+        Assert.Contains("current skillpoint 30", press(page, "button_dev_add_skillpoint", "input_console", "input_dev_skillpoint_quantity", "30"));
+        Assert.Contains("current craftsman 2", press(page, "button_dev_add_craftsman"));
+        answer = press(page, "button_dev_add_item_inventory");
+        Assert.Contains($"current item inventory {server_user().account.item_inven}", answer);
+        Assert.Contains("idx 1001,  ref item 10201001,  quantity 1", press(page, "button_dev_add_item", "input_console", "input_dev_item_idx", "10201001", "input_dev_item_quantity", "1"));
+        Assert.Contains("drop count : 5", press(page, "button_dropitem"));
+        Assert.Contains("idx 5, gacha id 2, wave 5, monster BOSS", press(page, "button_view_dropbox", "input_userinfo"));
+        Assert.Contains("idx 1002,", press(page, "button_openbox", "input_console", "input_openbox", "1"));
+        Assert.Contains("idx 1006,", press(page, "button_openbox_all"));
+        Assert.Contains("idx 1006, refitem", press(page, "button_view_items", "input_userinfo"));
+        Assert.Equal("item 1001, level 1\n\r", press(page, "button_enhanceitem", "input_console", "input_enhanceitem", "1001"));
+        Assert.Equal("1, no item 999, itemenhance", press(page, "button_enhanceitem", "input_console", "input_enhanceitem", "999"));
+        Assert.Contains("[repair] idx 1002, remain sec", press(page, "button_repairitem", "input_console", "input_repairitem", "1002"));
+        Assert.Matches(@"^(\[repair\] idx 1003|11, NoMoreCraftsman, itemrepair)", press(page, "button_repairitem_all"));
+        Assert.Contains(1003L, server_user().repair_end.Keys);
+        answer = press(page, "button_disassembleitem", "input_console", "input_disassembleitem", "1004");
+        Assert.Contains($"skill point : {server_user().account.skill_point}", answer);
+        page.transform.Find("input_registerhero").GetComponent<UnityEngine.UI.InputField>().text = "2";
+        Program.run("click button_registerhero");
+        World.run_until(() => server_user().user.heroes.get_count() == 2);
+        Assert.Contains("refchar 2,", press(page, "button_view_heroes", "input_userinfo"));
+        Assert.Contains("skillopen", press(page, "button_openskill", "input_console", "input_openskill_char", "1", "input_openskill_skill", "1"));
+        Assert.Contains("ref hero 1,  skill 10201,  level 2", press(page, "button_upgradeskill", "input_console", "input_upgradeskill_char", "1", "input_upgradeskill_skill", "10201"));
+        Assert.Contains("refchar 1, refskill 10201, level 2", press(page, "button_view_skills", "input_userinfo"));
+        Assert.Contains("idx 2, reason ATTENDANCE", press(page, "button_view_mailbox", "input_userinfo"));
+        Assert.Contains("remain count : 0", press(page, "button_takemail", "input_console", "input_takemail", "2"));
+        Assert.Contains("*** Buff Skill ***", press(page, "button_view_buffskill", "input_userinfo"));
+        answer = press(page, "button_view_account", "input_userinfo");
+        Assert.Contains($"skill point {server_user().account.skill_point}, cash {server_user().account.cash}", answer);
     }
 
     [Fact]
