@@ -253,4 +253,30 @@ public class Issue9BootLoginTests
 
         Assert.Contains("score 7", field(ranking, "input_userinfo"));
     }
+
+    [Fact]
+    public void The_test_ranking_page_joins_the_tournament_saves_its_score_and_shows_it_around_the_user()
+    {
+        CApiTestManager page = open_page<CApiTestManager>("lab_apiserver");
+        press(page, "button_guest");
+        Program.run("click button_ranking");
+        CTestRankingPage ranking = Object.FindObjectOfType<CTestRankingPage>();
+        string click(string button)
+        {
+            ranking.transform.Find("input_userinfo").GetComponent<UnityEngine.UI.InputField>().text = "";
+            Program.run("click " + button);
+            World.run_until(() => field(ranking, "input_userinfo") != "", 2);
+            return field(ranking, "input_userinfo");
+        }
+
+        Assert.Contains("idx 0,  grade 0", click("button_expedition_state"));
+        Assert.Contains("*** Start expedition!! ***", click("button_join_expedition"));
+        Assert.Contains("*** Current touurnament ***\ntournament id 1", click("button_expedition_state"));
+        ranking.transform.Find("input_save_expedition_score").GetComponent<UnityEngine.UI.InputField>().text = "12";
+        Program.run("click button_save_expedition_score");
+        EngineLoop.run_seconds(1);
+        Assert.Contains("nick guest2, rank 1, score 12", click("button_expedition"));
+        Assert.Contains("[1]  flag 10, nick guest2, stage 12", field(ranking, "input_ranking_list"));
+        Assert.StartsWith("reward idx ", click("button_reward_expedition_ranking"));
+    }
 }
