@@ -163,10 +163,7 @@ public class Issue11HeroTests
     public void A_node_without_the_points_or_with_a_preceding_skill_too_low_is_refused_through_on_error()
     {
         Transform tree = open_skill_tree(false);
-        var log = new System.IO.StringWriter();
-        System.IO.TextWriter console = System.Console.Out;
-        System.Console.SetOut(log);
-        try
+        string log = World.logged(() =>
         {
             Program.run("click popup_skilltree/skill1/a2");
             tree.SendMessage("on_passive_skill_upgrade");
@@ -174,11 +171,10 @@ public class Issue11HeroTests
             Program.run("click popup_skilltree/skill1/a4");
             tree.SendMessage("on_passive_skill_upgrade");
             EngineLoop.run_seconds(1);
-        }
-        finally { System.Console.SetOut(console); }
+        });
 
-        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotenoughSkillPoint + ", NotenoughSkillPoint, skillopen", log.ToString());
-        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotEnoughSkillLevel + ", NotEnoughSkillLevel, skillopen", log.ToString());
+        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotenoughSkillPoint + ", NotenoughSkillPoint, skillopen", log);
+        Assert.Contains("on_error : " + (int)GameServer.Models.ErrorCode.NotEnoughSkillLevel + ", NotEnoughSkillLevel, skillopen", log);
         Assert.Null(user.skill_inven.find(1, 21102));
         Assert.Null(user.skill_inven.find(1, 21201));
         Assert.Equal(0, user.account.skill_point);

@@ -10,16 +10,6 @@ public class Issue15OptionsTests
 {
     static string label(string path) => GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponent<UILabel>().text;
 
-    // What the game logs (Debug.Log and the stand-ins' logs) while the action runs.
-    static string logged(Action action)
-    {
-        TextWriter was = Console.Out;
-        var into = new StringWriter();
-        Console.SetOut(into);
-        try { action(); }
-        finally { Console.SetOut(was); }
-        return into.ToString();
-    }
 
     // ---- 1. options
     [Fact]
@@ -39,7 +29,7 @@ public class Issue15OptionsTests
         Assert.Equal((SOUND_VOLUME.High, SOUND_VOLUME.Low, ALARM_STATE.Off), (saved.sound_bgm, saved.sound_fx, saved.alarm));
 
         Assert.Contains("Application.OpenURL: mailto:cs@support.example?subject=",
-            logged(() => Program.run("click popup_option/b_contact")));
+            World.logged(() => Program.run("click popup_option/b_contact")));
 
         Program.run("click popup_option/button_cancel");
         Assert.Equal(1f, Time.timeScale);
@@ -119,7 +109,7 @@ public class Issue15OptionsTests
         Program.run("key escape");
         Assert.Equal("Do you want to quit the game?", label("popup_twobutton/txt"));
         Assert.Contains((int)NotificationType.EXPEDTION_START, LocalNotification.scheduled.Keys);
-        Assert.Contains("Application.Quit", logged(() => Program.run("click popup_twobutton/b_ok")));
+        Assert.Contains("Application.Quit", World.logged(() => Program.run("click popup_twobutton/b_ok")));
     }
 
     // ---- 6. local notifications
@@ -163,7 +153,7 @@ public class Issue15OptionsTests
         EngineLoop.run_seconds(3);
         Assert.Equal(GameState.WAIT, game.state);   // the wave waits for the answer
 
-        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details", logged(() => Program.run("click popup_rate/b_ok")));
+        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details", World.logged(() => Program.run("click popup_rate/b_ok")));
         Assert.False(rate.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         World.run_until(() => game.state == GameState.IDLE);
@@ -175,16 +165,16 @@ public class Issue15OptionsTests
     {
         // The flags are a static of the game: a new process starts with them all false, as this test does.
         typeof(CAnalyticsManager).GetField("first_time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new AnalyticsFirsttime());
-        string first = logged(() => World.boot());
+        string first = World.logged(() => World.boot());
         Assert.Contains("[Analytics] CustomEvent every_login", first);
         Assert.Contains("[Analytics] CustomEvent first_loadingtime", first);
         Assert.True(JsonFx.Json.JsonReader.Deserialize<AnalyticsFirsttime>(PlayerPrefs.GetString(CAnalyticsManager.key_analytics)).first_loading_time);
 
-        string clear = logged(() => { play_until_the_stage_is_cleared(); });
+        string clear = World.logged(() => { play_until_the_stage_is_cleared(); });
         Assert.Contains("[Analytics] CustomEvent every_clear {day=1}", clear);
         Assert.Contains("[Analytics] CustomEvent first_clear", clear);
 
-        string again = logged(() =>
+        string again = World.logged(() =>
         {
             CGameManager.Instance.move_to_login_page_v2();
             CGameManager game = null;

@@ -22,16 +22,6 @@ public class Issue9BootLoginTests
 
     static GameObject ui(UI_STATE panel) => CUIManager.Instance.get_object(panel);
 
-    // What the game writes to the console (Debug.Log) while the action runs.
-    static string console_of(Action action)
-    {
-        TextWriter was = Console.Out;
-        var into = new StringWriter();
-        Console.SetOut(into);
-        try { action(); }
-        finally { Console.SetOut(was); }
-        return into.ToString();
-    }
 
     // Job 1: the loading bar, the tables, the localization, the UI, then the login scene.
     [Fact]
@@ -128,7 +118,7 @@ public class Issue9BootLoginTests
         Assert.Null(Object.FindObjectOfType<CSpawnPointHero>());
         string text = ui(UI_STATE.POPUP_MESSAGEBOX_ONEBUTTON).transform.Find("normal/txt").GetComponent<UILabel>().text;
         Assert.Contains(CMirotraUtility.convert_to_time_v4(3600), text);
-        Assert.Contains("Application.Quit", console_of(() => Program.run("click popup_onebutton/b_ok")));
+        Assert.Contains("Application.Quit", World.logged(() => Program.run("click popup_onebutton/b_ok")));
     }
 
     // Job 5: a player's request that cannot reach the server shows the network error box; a start

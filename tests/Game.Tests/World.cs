@@ -43,6 +43,17 @@ static class World
         return user;
     }
 
+    // What the game writes to the console (Debug.Log and the stand-ins' logs) while the action runs.
+    public static string logged(Action action)
+    {
+        TextWriter was = Console.Out;
+        var into = new StringWriter();
+        Console.SetOut(into);
+        try { action(); }
+        finally { Console.SetOut(was); }
+        return into.ToString();
+    }
+
     public static void run_until(Func<bool> done, float seconds = 10)
     {
         for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.run_frames(1);
