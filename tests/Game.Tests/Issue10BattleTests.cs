@@ -12,11 +12,12 @@ public class Issue10BattleTests
     static CCharacter hero(CGameManager game) => game.hero_manager.characters.First(c => c != null && c.character != null).character;
 
     // The server stand-in's own copy of the signed-in user.
-    static GameServer.Models.userdata.User server_user()
+    static GameServer.Models.userdata.User server_user() => server_side().user;
+    static GameServerStandIn.ServerUser server_side()
     {
         object host = typeof(World).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         var users = (System.Collections.IList)host.GetType().GetField("users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host);
-        return ((GameServerStandIn.ServerUser)users[0]).user;
+        return (GameServerStandIn.ServerUser)users[0];
     }
 
     // Taps the touch zone as the player does until the condition holds.
@@ -158,5 +159,79 @@ public class Issue10BattleTests
         }
         CDataManager.Instance.game_data.resource = 0;
         Assert.False(game.skill_manager.is_enough_mana(10103));
+    }
+
+    [Fact]
+    public void The_attack_tutorial_points_until_wave_1_is_passed_then_is_done_and_saved()
+    {
+        CGameManager game = World.boot();
+        TutorialState tutorial = CDataManager.Instance.user.tutorial_state;
+        Assert.False(tutorial.is_completed(TutorialState.TYPE.att));
+        var pointer = (CTutorialPointer)typeof(CTutorialAttack).GetField("pointer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.GetComponent<CTutorialAttack>());
+        Assert.True(pointer.is_visible());
+
+        tap_until(() => CDataManager.Instance.user.stage_progress.wave > 1, 60);
+        EngineLoop.run_frames(1);
+
+        Assert.True(tutorial.is_completed(TutorialState.TYPE.att));
+        Assert.False(pointer.is_visible());
+    }
+
+    [Fact]
+    public void The_skill_use_tutorial_completes_on_the_first_skill_use()
+    {
+        CGameManager game = World.boot();
+        CDataManager.Instance.user.tutorial_state.complete(TutorialState.TYPE.att);
+        Assert.False(CDataManager.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.skill_use));
+
+        game.skill_manager.use_skill(10101);      // as CMain.on_skill_N calls it
+        World.run_until(() => CDataManager.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.skill_use), 2);
+    }
+
+    // Opens the survival popup (as the main screen's survival button does) and starts a run.
+    static void start_survival(CGameManager game)
+    {
+        CPopupSurvival.show();
+        Program.run("click popup_survival/b_survival");
+        World.run_until(() => CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 10);
+    }
+
+    [Fact]
+    public void A_survival_run_takes_a_ticket_jumps_stages_by_clear_time_and_its_end_sends_the_stage_reached()
+    {
+        CGameManager game = World.boot();
+        start_survival(game);
+        Assert.Equal(2, server_user().survival_state.ticket);
+        Assert.Equal(1, game.survival_manager.current_stage);
+        Assert.Equal(1, CDataManager.Instance.user.get_active_preset_number());
+        int remain = CDataManager.Instance.user.survival_state.remain_time;
+
+        tap_until(() => game.survival_manager.current_stage > 1, 60);
+        Assert.Equal(1 + CSurvivalTimeManager.calculate_jumping_stage(game.battle_time_manager.get_clear_time()), game.survival_manager.current_stage);
+        Assert.True(CDataManager.Instance.user.survival_state.remain_time < remain);
+        int reached = game.survival_manager.current_stage;
+
+        World.run_until(() => game.state == GameState.IDLE, 10);      // a wave under way: the wall takes hits
+        game.wall.on_damage(CWall.get_current_health());
+        World.run_until(() => game.is_gameover, 2);
+        World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
+        Assert.Equal(reached - 1, server_side().account.best_score_survival);
+        Assert.Equal(reached - 1, CDataManager.Instance.user.account.best_score_survival);
+    }
+
+    [Fact]
+    public void Leaving_a_survival_run_through_its_menu_cancels_it_and_gives_the_ticket_back()
+    {
+        CGameManager game = World.boot();
+        int stage = CDataManager.Instance.user.stage_progress.stage;
+        start_survival(game);
+
+        Program.run("click menu_survival/b_exit");
+        Program.run("click popup_twobutton/b_ok");
+        World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
+
+        Assert.Equal(3, server_user().survival_state.ticket);
+        Assert.Equal(0, server_side().account.best_score_survival);
+        Assert.Equal(stage.ToString(), label("day/no"));
     }
 }
