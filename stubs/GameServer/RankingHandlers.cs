@@ -88,7 +88,9 @@ namespace GameServerStandIn
                     if (Tables.num(band, "gacha_id") > 0) add_gacha_mails(su, MailBoxDefine.REASON.TOURNAMENT_JOIN, Tables.num(band, "gacha_id"), Tables.num(band, "gacha_count"));
                     refresh(su);
                 }
-                return new TournamentJoinAck { grade = su.grade, map_idx = (byte)(2 + (current_tournament - 1) % 3), remain_sec = tournament_left_to_end };
+                byte map_idx = (byte)(2 + (current_tournament - 1) % 3);
+                su.user.stage_progress.update_map(map_idx);      // the next login loads the expedition map
+                return new TournamentJoinAck { grade = su.grade, map_idx = map_idx, remain_sec = tournament_left_to_end };
             };
             // The same path reads the round's ranking (no form) or saves a stage (a form).
             routes["tournamentscore"] = r =>

@@ -234,4 +234,28 @@ public class Issue10BattleTests
         Assert.Equal(0, server_side().account.best_score_survival);
         Assert.Equal(stage.ToString(), label("day/no"));
     }
+
+    [Fact]
+    public void Joining_a_tournament_loads_its_expedition_map_with_its_days_waves_and_saves_the_stage_reached_as_its_score()
+    {
+        World.boot();
+        CGameEventNotifier.Instance.on_reach_stage(51);      // the expedition opens at stage 51
+        EngineLoop.run_seconds(2);
+        int day = CDataManager.Instance.user.stage_progress.stage;
+        Program.run("click left/b_visit");
+        Program.run("click popup_expedition/b_expedition");
+        Program.run("click popup_expedition_start/b_ok");
+        World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && CGameManager.Instance != null && CGameManager.Instance.state == GameState.IDLE, 30);
+
+        byte map = CDataManager.Instance.user.stage_progress.map_idx;
+        Assert.NotEqual(1, map);
+        Assert.Contains("map_" + map, Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(n => UnityEngine.SceneManagement.SceneManager.GetSceneAt(n).name));
+        Assert.Equal(day, CDataManager.Instance.user.account.expedition_monster_day);
+        RefMonsterWave wave = RefMonsterWave.get_wave_info(CDataManager.Instance.user.account, WAVE_GROUP.Basic, 1);
+        Assert.Equal(day % 12, wave.pattern_num);
+
+        int stage = CDataManager.Instance.user.stage_progress.stage;
+        tap_until(() => CDataManager.Instance.user.stage_progress.stage > stage, 120);
+        World.run_until(() => server_side().account.best_score_expedition == stage, 5);      // the stage cleared, as CAchievementManager.on_reach_stage sends it
+    }
 }
