@@ -162,6 +162,19 @@ public class Issue10BattleTests
     }
 
     [Fact]
+    public void The_damage_boost_raises_the_heroes_damage_at_the_next_core_refresh_and_its_end_drops_it()
+    {
+        CGameManager game = World.boot();
+        double damage = CCoreManager.Instance.get_hero_data(1).damage;
+        game.skill_manager.use_skill(10206);      // AS_IncreasedDamage, +30% at level 1
+        EngineLoop.run_seconds(2);      // the 0.733 s cast, then CCoreManager's refresh each second
+
+        Assert.Equal(0.3f, CCoreManager.Instance.get_public_data().active_skill.damage);
+        Assert.Equal(damage * 1.3, CCoreManager.Instance.get_hero_data(1).damage, 3);
+        World.run_until(() => CCoreManager.Instance.get_hero_data(1).damage == damage, 20);
+    }
+
+    [Fact]
     public void The_attack_tutorial_points_until_wave_1_is_passed_then_is_done_and_saved()
     {
         CGameManager game = World.boot();
