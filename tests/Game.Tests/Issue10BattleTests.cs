@@ -210,11 +210,12 @@ public class Issue10BattleTests
     }
 
     [Fact]
-    public void A_survival_run_takes_a_ticket_jumps_stages_by_clear_time_and_its_end_sends_the_stage_reached()
+    public void A_survival_run_takes_the_last_ticket_jumps_stages_by_clear_time_its_end_sends_the_stage_reached_then_the_wait_button_counts_down()
     {
         CGameManager game = World.boot();
+        server_user().survival_state.ticket = 1;      // the last ticket
         start_survival(game);
-        Assert.Equal(2, server_user().survival_state.ticket);
+        Assert.Equal(0, server_user().survival_state.ticket);
         Assert.Equal(1, game.survival_manager.current_stage);
         Assert.Equal(1, CDataManager.Instance.user.get_active_preset_number());
         int remain = CDataManager.Instance.user.survival_state.remain_time;
@@ -230,6 +231,14 @@ public class Issue10BattleTests
         World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
         Assert.Equal(reached - 1, server_side().account.best_score_survival);
         Assert.Equal(reached - 1, CDataManager.Instance.user.account.best_score_survival);
+
+        // Without a ticket the main screen shows the wait button, counting down to the refill.
+        Transform wait = CUIManager.Instance.get_object(UI_STATE.MAIN_BUTTON).transform.Find("right/b_survival_wait");
+        string time = wait.Find("Label").GetComponent<UILabel>().text;
+        EngineLoop.run_seconds(2);
+        Assert.True(wait.gameObject.activeInHierarchy);
+        Assert.NotEqual(time, wait.Find("Label").GetComponent<UILabel>().text);
+        Assert.Equal(CMirotraUtility.convert_to_time_v3(CDataManager.Instance.user.survival_state.remain_time), wait.Find("Label").GetComponent<UILabel>().text);
     }
 
     [Fact]
