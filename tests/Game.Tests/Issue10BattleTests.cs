@@ -12,11 +12,12 @@ public class Issue10BattleTests
     static CCharacter hero(CGameManager game) => game.hero_manager.characters.First(c => c != null && c.character != null).character;
 
     // The server stand-in's own copy of the signed-in user.
-    static GameServer.Models.userdata.User server_user()
+    static GameServer.Models.userdata.User server_user() => server_side().user;
+    static GameServerStandIn.ServerUser server_side()
     {
         object host = typeof(World).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         var users = (System.Collections.IList)host.GetType().GetField("users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host);
-        return ((GameServerStandIn.ServerUser)users[0]).user;
+        return (GameServerStandIn.ServerUser)users[0];
     }
 
     // Taps the touch zone as the player does until the condition holds.
@@ -158,5 +159,125 @@ public class Issue10BattleTests
         }
         CDataManager.Instance.game_data.resource = 0;
         Assert.False(game.skill_manager.is_enough_mana(10103));
+    }
+
+    [Fact]
+    public void The_damage_boost_raises_the_heroes_damage_at_the_next_core_refresh_and_its_end_drops_it()
+    {
+        CGameManager game = World.boot();
+        double damage = CCoreManager.Instance.get_hero_data(1).damage;
+        game.skill_manager.use_skill(10206);      // AS_IncreasedDamage, +30% at level 1
+        EngineLoop.run_seconds(2);      // the 0.733 s cast, then CCoreManager's refresh each second
+
+        Assert.Equal(0.3f, CCoreManager.Instance.get_public_data().active_skill.damage);
+        Assert.Equal(damage * 1.3, CCoreManager.Instance.get_hero_data(1).damage, 3);
+        World.run_until(() => CCoreManager.Instance.get_hero_data(1).damage == damage, 20);
+    }
+
+    [Fact]
+    public void The_attack_tutorial_points_until_wave_1_is_passed_then_is_done_and_saved()
+    {
+        CGameManager game = World.boot();
+        TutorialState tutorial = CDataManager.Instance.user.tutorial_state;
+        Assert.False(tutorial.is_completed(TutorialState.TYPE.att));
+        var pointer = (CTutorialPointer)typeof(CTutorialAttack).GetField("pointer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.GetComponent<CTutorialAttack>());
+        Assert.True(pointer.is_visible());
+
+        tap_until(() => CDataManager.Instance.user.stage_progress.wave > 1, 60);
+        EngineLoop.run_frames(1);
+
+        Assert.True(tutorial.is_completed(TutorialState.TYPE.att));
+        Assert.False(pointer.is_visible());
+    }
+
+    [Fact]
+    public void The_skill_use_tutorial_completes_on_the_first_skill_use()
+    {
+        CGameManager game = World.boot();
+        CDataManager.Instance.user.tutorial_state.complete(TutorialState.TYPE.att);
+        Assert.False(CDataManager.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.skill_use));
+
+        game.skill_manager.use_skill(10101);      // as CMain.on_skill_N calls it
+        World.run_until(() => CDataManager.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.skill_use), 2);
+    }
+
+    // Opens the survival popup (as the main screen's survival button does) and starts a run.
+    static void start_survival(CGameManager game)
+    {
+        CPopupSurvival.show();
+        Program.run("click popup_survival/b_survival");
+        World.run_until(() => CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 10);
+    }
+
+    [Fact]
+    public void A_survival_run_takes_the_last_ticket_jumps_stages_by_clear_time_its_end_sends_the_stage_reached_then_the_wait_button_counts_down()
+    {
+        CGameManager game = World.boot();
+        server_user().survival_state.ticket = 1;      // the last ticket
+        start_survival(game);
+        Assert.Equal(0, server_user().survival_state.ticket);
+        Assert.Equal(1, game.survival_manager.current_stage);
+        Assert.Equal(1, CDataManager.Instance.user.get_active_preset_number());
+        int remain = CDataManager.Instance.user.survival_state.remain_time;
+
+        tap_until(() => game.survival_manager.current_stage > 1, 60);
+        Assert.Equal(1 + CSurvivalTimeManager.calculate_jumping_stage(game.battle_time_manager.get_clear_time()), game.survival_manager.current_stage);
+        Assert.True(CDataManager.Instance.user.survival_state.remain_time < remain);
+        int reached = game.survival_manager.current_stage;
+
+        World.run_until(() => game.state == GameState.IDLE, 10);      // a wave under way: the wall takes hits
+        game.wall.on_damage(CWall.get_current_health());
+        World.run_until(() => game.is_gameover, 2);
+        World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
+        Assert.Equal(reached - 1, server_side().account.best_score_survival);
+        Assert.Equal(reached - 1, CDataManager.Instance.user.account.best_score_survival);
+
+        // Without a ticket the main screen shows the wait button, counting down to the refill.
+        Transform wait = CUIManager.Instance.get_object(UI_STATE.MAIN_BUTTON).transform.Find("right/b_survival_wait");
+        string time = wait.Find("Label").GetComponent<UILabel>().text;
+        EngineLoop.run_seconds(2);
+        Assert.True(wait.gameObject.activeInHierarchy);
+        Assert.NotEqual(time, wait.Find("Label").GetComponent<UILabel>().text);
+        Assert.Equal(CMirotraUtility.convert_to_time_v3(CDataManager.Instance.user.survival_state.remain_time), wait.Find("Label").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void Leaving_a_survival_run_through_its_menu_cancels_it_and_gives_the_ticket_back()
+    {
+        CGameManager game = World.boot();
+        int stage = CDataManager.Instance.user.stage_progress.stage;
+        start_survival(game);
+
+        Program.run("click menu_survival/b_exit");
+        Program.run("click popup_twobutton/b_ok");
+        World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
+
+        Assert.Equal(3, server_user().survival_state.ticket);
+        Assert.Equal(0, server_side().account.best_score_survival);
+        Assert.Equal(stage.ToString(), label("day/no"));
+    }
+
+    [Fact]
+    public void Joining_a_tournament_loads_its_expedition_map_with_its_days_waves_and_saves_the_stage_reached_as_its_score()
+    {
+        World.boot();
+        CGameEventNotifier.Instance.on_reach_stage(51);      // the expedition opens at stage 51
+        EngineLoop.run_seconds(2);
+        int day = CDataManager.Instance.user.stage_progress.stage;
+        Program.run("click left/b_visit");
+        Program.run("click popup_expedition/b_expedition");
+        Program.run("click popup_expedition_start/b_ok");
+        World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && CGameManager.Instance != null && CGameManager.Instance.state == GameState.IDLE, 30);
+
+        byte map = CDataManager.Instance.user.stage_progress.map_idx;
+        Assert.NotEqual(1, map);
+        Assert.Contains("map_" + map, Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(n => UnityEngine.SceneManagement.SceneManager.GetSceneAt(n).name));
+        Assert.Equal(day, CDataManager.Instance.user.account.expedition_monster_day);
+        RefMonsterWave wave = RefMonsterWave.get_wave_info(CDataManager.Instance.user.account, WAVE_GROUP.Basic, 1);
+        Assert.Equal(day % 12, wave.pattern_num);
+
+        int stage = CDataManager.Instance.user.stage_progress.stage;
+        tap_until(() => CDataManager.Instance.user.stage_progress.stage > stage, 120);
+        World.run_until(() => server_side().account.best_score_expedition == stage, 5);      // the stage cleared, as CAchievementManager.on_reach_stage sends it
     }
 }
