@@ -77,7 +77,7 @@ public static class Program
                     Console.WriteLine("nothing to show");
                 break;
             case "click":
-                if ((go = find(rest)) == null) break;
+                if ((go = target(rest)) == null) break;
                 send(go, "OnPress", true);
                 send(go, "OnMouseDown", null); // Unity's mouse on a collider (a drop box, the drone box)
                 send(go, "OnPress", false);
@@ -90,7 +90,7 @@ public static class Program
                 break;
             case "press":
                 n = numbers(ref rest, 1, false) ?? new[] { EngineLoop.frame_step };
-                if ((go = find(rest)) == null) break;
+                if ((go = target(rest)) == null) break;
                 send(go, "OnPress", true);
                 EngineLoop.run_seconds(n[0]);
                 send(go, "OnPress", false);
@@ -98,7 +98,7 @@ public static class Program
                 break;
             case "drag":
                 n = numbers(ref rest, 2, false) ?? new[] { 100f, 0f };
-                if ((go = find(rest)) == null) break;
+                if ((go = target(rest)) == null) break;
                 send(go, "OnPress", true);
                 send(go, "OnDragStart", null);
                 send(go, "OnDrag", new Vector2(n[0], n[1]));
@@ -159,6 +159,16 @@ public static class Program
         if (nth > 0 && nth <= found.Count) return found[nth - 1].go;
         if (found.Count == 1) return found[0].go;
         Console.WriteLine(found.Count == 0 ? "no active object at '" + path + "'" : found.Count + " objects at '" + path + "': give more of the path");
+        return null;
+    }
+
+    // The object that a tap at the path reaches: the active one there, unless its collider is
+    // disabled, as NGUI then sends it nothing.
+    public static GameObject target(string path)
+    {
+        GameObject go = find(path);
+        if (go == null || go.GetComponentsInChildren<Collider>().All(c => c.gameObject != go || c.enabled)) return go;
+        Console.WriteLine("'" + path + "' takes no tap: its collider is disabled");
         return null;
     }
 

@@ -23,7 +23,7 @@ public class Issue10BattleTests
     // Taps the touch zone as the player does until the condition holds.
     static void tap_until(System.Func<bool> done, float seconds)
     {
-        for (int i = 0; i < seconds * 10 && !done(); i++) Program.run("press touch/zone 0.1");
+        for (int i = 0; i < seconds * 10 && !done(); i++) World.press("touch/zone", 0.1f);
         Assert.True(done(), "timed out");
     }
 
@@ -65,10 +65,17 @@ public class Issue10BattleTests
     {
         CGameManager game = World.boot();
         CWeapon weapon = hero(game).weapon;
+        int ammo = weapon.get_bullet_count();
         tap_until(() => weapon.is_reload_state(), 60);
 
-        tap_until(() => !weapon.is_reload_state(), 10);
-        Assert.True(weapon.get_bullet_count() > 0);
+        for (int i = 1; i < Mathf.CeilToInt(weapon.ref_core_data.reload_count); i++)
+        {
+            World.press("touch/zone", 0.1f);
+            Assert.True(weapon.is_reload_state());
+        }
+        World.press("touch/zone", 0.1f);      // the reload_count-th tap reloads
+        Assert.False(weapon.is_reload_state());
+        Assert.Equal(ammo, weapon.get_bullet_count());
     }
 
     [Fact]
@@ -118,14 +125,14 @@ public class Issue10BattleTests
     public void Pause_holds_the_next_wave_until_play()
     {
         CGameManager game = World.boot();
-        Program.run("click main/b_puase/b_pause");
+        World.click("main/b_puase/b_pause");
         Assert.True(game.is_wave_pause);
 
         tap_until(() => game.state == GameState.WAIT && game.spawn_manager.get_monster_count() == 0, 30);
         EngineLoop.run_seconds(5);
         Assert.Equal(0, game.spawn_manager.get_monster_count());
 
-        Program.run("click main/b_play");
+        World.click("main/b_play");
         World.run_until(() => game.spawn_manager.get_monster_count() > 0, 5);
         Assert.Equal("2", label("wave/no"));
     }
@@ -205,7 +212,7 @@ public class Issue10BattleTests
     static void start_survival(CGameManager game)
     {
         CPopupSurvival.show();
-        Program.run("click popup_survival/b_survival");
+        World.click("popup_survival/b_survival");
         World.run_until(() => CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 10);
     }
 
@@ -248,8 +255,8 @@ public class Issue10BattleTests
         int stage = CDataManager.Instance.user.stage_progress.stage;
         start_survival(game);
 
-        Program.run("click menu_survival/b_exit");
-        Program.run("click popup_twobutton/b_ok");
+        World.click("menu_survival/b_exit");
+        World.click("popup_twobutton/b_ok");
         World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
 
         Assert.Equal(3, server_user().survival_state.ticket);
@@ -264,9 +271,9 @@ public class Issue10BattleTests
         CGameEventNotifier.Instance.on_reach_stage(51);      // the expedition opens at stage 51
         EngineLoop.run_seconds(2);
         int day = CDataManager.Instance.user.stage_progress.stage;
-        Program.run("click left/b_visit");
-        Program.run("click popup_expedition/b_expedition");
-        Program.run("click popup_expedition_start/b_ok");
+        World.click("left/b_visit");
+        World.click("popup_expedition/b_expedition");
+        World.click("popup_expedition_start/b_ok");
         World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && CGameManager.Instance != null && CGameManager.Instance.state == GameState.IDLE, 30);
 
         byte map = CDataManager.Instance.user.stage_progress.map_idx;

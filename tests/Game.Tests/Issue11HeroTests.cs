@@ -14,16 +14,9 @@ public class Issue11HeroTests
     {
         World.boot();
         user.add_gold(gold - user.gold);
-        Program.run("click button_hero");
+        World.click("button_hero");
         EngineLoop.run_frames(2);
         return CUIManager.Instance.get_component<CMainList>().hero;
-    }
-
-    static void press(GameObject go, float seconds)
-    {
-        go.SendMessage("OnPress", true);
-        EngineLoop.run_seconds(seconds);
-        go.SendMessage("OnPress", false);
     }
 
     // --- 1. Hire a hero ---
@@ -35,7 +28,7 @@ public class Issue11HeroTests
         double cost = heroes.get_hero_open_cost(2);
         Assert.True(list.find_slot(2).Find("b_hire").GetComponent<CTutorialHire>().is_visible());
 
-        Program.run("click b_hire");
+        World.click("b_hire");
         World.run_until(() => user.heroes.exists(x => x.ref_char_idx == 2));
         EngineLoop.run_frames(2);
 
@@ -80,7 +73,7 @@ public class Issue11HeroTests
         double cost = heroes.get_hero_upgrade_cost(1);
         Assert.True(slot.Find("b_levelup").GetComponent<CTutorialUpgrade>().is_visible());
 
-        press(slot.Find("b_levelup").gameObject, 1.6f);
+        World.press("main_list/hero/Scroll view/UIGrid/slot02(Clone)/b_levelup", 1.6f);
 
         int level = user.heroes.find(x => x.ref_char_idx == 1).level;
         Assert.True(level >= 20, "level " + level);
@@ -99,7 +92,7 @@ public class Issue11HeroTests
     public void The_hero_icon_opens_the_detail_with_the_heros_level_stats_skill_passives_and_weapon()
     {
         open_hero_list(0);
-        Program.run("click slot02(Clone)/icon#1");
+        World.click("slot02(Clone)/icon#1");
 
         Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_CHARACTER).transform;
         CCoreManager.HeroData data = CCoreManager.Instance.get_hero_data(1);
@@ -122,13 +115,13 @@ public class Issue11HeroTests
         bool bought = !with_points;
         if (with_points) CMirotraApiSender.buy_store_item(20001, ack => bought = true);
         World.run_until(() => bought);
-        Program.run("click b_skill");
+        World.click("b_skill");
         return CUIManager.Instance.get_object(UI_STATE.POPUP_SKILLTREE).transform;
     }
 
     static void click_and_wait(string path, int skill_point_before)
     {
-        Program.run("click " + path);
+        World.click(path);
         World.run_until(() => user.account.skill_point != skill_point_before);
     }
 
@@ -139,12 +132,12 @@ public class Issue11HeroTests
         Assert.Equal(50, user.account.skill_point);
         double damage = CCoreManager.Instance.get_hero_data(1).damage;
 
-        Program.run("click popup_skilltree/skill1/a2");
+        World.click("popup_skilltree/skill1/a2");
         click_and_wait("character/upgrade/b_skillpoint", 50);
         Assert.Equal(1, user.skill_inven.find(1, 21102).level);
         Assert.Equal(49, user.account.skill_point);
 
-        Program.run("click popup_skilltree/skill1/a1");
+        World.click("popup_skilltree/skill1/a1");
         click_and_wait("character/upgrade/b_skillpoint", 49);
         Assert.Equal(2, user.skill_inven.find(1, 21101).level);
         Assert.Equal(47, user.account.skill_point);
@@ -165,10 +158,10 @@ public class Issue11HeroTests
         Transform tree = open_skill_tree(false);
         string log = World.logged(() =>
         {
-            Program.run("click popup_skilltree/skill1/a2");
+            World.click("popup_skilltree/skill1/a2");
             tree.SendMessage("on_passive_skill_upgrade");
             EngineLoop.run_seconds(1);
-            Program.run("click popup_skilltree/skill1/a4");
+            World.click("popup_skilltree/skill1/a4");
             tree.SendMessage("on_passive_skill_upgrade");
             EngineLoop.run_seconds(1);
         });
@@ -185,11 +178,11 @@ public class Issue11HeroTests
     // Opens the dress shop from the shop list and picks Nelson's Commander costume (skin 102, 300 cash).
     static Transform open_dress_shop_on_the_commander()
     {
-        Program.run("click button_shop");
+        World.click("button_shop");
         EngineLoop.run_frames(2);
-        Program.run("click b_dressshop");
+        World.click("b_dressshop");
         EngineLoop.run_frames(2);
-        Program.run("click dress/Scroll view/UIGrid/slot01(Clone)#2");
+        World.click("dress/Scroll view/UIGrid/slot01(Clone)#2");
         return CUIManager.Instance.get_object(UI_STATE.POPUP_DRESS_SHOP).transform;
     }
 
@@ -200,13 +193,13 @@ public class Issue11HeroTests
         Transform shop = open_dress_shop_on_the_commander();
         Assert.Equal(300, user.account.cash);
 
-        Program.run("click popup_dressshop/b_buy");
+        World.click("popup_dressshop/b_buy");
         World.run_until(() => user.hero_skin_inventory.list.Exists(x => x.ref_skin_idx == 102));
         Assert.Equal(0, user.account.cash);
         Assert.Equal(1, user.hero_skin_inventory.purchase_count);
 
-        Program.run("click dress/Scroll view/UIGrid/slot01(Clone)#2");
-        Program.run("click popup_dressshop/b_ok");
+        World.click("dress/Scroll view/UIGrid/slot01(Clone)#2");
+        World.click("popup_dressshop/b_ok");
         World.run_until(() => HeroSkinInventory.get_hero_skin_idx(1) == 102);
         EngineLoop.run_frames(2);
 
@@ -224,14 +217,14 @@ public class Issue11HeroTests
         World.run_until(() => bought);
         open_dress_shop_on_the_commander();
 
-        Program.run("click popup_dressshop/b_buy");
+        World.click("popup_dressshop/b_buy");
         GameObject box = CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON);
         World.run_until(() => box.activeSelf);
         Assert.Equal(Localization.Get("popup_twobutton/title@lack_cash"), box.transform.Find("title").GetComponent<UILabel>().text);
         Assert.False(user.hero_skin_inventory.list.Exists(x => x.ref_skin_idx == 102));
         Assert.Equal(200, user.account.cash);
 
-        Program.run("click popup_twobutton/b_ok");
+        World.click("popup_twobutton/b_ok");
         EngineLoop.run_seconds(1);
         Assert.False(CUIManager.Instance.get_object(UI_STATE.POPUP_DRESS_SHOP).activeSelf);
         Assert.True(CUIManager.Instance.get_component<CMainList>().shop.gameObject.activeSelf);
@@ -255,7 +248,7 @@ public class Issue11HeroTests
         Transform slot = list.find_slot(0);
         double health = CWall.health, cost = CGameManager.Instance.wall_manager.get_wall_upgrade_cost();
 
-        press(slot.Find("button").gameObject, 0.5f);
+        World.press("main_list/hero/Scroll view/UIGrid/slot01(Clone)/button", 0.5f);
 
         int level = user.wall.level;
         Assert.True(level > 2, "level " + level);
@@ -275,15 +268,15 @@ public class Issue11HeroTests
 
     static void hire_mirana()
     {
-        Program.run("click button_hero");
-        Program.run("click b_hire");
+        World.click("button_hero");
+        World.click("b_hire");
         World.run_until(() => user.heroes.exists(x => x.ref_char_idx == 2));
-        Program.run("click main_list/hero/b_exit");
+        World.click("main_list/hero/b_exit");
     }
 
     static CMainListTeam open_team()
     {
-        Program.run("click button_team");
+        World.click("button_team");
         EngineLoop.run_frames(2);
         return CUIManager.Instance.get_component<CMainList>().team;
     }
@@ -291,8 +284,8 @@ public class Issue11HeroTests
     // An empty preset's button asks whether to copy the active team: b_ok copies it, b_no makes it from every hero.
     static void add_preset(int number, string answer)
     {
-        Program.run("click b_page" + number);
-        Program.run("click popup_threebutton/" + answer);
+        World.click("b_page" + number);
+        World.click("popup_threebutton/" + answer);
         World.run_until(() => user.team_presets.find(x => x.preset_number == number) != null);
         EngineLoop.run_frames(2);
     }
@@ -307,7 +300,7 @@ public class Issue11HeroTests
         Assert.Equal(2, user.get_active_preset_number());
         add_preset(3, "b_no");
         Assert.Equal(3, user.get_active_preset_number());
-        Program.run("click main_list/team/b_exit");
+        World.click("main_list/team/b_exit");
 
         hire_mirana();
 
@@ -328,16 +321,16 @@ public class Issue11HeroTests
     public void Selecting_two_slots_swaps_their_heroes_and_switching_presets_changes_who_fights_where()
     {
         open_hero_list(100);
-        Program.run("click main_list/hero/b_exit");
+        World.click("main_list/hero/b_exit");
         hire_mirana();
         open_team();
         add_preset(2, "b_ok");
-        Program.run("click b_page1");
+        World.click("b_page1");
         EngineLoop.run_frames(2);
         Assert.Equal(1, user.get_active_preset_number());
 
-        Program.run("click b_select#1");
-        Program.run("click b_switch");
+        World.click("b_select#1");
+        World.click("b_switch");
         World.run_until(() => user.team_presets.get_at(0).find_slot(2).slot_num == 1);
         EngineLoop.run_frames(2);
 
@@ -347,7 +340,7 @@ public class Issue11HeroTests
         Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.team));
         Assert.Equal(1, server_user().team_presets.find(x => x.preset_number == 1).find_slot(2).slot_num);
 
-        Program.run("click b_page2");
+        World.click("b_page2");
         EngineLoop.run_frames(2);
         Assert.Equal(1, heroes.characters[0].hero_idx);
         Assert.Equal(2, heroes.characters[1].hero_idx);

@@ -10,7 +10,7 @@ public class Issue12EquipmentTests
     const int SMG = 10201001, RIFLE = 10100001;
 
     static User user => CDataManager.Instance.user;
-    static void click(string path) => Program.run("click " + path);
+    static void click(string path) => World.click(path);
     static T ui<T>() where T : Component => CUIManager.Instance.get_component<T>();
     static Transform find(UI_STATE state, string path) => CUIManager.Instance.get_object(state).transform.Find(path);
 
@@ -44,13 +44,6 @@ public class Issue12EquipmentTests
         int now = -1;
         CMirotraApiSender.DEV_ADD_SKILLPOINT(points, p => now = p);
         World.run_until(() => now >= 0);
-    }
-
-    // The tap of the start's click on an object the path can't single out (slots of one name).
-    static void tap(GameObject go)
-    {
-        go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
-        EngineLoop.run_frames(1);
     }
 
     static void wait(float seconds) => EngineLoop.run_seconds(seconds);
@@ -119,7 +112,7 @@ public class Issue12EquipmentTests
         if (!CUIManager.Instance.get_object(UI_STATE.MAIN_LIST).activeSelf) click("button_item");
         click("main_list/item/tab" + RefItemList.get_item(item.ref_item_idx).equip_group);
         wait(0.5f);
-        tap(item_slots.Single(x => x.item == item).gameObject);
+        click("item(Clone)#" + (System.Array.FindIndex(item_slots, x => x.item == item) + 1));
     }
 
     static bool pointer_on(Transform button)
@@ -179,7 +172,7 @@ public class Issue12EquipmentTests
         int points = user.account.skill_point;
         click("button_item");
         wait(0.5f);
-        tap(item_slots[0].gameObject);
+        click("item(Clone)#1");
         click("popup_equip_info/repair/b_break");
         click("popup_threebutton/b_no");
         World.run_until(() => user.items.get_count() == 0);

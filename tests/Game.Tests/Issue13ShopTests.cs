@@ -9,7 +9,7 @@ using Xunit;
 // and ads, each through the start's typed commands or the methods its buttons call.
 public class Issue13ShopTests
 {
-    static void click(string path) => Assert.True(Program.run("click " + path));
+    static void click(string path) => World.click(path);
     static void wait(float seconds) => EngineLoop.run_seconds(seconds);
     static GameObject ui(UI_STATE state) => CUIManager.Instance.get_object(state);
     static string text(UI_STATE state, string path) => ui(state).transform.Find(path).GetComponent<UILabel>().text;
@@ -225,7 +225,6 @@ public class Issue13ShopTests
         CDroneManager.Instance.initialize();
         World.run_until(() => GameObject.Find("Drone(Clone)") != null, 310);
         wait(3);
-        click("popup_dailygift/b_exit");
         click("Drone(Clone)/box");
         World.run_until(() => account.dronebox.ref_adv_idx != 0 || ui(UI_STATE.POPUP_DRONE_BOX).activeSelf);
         int offer = account.dronebox.ref_adv_idx;

@@ -8,7 +8,6 @@ public class Issue14SocialTests
 {
     static GameObject ui(UI_STATE state) => CUIManager.Instance.get_object(state);
     static string text(GameObject top, string path) => top.transform.Find(path).GetComponent<UILabel>().text;
-    static void tap(GameObject go) { go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); EngineLoop.run_frames(1); }
     static CGameEventNotifier events => CGameEventNotifier.Instance;
 
     static CAchievementSlotUI achievement_slot(int group) =>
@@ -24,13 +23,13 @@ public class Issue14SocialTests
         EngineLoop.run_seconds(2);
         CDataManager.Instance.user.account.achievement_manager.find(RefAchievement.Type.KILL_BOSSES).progress = 0;
 
-        Program.run("click left/b_ach");
+        World.click("left/b_ach");
         World.run_until(() => achievement_slot(3) != null && text(achievement_slot(3).gameObject, "level/no") == "10/10");
         GameObject slot = achievement_slot(3).gameObject;
         Assert.True(slot.transform.Find("button").gameObject.activeSelf);
 
         long cash = CDataManager.Instance.user.account.cash;
-        tap(slot.transform.Find("button").gameObject);
+        World.click("popup_achievement/list/Scroll view/UIGrid/slot01(Clone)/button");
         World.run_until(() => CDataManager.Instance.user.account.cash == cash + 10);
         Assert.Equal("10/50", text(slot, "level/no"));
         Assert.Equal("+20", text(slot, "button_off/no"));
@@ -75,7 +74,7 @@ public class Issue14SocialTests
         events.on_reach_stage(8);
         EngineLoop.run_seconds(2);
 
-        Program.run("click left/b_rank");
+        World.click("left/b_rank");
         GameObject rank = ui(UI_STATE.POPUP_RANK);
         World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && text(rank, "rank1/rank_day/no") == "7");
         Assert.Equal(CDataManager.Instance.user.account.nickname, text(rank, "rank1/name"));
@@ -84,10 +83,10 @@ public class Issue14SocialTests
         Assert.False(string.IsNullOrEmpty(rank.transform.Find("rank1/flag").GetComponent<UISprite>().spriteName));
         Assert.Equal("icon_grade_0", rank.transform.Find("rank1/grade").GetComponent<UISprite>().spriteName);
 
-        Program.run("click popup_rank/tab4");
+        World.click("popup_rank/tab4");
         World.run_until(() => text(rank, "rank1/rank_day/no") == "0");
         Assert.Equal("b_brown_over", rank.transform.Find("tab4").GetComponent<UISprite>().spriteName);
-        Program.run("click popup_rank/tab3");
+        World.click("popup_rank/tab3");
         World.run_until(() => rank.transform.Find("rank1/fame").gameObject.activeSelf);
     }
 
@@ -103,26 +102,26 @@ public class Issue14SocialTests
         {
             events.on_reach_stage(51);
             EngineLoop.run_seconds(2);
-            Program.run("click left/b_visit");
+            World.click("left/b_visit");
             GameObject expedition = ui(UI_STATE.POPUP_EXPEDITION);
             Assert.True(expedition.activeSelf);
-            tap(expedition.transform.Find("b_expedition").gameObject);
+            World.click("popup_expedition/b_expedition");
             GameObject start = ui(UI_STATE.POPUP_EXPEDITION_START);
             RefExpeditionRewardJoin join = RefExpeditionRewardJoin.find(CDataManager.Instance.user.stage_progress.stage);
             Assert.EndsWith("x" + join.gacha_count, text(start, "txt_reward"));
 
-            tap(start.transform.Find("b_ok").gameObject);
+            World.click("popup_expedition_start/b_ok");
             World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && relogged_in(), 30);
             Assert.True(CDataManager.Instance.user.account.mailbox_count > 0);
 
             GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromMinutes(1);
-            Program.run("click left/b_visit");
+            World.click("left/b_visit");
             GameObject rank = ui(UI_STATE.POPUP_EXPEDITION_RANK);
             World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && rank.transform.Find("rank6").gameObject.activeSelf);
             Assert.False(rank.transform.Find("wait").gameObject.activeSelf);
             Assert.False(rank.transform.Find("rank2").gameObject.activeSelf);
             Assert.Contains("23", text(rank, "time"));
-            tap(rank.transform.Find("b_reward_list").gameObject);
+            World.click("popup_expedition_rank/b_reward_list");
             Assert.EndsWith("+300", text(ui(UI_STATE.POPUP_EXPEDITION_PRIZE), "equipment/slot01/txt"));
 
             int mails = CDataManager.Instance.user.account.mailbox_count;
@@ -181,11 +180,11 @@ public class Issue14SocialTests
     {
         World.boot();
         events.on_reach_stage(4);
-        Program.run("click right/b_friends");
+        World.click("right/b_friends");
         World.run_until(() => FacebookLoginManager.Instance.is_loggedin());
         Assert.False(ui(UI_STATE.POPUP_FACEBOOK).activeSelf);
 
-        Program.run("click right/b_friends");
+        World.click("right/b_friends");
         GameObject popup = ui(UI_STATE.POPUP_FACEBOOK);
         World.run_until(() => popup.GetComponentsInChildren<CFacebookRankingSlotUI>().Length == 1);
         GameObject row = popup.GetComponentsInChildren<CFacebookRankingSlotUI>()[0].gameObject;
@@ -206,9 +205,9 @@ public class Issue14SocialTests
 
     static GameObject open_friends_popup()
     {
-        Program.run("click right/b_friends");
+        World.click("right/b_friends");
         World.run_until(() => FacebookLoginManager.Instance.is_loggedin());
-        Program.run("click right/b_friends");
+        World.click("right/b_friends");
         return ui(UI_STATE.POPUP_FACEBOOK);
     }
 
@@ -226,7 +225,7 @@ public class Issue14SocialTests
             Assert.True(row.transform.Find("button").gameObject.activeSelf);
 
             int mails = friend.mails.Count;
-            tap(row.transform.Find("button").gameObject);
+            World.click(row.name + "/button");
             World.run_until(() => friend.mails.Count == mails + 1);
             EngineLoop.run_frames(1);
             Assert.False(row.transform.Find("button").gameObject.activeSelf);
@@ -250,11 +249,11 @@ public class Issue14SocialTests
             Facebook.Unity.FB.add_friend("friend-2", "Invitee");
             GameObject popup = open_friends_popup();
             World.run_until(() => popup.GetComponentsInChildren<CFacebookRankingSlotUI>().Length == 1);
-            Program.run("click popup_facebook/ranking/menu/b_invite");
+            World.click("popup_facebook/ranking/menu/b_invite");
             World.run_until(() => popup.GetComponentsInChildren<CFacebookInviteSlotUI>().Length == 1);
             GameObject row = popup.GetComponentsInChildren<CFacebookInviteSlotUI>()[0].gameObject;
             Assert.Equal("Invitee", text(row, "name"));
-            tap(row.transform.Find("button").gameObject);
+            World.click(row.name + "/button");
             EngineLoop.run_frames(2);
 
             // What the invite slot sends after the dialog on a phone (this build stops after it).
@@ -290,7 +289,7 @@ public class Issue14SocialTests
             Assert.False(option.transform.Find("b_facebook/log").gameObject.activeSelf);
             GameServerStandIn.ServerUser me = World.game_server.find_by_guest_id(CDataManager.Instance.user.account.guest_id);
 
-            tap(option.transform.Find("b_facebook").gameObject);
+            World.click("popup_option/b_facebook");
             World.run_until(() => me.account.social_id != null && option.transform.Find("b_facebook/log").gameObject.activeSelf);
             string my_id = FacebookLoginManager.Instance.get_access_token();
             Assert.Equal(my_id, me.account.social_id);
@@ -302,7 +301,7 @@ public class Issue14SocialTests
             Assert.NotNull(mine);
             Assert.Null(other);
 
-            tap(option.transform.Find("b_facebook").gameObject);
+            World.click("popup_option/b_facebook");
             Assert.False(FacebookLoginManager.Instance.is_loggedin());
             Assert.False(option.activeSelf);
         }

@@ -16,22 +16,22 @@ public class Issue15OptionsTests
     public void Options_pause_the_game_cycle_and_save_the_volumes_and_alarm_open_contact_and_resume_on_cancel()
     {
         World.boot();
-        Program.run("click main/setting/b_setting");
+        World.click("main/setting/b_setting");
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("Music: Low", label("popup_option/b_music/Label"));
 
-        Program.run("click popup_option/b_music");   // Low -> Off
-        Program.run("click popup_option/b_music");   // Off -> High
-        Program.run("click popup_option/b_effect");  // Middle -> Low
-        Program.run("click popup_option/b_alram");   // On -> Off
+        World.click("popup_option/b_music");   // Low -> Off
+        World.click("popup_option/b_music");   // Off -> High
+        World.click("popup_option/b_effect");  // Middle -> Low
+        World.click("popup_option/b_alram");   // On -> Off
         Assert.Equal("Music: High", label("popup_option/b_music/Label"));
         GameOption saved = PlayerPrefsPro.GetClass<GameOption>("game_option");
         Assert.Equal((SOUND_VOLUME.High, SOUND_VOLUME.Low, ALARM_STATE.Off), (saved.sound_bgm, saved.sound_fx, saved.alarm));
 
         Assert.Contains("Application.OpenURL: mailto:cs@support.example?subject=",
-            World.logged(() => Program.run("click popup_option/b_contact")));
+            World.logged(() => World.click("popup_option/b_contact")));
 
-        Program.run("click popup_option/button_cancel");
+        World.click("popup_option/button_cancel");
         Assert.Equal(1f, Time.timeScale);
     }
 
@@ -40,14 +40,14 @@ public class Issue15OptionsTests
     public void Choosing_a_language_sets_it_tints_its_button_relabels_and_keeps_it_for_the_next_start()
     {
         World.boot();
-        Program.run("click main/setting/b_setting");
-        Program.run("click popup_option/b_language");
+        World.click("main/setting/b_setting");
+        World.click("popup_option/b_language");
         var localize = new GameObject("probe").AddComponent<UILabel>().gameObject.AddComponent<UILocalize>();
         localize.key = "button_ok";
         EngineLoop.run_frames(1);
         Assert.Equal("OK", localize.GetComponent<UILabel>().text);
 
-        Program.run("click popup_language/b_lan11");
+        World.click("popup_language/b_lan11");
         Assert.Equal("French", Localization.language);
         Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_LANGUAGE).transform;
         Assert.Equal(CMirotraUtility.hexToColor("FFC600FF"), popup.Find("b_lan11").GetComponent<UISprite>().color);
@@ -61,16 +61,16 @@ public class Issue15OptionsTests
     public void Picking_a_flag_changes_it_on_the_server_and_account_and_shows_it_in_the_rankings()
     {
         World.boot();
-        Program.run("click main/setting/b_setting");
-        Program.run("click popup_option/b_flag");
+        World.click("main/setting/b_setting");
+        World.click("popup_option/b_flag");
         Assert.Equal("Japan", label("popup_flag/b_flag03/Label"));
-        Program.run("click popup_flag/b_flag03");
-        Program.run("click popup_flag/b_ok");
-        Program.run("click popup_twobutton/b_ok");
+        World.click("popup_flag/b_flag03");
+        World.click("popup_flag/b_ok");
+        World.click("popup_twobutton/b_ok");
         World.run_until(() => CDataManager.Instance.user.account.national_flag == 3);
 
-        Program.run("click popup_option/button_cancel");
-        Program.run("click left/b_rank");
+        World.click("popup_option/button_cancel");
+        World.click("left/b_rank");
         World.run_until(() => CUIManager.Instance.get_object(UI_STATE.POPUP_RANK).transform.Find("rank1/flag").gameObject.activeSelf);
         Assert.Equal("flag_jp", CUIManager.Instance.get_object(UI_STATE.POPUP_RANK).transform.Find("rank1/flag").GetComponent<UISprite>().spriteName);
     }
@@ -79,20 +79,20 @@ public class Issue15OptionsTests
     public void Flag_pages_stop_at_the_last_page_and_a_second_change_asks_for_cash()
     {
         World.boot();
-        Program.run("click main/setting/b_setting");
-        Program.run("click popup_option/b_flag");
-        Program.run("click popup_flag/b_right");
-        Program.run("click popup_flag/b_right");
+        World.click("main/setting/b_setting");
+        World.click("popup_option/b_flag");
+        World.click("popup_flag/b_right");
+        World.click("popup_flag/b_right");
         Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_FLAG).transform;
         Assert.Equal(new[] { "b_flag01" }, Enumerable.Range(1, 20).Select(i => popup.Find($"b_flag{i:D2}")).Where(t => t.gameObject.activeSelf).Select(t => t.name));
-        Program.run("click popup_flag/b_ok");
-        Program.run("click popup_twobutton/b_ok");
+        World.click("popup_flag/b_ok");
+        World.click("popup_twobutton/b_ok");
         World.run_until(() => CDataManager.Instance.user.account.national_flag == 21);
 
-        Program.run("click popup_option/b_flag");
-        Program.run("click popup_flag/b_left");
-        Program.run("click popup_flag/b_flag02");
-        Program.run("click popup_flag/b_ok");
+        World.click("popup_option/b_flag");
+        World.click("popup_flag/b_left");
+        World.click("popup_flag/b_flag02");
+        World.click("popup_flag/b_ok");
         Assert.True(CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON_BUY).activeSelf);
     }
     // ---- 5. back button
@@ -101,7 +101,7 @@ public class Issue15OptionsTests
     {
         World.boot();
         World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.MAIN_DAY).activeSelf);   // back is ignored while the day shows
-        Program.run("click main/setting/b_setting");
+        World.click("main/setting/b_setting");
         Program.run("key escape");
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(LocalNotification.scheduled);
@@ -109,7 +109,7 @@ public class Issue15OptionsTests
         Program.run("key escape");
         Assert.Equal("Do you want to quit the game?", label("popup_twobutton/txt"));
         Assert.Contains((int)NotificationType.EXPEDTION_START, LocalNotification.scheduled.Keys);
-        Assert.Contains("Application.Quit", World.logged(() => Program.run("click popup_twobutton/b_ok")));
+        Assert.Contains("Application.Quit", World.logged(() => World.click("popup_twobutton/b_ok")));
     }
 
     // ---- 6. local notifications
@@ -135,8 +135,8 @@ public class Issue15OptionsTests
     public void With_the_alarm_switched_off_leaving_the_game_schedules_nothing()
     {
         World.boot();
-        Program.run("click main/setting/b_setting");
-        Program.run("click popup_option/b_alram");
+        World.click("main/setting/b_setting");
+        World.click("popup_option/b_alram");
         Program.run("pause");
         Assert.Empty(LocalNotification.scheduled);
     }
@@ -153,7 +153,7 @@ public class Issue15OptionsTests
         EngineLoop.run_seconds(3);
         Assert.Equal(GameState.WAIT, game.state);   // the wave waits for the answer
 
-        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details", World.logged(() => Program.run("click popup_rate/b_ok")));
+        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details", World.logged(() => World.click("popup_rate/b_ok")));
         Assert.False(rate.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         World.run_until(() => game.state == GameState.IDLE);
@@ -230,16 +230,16 @@ public class Issue15OptionsTests
         EngineLoop.run_frames(1);
         Assert.NotNull(pointer_on("menu_button/button_hero"));
 
-        Program.run("click menu_button/button_hero");
+        World.click("menu_button/button_hero");
         Assert.Null(pointer_on("menu_button/button_hero"));
         Assert.NotNull(pointer_on("main_list/hero/Scroll view/UIGrid/slot02(Clone)/b_skill"));
-        Program.run("click main_list/hero/Scroll view/UIGrid/slot02(Clone)/b_skill");
+        World.click("main_list/hero/Scroll view/UIGrid/slot02(Clone)/b_skill");
         Assert.True(CDataManager.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.skill_info));
 
         string guest = CMirotraApiManager.Instance.load_guest_id();
         World.run_until(() => PlayerPrefsPro.GetClass<GameServer.Models.userdata.User>(guest).tutorial_state.is_completed(TutorialState.TYPE.skill_info));
         Assert.Contains("skill_info", CDataManager.Instance.user.make_gamedata());
-        Program.run("click popup_skilltree/button_cancel");
+        World.click("popup_skilltree/b_exit");
         EngineLoop.run_frames(2);
         Assert.Null(pointer_on("menu_button/button_hero"));
     }
@@ -254,7 +254,7 @@ public class Issue15OptionsTests
         EngineLoop.run_frames(1);
         Assert.NotNull(pointer_on("main_button/left/b_visit"));
 
-        Program.run("click main_button/left/b_visit");
+        World.click("main_button/left/b_visit");
         Assert.Equal(new[] { TutorialState.TYPE.tournament }, CDataManager.Instance.user.tutorial_state.completed_list.Where(t => t == TutorialState.TYPE.tournament));
         Assert.Null(pointer_on("main_button/left/b_visit"));
     }

@@ -118,7 +118,7 @@ public class Issue9BootLoginTests
         Assert.Null(Object.FindObjectOfType<CSpawnPointHero>());
         string text = ui(UI_STATE.POPUP_MESSAGEBOX_ONEBUTTON).transform.Find("normal/txt").GetComponent<UILabel>().text;
         Assert.Contains(CMirotraUtility.convert_to_time_v4(3600), text);
-        Assert.Contains("Application.Quit", World.logged(() => Program.run("click popup_onebutton/b_ok")));
+        Assert.Contains("Application.Quit", World.logged(() => World.click("popup_onebutton/b_ok")));
     }
 
     // Job 5: a player's request that cannot reach the server shows the network error box; a start
@@ -167,11 +167,11 @@ public class Issue9BootLoginTests
     public void The_ui_test_login_page_logs_in_a_guest_and_shows_its_name_on_the_option_page()
     {
         open_page<CUITest_Login>("CUITest_Login");
-        Program.run("click b_start");
+        World.click("b_start");
         World.run_until(() => Object.FindObjectOfType<CUITest_Option>() != null);
 
         Assert.Equal(server_user().account.nickname, Object.FindObjectOfType<CUITest_Option>().transform.Find("title").GetComponent<UILabel>().text);
-        Program.run("click button_cancel");
+        World.click("button_cancel");
         Assert.NotNull(Object.FindObjectOfType<CUITest_Login>());
     }
 
@@ -181,7 +181,7 @@ public class Issue9BootLoginTests
     {
         for (int i = 0; i + 1 < fields.Length; i += 2) page.transform.Find(fields[i]).GetComponent<UnityEngine.UI.InputField>().text = fields[i + 1];
         page.transform.Find(into).GetComponent<UnityEngine.UI.InputField>().text = "";
-        Program.run("click " + button);
+        World.click(button);
         World.run_until(() => field(page, into) != "", 2);
         return field(page, into);
     }
@@ -214,7 +214,7 @@ public class Issue9BootLoginTests
         answer = press(page, "button_disassembleitem", "input_console", "input_disassembleitem", "1004");
         Assert.Contains($"skill point : {server_user().account.skill_point}", answer);
         page.transform.Find("input_registerhero").GetComponent<UnityEngine.UI.InputField>().text = "2";
-        Program.run("click button_registerhero");
+        World.click("button_registerhero");
         World.run_until(() => server_user().user.heroes.get_count() == 2);
         Assert.Contains("refchar 2,", press(page, "button_view_heroes", "input_userinfo"));
         Assert.Contains("skillopen", press(page, "button_openskill", "input_console", "input_openskill_char", "1", "input_openskill_skill", "1"));
@@ -231,14 +231,14 @@ public class Issue9BootLoginTests
     public void The_test_ranking_page_saves_a_score_and_shows_it_in_the_world_ranking()
     {
         CApiTestManager page = open_page<CApiTestManager>("lab_apiserver");
-        Program.run("click button_guest");
+        World.click("button_guest");
         World.run_until(() => field(page, "input_console").Contains("Login completed."));
-        Program.run("click button_ranking");
+        World.click("button_ranking");
         CTestRankingPage ranking = Object.FindObjectOfType<CTestRankingPage>();
         ranking.transform.Find("input_save_score").GetComponent<UnityEngine.UI.InputField>().text = "7";
-        Program.run("click button_save_score");
+        World.click("button_save_score");
         EngineLoop.run_seconds(1);
-        Program.run("click button_single_world");
+        World.click("button_single_world");
         World.run_until(() => field(ranking, "input_userinfo").Contains("My Info"));
 
         Assert.Contains("score 7", field(ranking, "input_userinfo"));
@@ -249,12 +249,12 @@ public class Issue9BootLoginTests
     {
         CApiTestManager page = open_page<CApiTestManager>("lab_apiserver");
         press(page, "button_guest");
-        Program.run("click button_ranking");
+        World.click("button_ranking");
         CTestRankingPage ranking = Object.FindObjectOfType<CTestRankingPage>();
         string click(string button)
         {
             ranking.transform.Find("input_userinfo").GetComponent<UnityEngine.UI.InputField>().text = "";
-            Program.run("click " + button);
+            World.click(button);
             World.run_until(() => field(ranking, "input_userinfo") != "", 2);
             return field(ranking, "input_userinfo");
         }
@@ -263,7 +263,7 @@ public class Issue9BootLoginTests
         Assert.Contains("*** Start expedition!! ***", click("button_join_expedition"));
         Assert.Contains("*** Current touurnament ***\ntournament id 1", click("button_expedition_state"));
         ranking.transform.Find("input_save_expedition_score").GetComponent<UnityEngine.UI.InputField>().text = "12";
-        Program.run("click button_save_expedition_score");
+        World.click("button_save_expedition_score");
         EngineLoop.run_seconds(1);
         Assert.Contains("nick guest2, rank 1, score 12", click("button_expedition"));
         Assert.Contains("[1]  flag 10, nick guest2, stage 12", field(ranking, "input_ranking_list"));

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using GameServer.Models.userdata;
 using UnityEngine;
 using Xunit;
@@ -79,59 +78,5 @@ public class RuleTests
         close(first * 1.4, RefMonsterWave.get_drop_gold_by_stageprogress(11, 3));
         // From stage 11 the add wave joins the basic one: stage 13 has stage 1's basic pattern and more.
         Assert.True(RefMonsterWave.get_drop_gold_by_stageprogress(13, 1) > RefMonsterWave.get_drop_gold_by_stageprogress(1, 1) * Math.Pow(1.1, 12));
-    }
-
-    // One tap as CCharacter.taptap passes it to the weapon; true when a round left.
-    static bool tap(CWeapon weapon)
-    {
-        weapon.add_tap_count();
-        if (weapon.is_reload_state())
-        {
-            if (weapon.can_reload()) weapon.reload();
-            return false;
-        }
-        if (!weapon.can_attack()) return false;
-        weapon.shoot(0, new DamageInfo(1));
-        return true;
-    }
-
-    [Fact]
-    public void A_weapon_fires_its_ammo_then_needs_its_reload_taps_before_it_fires_again()
-    {
-        User user = start();
-        int hero_idx = user.heroes.elements[0].ref_char_idx;
-        TeamSlot slot = TeamPresetInventory.get_team_preset(user.get_active_preset_number()).find_slot(hero_idx);
-        CCoreManager.Instance.refresh();
-        var mount_info = new GameObject("hero").AddComponent<CCharacterMountInfo>();
-        mount_info.root_weapon = new GameObject("root_weapon").transform;
-        mount_info.mount(EQUIP_GROUP.Weapon, slot.equip_items[0].ref_item_idx);
-        CWeapon weapon = mount_info.root_weapon.GetComponentInChildren<CWeapon>();
-        weapon.initialize(hero_idx, mount_info.weapon_idx);
-        // The bullet prefab's inspector points its CProjectile at its own Rigidbody.
-        GameObject bullet = RSC.Get(RefBulletType.get_bullet_type_by_weapon_idx(mount_info.weapon_idx).name);
-        typeof(CProjectile).GetField("rigid_body", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(bullet.GetComponent<CProjectile>(), bullet.GetComponent<Rigidbody>());
-
-        // The starting hero wears no ammo, accessory or passive that changes these table values.
-        RefItemList row = RefItemList.get_item(mount_info.weapon_idx);
-        int per_shot = Mathf.CeilToInt(row.attack_count), reload_taps = Mathf.CeilToInt(row.reload_count);
-
-        int taps = 0, shots = 0;
-        for (; !weapon.is_reload_state() && taps < 1000000; taps++)
-            if (tap(weapon)) shots++;
-        Assert.Equal((int)row.ammo, shots);
-        Assert.Equal(shots * per_shot, taps);
-        Assert.False(weapon.can_attack());
-
-        for (int i = 1; i < reload_taps; i++)
-        {
-            Assert.False(tap(weapon));
-            Assert.True(weapon.is_reload_state());
-        }
-        Assert.False(tap(weapon)); // the reload_count-th tap reloads
-        Assert.False(weapon.is_reload_state());
-        for (int i = 1; i < per_shot; i++)
-            Assert.False(tap(weapon));
-        Assert.True(tap(weapon));
     }
 }

@@ -54,6 +54,20 @@ static class World
         return into.ToString();
     }
 
+    // The start's click and press, through its own lookup: the test fails when nothing at the path
+    // takes the tap.
+    public static void click(string path)
+    {
+        Xunit.Assert.True(Program.target(path) != null, "nothing to click at '" + path + "'");
+        Program.run("click " + path);
+    }
+
+    public static void press(string path, float seconds)
+    {
+        Xunit.Assert.True(Program.target(path) != null, "nothing to press at '" + path + "'");
+        Program.run(FormattableString.Invariant($"press {path} {seconds}"));
+    }
+
     public static void run_until(Func<bool> done, float seconds = 10)
     {
         for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.run_frames(1);
