@@ -43,16 +43,16 @@ public class Issue15OptionsTests
         World.click("main/setting/b_setting");
         World.click("popup_option/b_language");
         var localize = new GameObject("probe").AddComponent<UILabel>().gameObject.AddComponent<UILocalize>();
-        localize.key = "button_ok";
+        localize.key = "button_cancel";
         EngineLoop.run_frames(1);
-        Assert.Equal("OK", localize.GetComponent<UILabel>().text);
+        Assert.Equal("Cancel", localize.GetComponent<UILabel>().text);
 
         World.click("popup_language/b_lan11");
         Assert.Equal("French", Localization.language);
         Transform popup = CUIManager.Instance.get_object(UI_STATE.POPUP_LANGUAGE).transform;
         Assert.Equal(CMirotraUtility.hexToColor("FFC600FF"), popup.Find("b_lan11").GetComponent<UISprite>().color);
         Assert.Equal(Color.white, popup.Find("b_lan02").GetComponent<UISprite>().color);
-        Assert.Equal("button_ok", localize.GetComponent<UILabel>().text);   // French has no texts yet: the key shows
+        Assert.Equal("Annuler", localize.GetComponent<UILabel>().text);
         Assert.Equal("French", PlayerPrefs.GetString("Language"));
     }
 
