@@ -2,9 +2,11 @@
 // (or takes the address in GAME_SERVER_URL), points the game's gateway at it, loads the first scene
 // ("start", or the scene named on the command line) and runs frames on typed commands, one a line:
 //   wait SECONDS          run frames for that much game time
-//   click PATH            NGUI's tap on the object: OnPress(true), OnPress(false), OnClick (and OnMouseDown)
+//   click PATH            NGUI's tap on the object: OnPress(true), OnPress(false), OnClick (and OnMouseDown);
+//                         an object whose collider is disabled takes no tap (click, press, drag)
 //   press PATH [SECONDS]  OnPress(true), held for the seconds (a frame by default), OnPress(false)
 //   drag PATH [DX DY]     OnPress(true), OnDragStart, OnDrag(delta, 100 0 by default), OnDragEnd, OnPress(false)
+//   type PATH [TEXT]      the text of the uGUI input field at the path (its last word; none empties it)
 //   key NAME              a key let go, such as escape
 //   pause / resume        the player leaves the app / comes back to it (OnApplicationPause)
 //   show [PATH]           the active objects under the path: labels' text, sprite names, what takes clicks
@@ -59,6 +61,16 @@ public static class Program
                 if ((n = numbers(ref rest, 1, true)) != null && n[0] >= 0f) EngineLoop.run_seconds(n[0]);
                 else Console.WriteLine("wait: give the seconds to run, e.g. wait 2");
                 break;
+            case "type":
+                int space = rest.LastIndexOf(' ');
+                if ((go = find(space < 0 ? rest : rest.Substring(0, space))) == null) break;
+                if (go.GetComponentsInChildren<UnityEngine.UI.InputField>().FirstOrDefault(f => f.gameObject == go) is UnityEngine.UI.InputField field)
+                {
+                    field.text = space < 0 ? "" : rest.Substring(space + 1);
+                    EngineLoop.run_frames(1);
+                }
+                else Console.WriteLine("type: no input field at '" + go.name + "'");
+                break;
             case "key":
                 if (Enum.TryParse(rest, true, out KeyCode key) && key != KeyCode.None)
                 {
@@ -107,7 +119,7 @@ public static class Program
                 EngineLoop.run_frames(1);
                 break;
             default:
-                Console.WriteLine("unknown command '" + command + "' (wait, click, press, drag, key, pause, resume, show, quit)");
+                Console.WriteLine("unknown command '" + command + "' (wait, click, press, drag, type, key, pause, resume, show, quit)");
                 break;
         }
         return true;

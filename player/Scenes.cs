@@ -73,6 +73,13 @@ public static class Scenes
         page.AddComponent<CApiTestManager>();
         child(page, "panel_login").AddComponent<CTestLoginPage>();
         child(page, "panel_ranking").AddComponent<CTestRankingPage>();
+        // The input fields the pages read their numbers from.
+        foreach (string field in new[] { "input_dev_item_idx", "input_dev_item_quantity", "input_dev_cash_quantity",
+            "input_dev_skillpoint_quantity", "input_takemail", "input_openbox", "input_repairitem", "input_enhanceitem",
+            "input_disassembleitem", "input_registerhero", "input_openskill_char", "input_openskill_skill",
+            "input_upgradeskill_char", "input_upgradeskill_skill", "panel_ranking/input_save_score",
+            "panel_ranking/input_save_expedition_score" })
+            child(page, field).AddComponent<UnityEngine.UI.InputField>();
         GameObject gm = root("lab_apiserver", "game_manager");
         gm.AddComponent<CGameManager>().hero_manager = child(gm, "hero_manager").AddComponent<CHeroManager>();
         CUIManager.create_ui();
@@ -133,22 +140,29 @@ public static class Scenes
         gm.bgm_manager.audio = gm.bgm_manager.GetComponent<AudioSource>();
         gm.local_offtime_manager = child(go, "local_offtime_manager").AddComponent<CLocalOffTimeManager>();
 
+        // The shadow clone's prefab is a hero, copied by AS_BunshinMagic's Awake.
+        hero(Resources.Load<GameObject>("prefab/hero/hero_5_shadow"));
         GameObject skills = gm.skill_manager.gameObject;
         foreach (Type skill in new[] { typeof(AS_CarpetBombing), typeof(AS_BunshinMagic), typeof(AS_MissileBombing),
             typeof(AS_IncreasedReloadSpeed), typeof(AS_IncreasedNPCAttackSpeed), typeof(AS_StrengthBarrier),
             typeof(AS_IncreasedCriticalChance), typeof(AS_IncreasedGoldChance), typeof(AS_IncreasedDamage) })
             child(skills, skill.Name).AddComponent(skill);
         set(skills.GetComponentInChildren<AS_CarpetBombing>(), "world_shadow", child(skills, "AS_CarpetBombing/world_shadow"));
-        set(skills.GetComponentInChildren<AS_CarpetBombing>(), "projectile", Resources.Load<GameObject>("prefab/projectile/mortar"));
+        // The carpet bombing's shell: its body, the blast it leaves and the blast's range.
+        GameObject mortar = Resources.Load<GameObject>("prefab/projectile/mortar");
+        var shell = mortar.GetComponent<CProjectileMortar>();
+        set(shell, "rigid_body", mortar.GetComponent<Rigidbody>());
+        set(shell, "hit_effect", Resources.Load<GameObject>("prefab/hit_effect/hit_mortar"));
+        set(shell, "explosion_range", 3f);
+        set(shell, "explosion_force", 5f);
+        set(skills.GetComponentInChildren<AS_CarpetBombing>(), "projectile", mortar);
         set(skills.GetComponentInChildren<AS_MissileBombing>(), "bomb_shadow_effect", child(skills, "AS_MissileBombing/bomb_shadow_effect"));
         set(skills.GetComponentInChildren<AS_MissileBombing>(), "bomb_object", Resources.Load<GameObject>("prefab/hit_effect/missile_bombing"));
 
-        // The supply drone prefab carries its box (tapped, it falls by physics) under it; the
-        // costume shop's preview stage holds its camera, spawn root and drag zone.
+        // The supply drone prefab carries its box (tapped, it falls by physics) under it.
         GameObject box = child(Resources.Load<GameObject>("prefab/item/Drone"), "box", new Vector3(0f, -1f, 0f));
         box.AddComponent<CSupplyDroneBox>();
         box.AddComponent<BoxCollider>();
-        root("main", "preview_manager").AddComponent<CPreviewManager>();
 
         set(gm.spawn_manager, "small", new[] { zombie("zombie_small", 2f) });
         set(gm.spawn_manager, "medium", new[] { zombie("zombie_medium", 1.5f) });

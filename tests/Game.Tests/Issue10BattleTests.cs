@@ -149,23 +149,56 @@ public class Issue10BattleTests
         Assert.StartsWith("[59fef0]" + CWall.get_current_mana() + "[-]", label("skill/gauge/no"));
     }
 
+    // Hires the heroes in the hero list's order, with the gold for all of them, as its hire button does.
+    static void hire_all()
+    {
+        CDataManager.Instance.user.add_gold(1e12);
+        World.click("button_hero");
+        EngineLoop.run_frames(2);
+        for (int n = 2; n <= 9; n++) { World.click("b_hire"); World.run_until(() => CDataManager.Instance.user.heroes.get_count() == n); }
+        World.click("main_list/hero/b_exit");
+    }
+
     [Fact]
-    public void Each_skill_button_skill_takes_its_mana_and_runs_then_cools_down_and_none_fires_without_mana()
+    public void Each_skill_button_takes_its_heros_skill_mana_and_runs_it_then_cools_down_and_none_fires_without_mana()
     {
         CGameManager game = World.boot();
-        foreach (int idx in new[] { 10101, 10102, 10103, 10203, 10205, 10206 })      // the six skill buttons' skills
+        hire_all();
+        string log = World.logged(() =>
         {
-            CDataManager.Instance.game_data.resource = 100;
-            Assert.True(game.skill_manager.is_enough_mana(idx));
-            game.skill_manager.use_mana(idx);
-            game.skill_manager.use_skill(idx);
-            EngineLoop.run_seconds(1f);
-            ActiveSkill skill = game.skill_manager.find_in_active_skill_by_skill_idx(idx);
-            Assert.Equal(100 - skill.ref_skill.mp_use, CWall.get_current_mana());
-            Assert.True(skill.is_duration() || skill.is_cooltime(), skill.ref_skill.name);
-        }
+            int[] heroes = { 2, 3, 4, 5, 7, 9 };      // the six buttons' heroes
+            for (int n = 1; n <= 6; n++)
+            {
+                ActiveSkill skill = game.skill_manager.find_in_active_skill_by_skill_idx(CTableManager.Instance.hero[heroes[n - 1]].basic_active_skill_id);
+                CDataManager.Instance.game_data.resource = 100;
+                World.click("skill/b_s" + n);
+                EngineLoop.run_seconds(1f);
+                Assert.Equal(100 - skill.ref_skill.mp_use, CWall.get_current_mana());
+                Assert.True(skill.is_duration() || skill.is_cooltime(), skill.ref_skill.name);
+            }
+            Assert.Equal(2, game.hero_manager.get_hero_info(5).character.transform.parent.GetComponentsInChildren<CCharacter>().Length);   // Mimi and her shadow
+            World.run_until(() => game.hero_manager.get_hero_info(5).character.transform.parent.GetComponentsInChildren<CCharacter>().Length == 1, 20);
+        });
+        Assert.DoesNotContain("Exception", log);
         CDataManager.Instance.game_data.resource = 0;
-        Assert.False(game.skill_manager.is_enough_mana(10103));
+        World.run_until(() => !game.skill_manager.find_in_active_skill_by_skill_idx(10205).is_cooltime(), 120);
+        World.click("skill/b_s1");
+        Assert.False(game.skill_manager.find_in_active_skill_by_skill_idx(10205).is_duration());
+    }
+
+    [Fact]
+    public void The_carpet_bombings_shells_land_and_hurt_the_zombies_under_them()
+    {
+        CGameManager game = World.boot();
+        hire_all();
+        foreach (CHeroManager.CCharacterInfo info in game.hero_manager.characters) info?.character?.gameObject.SetActive(false);      // nobody fires
+        World.run_until(() => game.spawn_manager.get_monster_count() > 0, 30);
+        double health = game.spawn_manager.get_monster_all_health_current();
+        CDataManager.Instance.game_data.resource = 100;
+
+        World.click("skill/b_s2");
+        EngineLoop.run_seconds(3f);
+        Assert.True(game.spawn_manager.get_monster_all_health_current() < health);
     }
 
     [Fact]

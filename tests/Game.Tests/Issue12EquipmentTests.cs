@@ -189,6 +189,10 @@ public class Issue12EquipmentTests
         Item item = open_first_box();
         dev_cash(100);
         long cash = user.account.cash;
+        click("button_item");
+        click("main_list/item/b_exit");
+        click("button_item");      // reopened, the list points at the broken item's slot again
+        Assert.NotEmpty(item_slots.Single().GetComponentsInChildren<CTutorialCommon>());
         open_info();
         Assert.True(pointer_on(find(UI_STATE.POPUP_EQUIP_INFO, "repair/b_repair")));
         click("popup_equip_info/repair/b_repair");

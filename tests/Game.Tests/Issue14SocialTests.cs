@@ -253,13 +253,8 @@ public class Issue14SocialTests
             World.run_until(() => popup.GetComponentsInChildren<CFacebookInviteSlotUI>().Length == 1);
             GameObject row = popup.GetComponentsInChildren<CFacebookInviteSlotUI>()[0].gameObject;
             Assert.Equal("Invitee", text(row, "name"));
-            World.click(row.name + "/button");
-            EngineLoop.run_frames(2);
-
-            // What the invite slot sends after the dialog on a phone (this build stops after it).
-            string sent = null;
-            CMirotraApiSender.invite_friend("friend-2", FacebookLoginManager.Instance.get_access_token(), id => sent = id);
-            World.run_until(() => sent == "friend-2");
+            World.click(row.name + "/button");      // on the phone, the dialog's answer is reported to the server
+            EngineLoop.run_seconds(1);
             GameServer.Models.Account.InviteListAck invited = null;
             CMirotraApiSender.get_invited_list(a => invited = a);
             World.run_until(() => invited != null);

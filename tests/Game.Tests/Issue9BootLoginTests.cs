@@ -175,11 +175,15 @@ public class Issue9BootLoginTests
         Assert.NotNull(Object.FindObjectOfType<CUITest_Login>());
     }
 
-    // Sets the page's number fields through its own InputFields, clicks the button as the start does
-    // and returns what the answer wrote into the field.
+    // Types the page's number fields and clicks the button as the start does, and returns what the
+    // answer wrote into the field.
     static string press(CApiTestManager page, string button, string into = "input_console", params string[] fields)
     {
-        for (int i = 0; i + 1 < fields.Length; i += 2) page.transform.Find(fields[i]).GetComponent<UnityEngine.UI.InputField>().text = fields[i + 1];
+        for (int i = 0; i + 1 < fields.Length; i += 2)
+        {
+            Program.run("type " + fields[i] + " " + fields[i + 1]);
+            Assert.Equal(fields[i + 1], field(page, fields[i]));
+        }
         page.transform.Find(into).GetComponent<UnityEngine.UI.InputField>().text = "";
         World.click(button);
         World.run_until(() => field(page, into) != "", 2);
@@ -213,7 +217,7 @@ public class Issue9BootLoginTests
         Assert.Contains(1003L, server_user().repair_end.Keys);
         answer = press(page, "button_disassembleitem", "input_console", "input_disassembleitem", "1004");
         Assert.Contains($"skill point : {server_user().account.skill_point}", answer);
-        page.transform.Find("input_registerhero").GetComponent<UnityEngine.UI.InputField>().text = "2";
+        Program.run("type input_registerhero 2");
         World.click("button_registerhero");
         World.run_until(() => server_user().user.heroes.get_count() == 2);
         Assert.Contains("refchar 2,", press(page, "button_view_heroes", "input_userinfo"));

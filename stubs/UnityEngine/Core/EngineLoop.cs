@@ -122,8 +122,8 @@ namespace UnityEngine
             foreach (var mb in live_behaviours())
                 if (mb.started && mb.is_on) send(mb, "LateUpdate");
             Physics.step(delta);
+            run_destroys();      // as Unity: after the frame's updates, before its end (WaitForEndOfFrame)
             resume_coroutines(true);
-            run_destroys();
             var loads = pending_loads.ToArray();
             pending_loads.Clear();
             foreach (var (name, mode) in loads) load_scene_now(name, mode);

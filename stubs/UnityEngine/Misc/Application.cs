@@ -33,7 +33,8 @@ namespace UnityEngine
         // Setting: UNITY_DATA_PATH moves persistentDataPath (and so PlayerPrefs) to another folder.
         public const string DataPathSetting = "UNITY_DATA_PATH";
 
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        // The game is a phone game, built for Android (its Google Play path).
+        public static RuntimePlatform platform => RuntimePlatform.Android;
 
         public static string persistentDataPath
         {
