@@ -1,4 +1,3 @@
-// Plain ad network: no AdColony SDK is linked, so once initialized a video is always available and reports a finished view.
 using UnityEngine;
 using UnityEngine.Advertisements;
 
@@ -7,27 +6,25 @@ using UnityEngine.Advertisements;
 /// </summary>
 public class CAdColonyManager : CSingletonMonobehaviour<CAdColonyManager>
 {
-    //========== [멤버 변수 선언부]
-    private bool is_initialized = false;
-    //==========
-
-
-
     //========== [함수 선언부]
     public void initialize()
     {
-        is_initialized = true;
+        AdColony.configure("ADCOLONY_APP_ID", "ADCOLONY_ZONE_ID");
     }
 
     public bool is_available()
     {
-        return is_initialized;
+        return AdColony.is_video_ready();
     }
 
     public void show_video()
     {
-        Debug.Log("[adcolony] video finished.");
-        CSingletonMonobehaviour<CVideoAdManager>.Instance.on_ad_result(ShowResult.Finished);
+        AdColony.show_video(finished =>
+        {
+            Debug.Log("[adcolony] video finished. result : " + finished);
+            // As with Vungle, a video not watched to its end gives no reward.
+            CSingletonMonobehaviour<CVideoAdManager>.Instance.on_ad_result(finished ? ShowResult.Finished : ShowResult.Failed);
+        });
     }
     //==========
 }

@@ -43,6 +43,15 @@ public class CUnityInapp
                 pending_list.AddRange(saved);
             }
         }
+        // The shop shows each product at the store's price.
+        foreach (KeyValuePair<string, string> product in CInappStore.products())
+        {
+            RefStoreInapp ref_data = RefStoreInapp.find_by_product_id(product.Key);
+            if (ref_data != null)
+            {
+                ref_data.localized_price_string = product.Value;
+            }
+        }
         is_initialized = true;
     }
     //==========

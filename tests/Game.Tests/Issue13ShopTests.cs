@@ -71,6 +71,7 @@ public class Issue13ShopTests
     public void An_unpaid_pack_grants_nothing_and_a_pack_marked_paid_grants_its_rewards_and_leaves_the_shop_once_bought()
     {
         open("button_shop");
+        Assert.Equal("$4.99", ui(UI_STATE.MAIN_LIST).GetComponentsInChildren<CStoreInappSlot>().Single(s => s.ref_data.idx == 2).transform.Find("button_b/money").GetComponent<UILabel>().text);
         click("slot01(Clone)/button_b#2");
         wait(1);
         Assert.Equal(300, account.cash);
@@ -90,6 +91,18 @@ public class Issue13ShopTests
         CUnityServiceManager.Instance.inapp.BuyProductID("starter_package");
         wait(1);
         Assert.Equal(600, account.cash);
+    }
+
+    [Fact]
+    public void A_made_up_receipt_in_the_pending_purchases_grants_nothing_at_the_next_login()
+    {
+        World.boot();
+        long cash = account.cash;
+        string receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"standin.cash_100.9\",\"Payload\":\"cash_100\"}";
+        PlayerPrefs.SetString(CUnityInapp.key_pending_purchase, JsonFx.Json.JsonWriter.Serialize(new[] { new CUnityInapp.PendingPurchase { product_id = "cash_100", transaction_id = "standin.cash_100.9", receipt = receipt } }));
+        World.restart();
+        World.run_until(() => PlayerPrefs.GetString(CUnityInapp.key_pending_purchase) == "[]", 30);
+        Assert.Equal(cash, World.game_server.find_by_guest_id(account.guest_id).account.cash);
     }
 
     // ---- 3. shop events

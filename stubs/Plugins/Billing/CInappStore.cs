@@ -1,12 +1,16 @@
 // Stand-in for the platform billing store (Google Play billing / App Store) that CUnityInapp buys through: every purchase answers unpaid unless a test's own call has marked that product paid.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 /// <summary>
 /// A purchase of a product marked paid (mark_paid) is answered paid with a receipt naming the
 /// product and a new transaction id; the mark is used up. Any other purchase is answered unpaid.
 /// A paid transaction stays pending in the store until the game confirms it, and restore hands the
-/// pending ones out again.
+/// pending ones out again. Its products are the shop table's in-app products, each at a price of
+/// its tiers, and it tells the receipts it issued from any other.
 /// </summary>
 public static class CInappStore
 {
@@ -20,7 +24,9 @@ public static class CInappStore
 
     private static Dictionary<string, int> paid_marks = new Dictionary<string, int>();
     private static List<Transaction> pending = new List<Transaction>();
+    private static HashSet<string> issued = new HashSet<string>();
     private static int transaction_count = 0;
+    private static readonly double[] price_tiers = { 0.99, 4.99, 9.99, 19.99, 49.99, 99.99 };
     //==========
 
 
@@ -56,8 +62,32 @@ public static class CInappStore
         transaction.transaction_id = string.Format("standin.{0}.{1}", product_id, transaction_count);
         transaction.receipt = string.Format("{{\"Store\":\"StandIn\",\"TransactionID\":\"{0}\",\"Payload\":\"{1}\"}}", transaction.transaction_id, product_id);
         pending.Add(transaction);
+        issued.Add(transaction.receipt);
 
         on_paid(transaction);
+    }
+
+    /// <summary>
+    /// Whether this store wrote the receipt for a paid purchase.
+    /// </summary>
+    public static bool has_issued(string receipt)
+    {
+        return receipt != null && issued.Contains(receipt);
+    }
+
+    /// <summary>
+    /// Each in-app product of the shop table (tables/store_inapp) with its price in dollars, by
+    /// its priority's tier.
+    /// </summary>
+    public static Dictionary<string, string> products()
+    {
+        var prices = new Dictionary<string, string>();
+        foreach (JToken row in JArray.Parse(Resources.Load<TextAsset>("tables/store_inapp").text))
+        {
+            double price = price_tiers[Math.Clamp((int)row["priority"] - 1, 0, price_tiers.Length - 1)];
+            prices[(string)row["product_id"]] = price.ToString("C", CultureInfo.GetCultureInfo("en-US"));
+        }
+        return prices;
     }
 
     /// <summary>
