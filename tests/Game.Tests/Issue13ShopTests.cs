@@ -46,7 +46,7 @@ public class Issue13ShopTests
     }
 
     [Fact]
-    public void Skill_point_packs_spend_the_cash_and_without_the_cash_the_lack_of_cash_box_opens()
+    public void Skill_point_packs_spend_the_cash_and_without_the_cash_the_lack_of_cash_box_opens_and_its_shop_button_scrolls_to_the_first_in_app_pack()
     {
         open("button_shop");
         for (int i = 1; i <= 3; i++)
@@ -63,6 +63,12 @@ public class Issue13ShopTests
         Assert.Equal(Localization.Get("popup_twobutton/title@lack_cash"), text(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON, "title"));
         Assert.Equal(0, account.cash);
         Assert.Equal(150, account.skill_point);
+
+        // Its shop button scrolls the shop to the first in-app pack, the list's row 10.
+        Assert.DoesNotContain("Exception", World.logged(() => { click("popup_twobutton/b_ok"); wait(2); }));
+        Transform panel = GameObject.Find("shop").transform.Find("Scroll view");
+        Transform first_pack = panel.GetComponentInChildren<CStoreInappSlot>().transform;
+        Assert.True(first_pack.localPosition.magnitude > 0 && (panel.localPosition + panel.InverseTransformPoint(first_pack.position)).magnitude < 1);
     }
 
     // ---- 2. in-app packs
