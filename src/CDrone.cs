@@ -42,15 +42,16 @@ public class CDrone : MonoBehaviour
     public void outgoing_drone(TakeDroneBoxAck data)
     {
         box.drop_drone_box(data);
-        leave();
+        leave(false);
     }
 
     /// <summary>
-    /// Leaves with the box still on board.
+    /// Leaves with the box still on board; once gone, the manager brings it again at its next
+    /// appearance time.
     /// </summary>
     public void cancel()
     {
-        leave();
+        leave(true);
     }
 
     public void hide()
@@ -59,7 +60,7 @@ public class CDrone : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    private void leave()
+    private void leave(bool hand_back)
     {
         if (gameObject.activeSelf == false)
         {
@@ -67,10 +68,10 @@ public class CDrone : MonoBehaviour
         }
 
         StopAllCoroutines();
-        StartCoroutine(routine_fly(transform.position, hover_position + Vector3.right * side_distance, true));
+        StartCoroutine(routine_fly(transform.position, hover_position + Vector3.right * side_distance, true, hand_back));
     }
 
-    private IEnumerator routine_fly(Vector3 from, Vector3 to, bool hide_at_end)
+    private IEnumerator routine_fly(Vector3 from, Vector3 to, bool hide_at_end, bool hand_back = false)
     {
         float time = 0f;
         while (time < fly_time)
@@ -84,6 +85,10 @@ public class CDrone : MonoBehaviour
         if (hide_at_end)
         {
             hide();
+        }
+        if (hand_back)
+        {
+            CSingletonMonobehaviour<CDroneManager>.Instance.restart_self();
         }
     }
     //==========

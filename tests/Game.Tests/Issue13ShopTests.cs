@@ -225,10 +225,18 @@ public class Issue13ShopTests
     // ---- 9. supply drone
 
     [Fact]
-    public void The_drone_comes_after_five_minutes_and_its_box_taken_for_an_ad_grants_the_reward()
+    public void The_drone_comes_after_five_minutes_and_again_after_a_refusal_and_its_box_taken_for_an_ad_grants_the_reward()
     {
         World.boot();
         CDroneManager.Instance.initialize();
+        World.run_until(() => GameObject.Find("Drone(Clone)") != null, 310);
+        wait(3);
+        click("Drone(Clone)/box");
+        World.run_until(() => ui(UI_STATE.POPUP_DRONE_BOX).activeSelf);
+        click("popup_ad/b_cancel");
+        wait(3);
+        Assert.Null(GameObject.Find("Drone(Clone)"));
+
         World.run_until(() => GameObject.Find("Drone(Clone)") != null, 310);
         wait(3);
         click("Drone(Clone)/box");
