@@ -150,7 +150,7 @@ public class CWeapon : MonoBehaviour
             prefab = RSC.Get(RefBulletType.get_bullet_type_by_weapon_idx(weapon_idx).name);
         }
 
-        launch(prefab, info, RefBulletType.get_bullet_type_by_weapon_idx(weapon_idx).speed, ref_core_data.accuracy);
+        launch(prefab, info, RefBulletType.get_bullet_type_by_weapon_idx(weapon_idx), ref_core_data.accuracy);
 
         --bullet_count;
         ++shots_since_grenade;
@@ -181,21 +181,24 @@ public class CWeapon : MonoBehaviour
     public void shoot_grenade_launcher(DamageInfo info)
     {
         RefBulletType grenade = RefBulletType.get_bullet_type_by_weapon_idx(GRENADE_LAUNCHER_ITEM_IDX);
-        launch(RSC.Get(grenade.name), info, grenade.speed, 0f);
+        launch(RSC.Get(grenade.name), info, grenade, 0f);
 
         --grenade_left;
         shots_since_grenade = 0;
     }
 
     /// <summary>
-    /// Takes a projectile from the pool at shoot_point and sends it at the target, turned by up to
-    /// accuracy degrees either way (a lower accuracy spreads less). It goes back to the pool once
-    /// it has flown the hero's range, if nothing took it back earlier.
+    /// Takes a projectile from the pool at shoot_point and sends it at the target at the bullet's
+    /// speed, turned by up to accuracy degrees either way (a lower accuracy spreads less); a grenade
+    /// (track type 2) goes on the arc that brings it down at the target's distance. It goes back to
+    /// the pool once it has flown the hero's range, if nothing took it back earlier.
     /// </summary>
-    private void launch(GameObject prefab, DamageInfo info, float speed, float accuracy)
+    private void launch(GameObject prefab, DamageInfo info, RefBulletType bullet, float accuracy)
     {
+        float speed = bullet.speed;
         Vector3 direction = target - shoot_point.position;
         direction.y = 0f;
+        float flight_time = Mathf.Max(direction.magnitude, 1f) / Mathf.Max(speed, 1f);
         if (direction == Vector3.zero)
         {
             direction = transform.forward;
@@ -208,7 +211,12 @@ public class CWeapon : MonoBehaviour
 
         CProjectile proj = obj.GetComponent<CProjectile>();
         proj.initialize(info, prefab.name);
-        obj.GetComponent<Rigidbody>().velocity = direction * speed;
+        Vector3 velocity = direction * speed;
+        if (bullet.track_type == 2)
+        {
+            velocity.y = (target.y - shoot_point.position.y) / flight_time - Physics.gravity.y * flight_time / 2f;
+        }
+        obj.GetComponent<Rigidbody>().velocity = velocity;
         proj.set_duration(Mathf.Max(ref_core_data.range, 1f) / Mathf.Max(speed, 1f));
     }
     //==========

@@ -61,6 +61,26 @@ public class Issue10BattleTests
     }
 
     [Fact]
+    public void A_grenade_comes_down_at_the_far_zombie_it_was_fired_at()
+    {
+        // A grenade launcher put on through the team page; the wave walks in from 30 m up the road
+        // (flat-fired grenades came down 11 m out).
+        CGameManager game = World.boot();
+        GameServer.Models.userdata.Item launcher = null;
+        CMirotraApiSender.DEV_ADD_ITEM(10700001, 1, items => launcher = items[0]);
+        World.run_until(() => launcher != null);
+        World.click("button_team");
+        World.click("slot01(Clone)/b_item1");
+        EngineLoop.run_seconds(0.5f);
+        World.click("popup_equip/equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        World.run_until(() => hero(game).weapon?.ref_item.idx == launcher.ref_item_idx);
+        double health = game.spawn_manager.get_monster_all_health_current();
+
+        tap_until(() => game.spawn_manager.get_monster_all_health_current() < health, 5);
+        Assert.True(game.spawn_manager.get_monster_all().All(z => z.transform.position.z > 20f));
+    }
+
+    [Fact]
     public void An_empty_weapon_needs_its_reload_taps_before_it_fires_again()
     {
         CGameManager game = World.boot();

@@ -85,7 +85,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        internal static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         internal static HashSet<long> touching = new HashSet<long>();
 
         public static Collider[] OverlapSphere(Vector3 position, float radius)
