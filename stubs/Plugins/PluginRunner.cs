@@ -49,11 +49,13 @@ internal class PluginRunner : MonoBehaviour
 }
 
 // The player that sign-in (Google Play, Game Center, Facebook) reports: settings LOCAL_PLAYER_ID and
-// LOCAL_PLAYER_NAME, with defaults.
+// LOCAL_PLAYER_NAME, with defaults, and the player's Facebook friends, LOCAL_PLAYER_FRIENDS
+// ("id:name,id:name"), none by default.
 internal static class LocalPlayer
 {
     internal static string id => Setting("LOCAL_PLAYER_ID", "local-player");
     internal static string name => Setting("LOCAL_PLAYER_NAME", "Player");
+    internal static string friends => Setting("LOCAL_PLAYER_FRIENDS", "");
 
     static string Setting(string key, string fallback)
     {

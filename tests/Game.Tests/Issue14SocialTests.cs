@@ -192,11 +192,14 @@ public class Issue14SocialTests
         Assert.Equal("Day 3", text(row, "day"));
     }
 
-    // A friend who plays: named by the Facebook stand-in and signed in once through the game's own
+    // The local player's Facebook friends, as the start's setting names them ("id:name,...").
+    static void friends(string setting) => System.Environment.SetEnvironmentVariable("LOCAL_PLAYER_FRIENDS", setting);
+
+    // A friend who plays: named in the friends setting and signed in once through the game's own
     // Facebook login request, so the server holds a second user under that social id.
     static GameServerStandIn.ServerUser friend_who_plays(string id, string name)
     {
-        Facebook.Unity.FB.add_friend(id, name);
+        friends(id + ":" + name);
         GameServer.Models.userdata.User friend = null;
         CMirotraApiManager.Instance.send(CRequestMaker.login_with_facebook(id, u => friend = u));
         World.run_until(() => friend != null);
@@ -237,7 +240,7 @@ public class Issue14SocialTests
             Assert.Null(again);
             Assert.Equal(mails + 1, friend.mails.Count);
         }
-        finally { Facebook.Unity.FB.clear_friends(); Facebook.Unity.FB.LogOut(); }
+        finally { friends(null); Facebook.Unity.FB.LogOut(); }
     }
 
     [Fact]
@@ -246,7 +249,7 @@ public class Issue14SocialTests
         World.boot();
         try
         {
-            Facebook.Unity.FB.add_friend("friend-2", "Invitee");
+            friends("friend-2:Invitee");
             GameObject popup = open_friends_popup();
             World.run_until(() => popup.GetComponentsInChildren<CFacebookRankingSlotUI>().Length == 1);
             World.click("popup_facebook/ranking/menu/b_invite");
@@ -273,7 +276,7 @@ public class Issue14SocialTests
             EngineLoop.run_seconds(2);
             Assert.Null(taken);
         }
-        finally { Facebook.Unity.FB.clear_friends(); Facebook.Unity.FB.LogOut(); }
+        finally { friends(null); Facebook.Unity.FB.LogOut(); }
     }
 
     [Fact]
@@ -305,7 +308,7 @@ public class Issue14SocialTests
             Assert.False(FacebookLoginManager.Instance.is_loggedin());
             Assert.False(option.activeSelf);
         }
-        finally { Facebook.Unity.FB.clear_friends(); Facebook.Unity.FB.LogOut(); }
+        finally { friends(null); Facebook.Unity.FB.LogOut(); }
     }
 
     // ---- 6. leaderboards

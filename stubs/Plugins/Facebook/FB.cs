@@ -1,8 +1,8 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): sign-in only, so it initialises on the next frame,
 // logs in the local user (settings LOCAL_PLAYER_ID, LOCAL_PLAYER_NAME) with a token that is the
-// user's id (the game server stand-in reads the token as the id), and its graph answers list no
-// friends unless a test's own call names some (add_friend). App requests answer with the ids they
-// were sent to.
+// user's id (the game server stand-in reads the token as the id), and its graph answers list the
+// friends the setting LOCAL_PLAYER_FRIENDS names ("id:name,id:name"; none when unset). App requests
+// answer with the ids they were sent to.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -61,12 +61,18 @@ namespace Facebook.Unity
     public static class FB
     {
         static int last_request;
-        static readonly List<object> friends = new List<object>();
 
-        // For tests: a friend (listed as a friend and as an invitable friend, with no picture);
-        // clear_friends empties the list again.
-        public static void add_friend(string id, string name) => friends.Add(new { id, name, picture = new { data = new { url = "" } } });
-        public static void clear_friends() => friends.Clear();
+        // The setting's friends, each listed as a friend and as an invitable friend, with no picture.
+        static object[] friends()
+        {
+            var list = new List<object>();
+            foreach (string entry in LocalPlayer.friends.Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] part = entry.Split(':', 2);
+                list.Add(new { id = part[0].Trim(), name = part[part.Length - 1].Trim(), picture = new { data = new { url = "" } } });
+            }
+            return list.ToArray();
+        }
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
@@ -99,13 +105,13 @@ namespace Facebook.Unity
 
         public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 
-        // "me" answers the local user; every list (friends, invitable friends) is the friends added.
+        // "me" answers the local user; every list (friends, invitable friends) is the setting's friends.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             string path = query.Split('?')[0].Trim('/');
             object answer = path == "me"
                 ? new { id = LocalPlayer.id, name = LocalPlayer.name }
-                : (object)new { data = friends.ToArray() };
+                : (object)new { data = friends() };
             PluginRunner.Later(() => callback?.Invoke(new Result { RawResult = JsonConvert.SerializeObject(answer) }));
         }
 
@@ -115,6 +121,7 @@ namespace Facebook.Unity
         {
             var ids = new List<string>(to ?? new string[0]);
             string request = (++last_request).ToString();
+            Debug.Log("FB: app request " + request + " to " + string.Join(",", ids));
             PluginRunner.Later(() => callback?.Invoke(new Result
             {
                 RequestID = request,
