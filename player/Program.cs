@@ -28,6 +28,8 @@ public static class Program
         string address = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
         if (string.IsNullOrEmpty(address))
         {
+            DateTime started = DateTime.UtcNow;   // the server beside the game keeps the game's time
+            GameServerStandIn.GameServerHost.clock = () => started.AddSeconds(Time.realtimeSinceStartup);
             server = new GameServerStandIn.GameServerHost(seed: 1);
             address = server.start(0);
         }

@@ -173,8 +173,7 @@ namespace GameServerStandIn
                     int skill_idx = Tables.num(offer, "reward_skill");
                     if (Tables.num(tables.find("skill_list", skill_idx), "skill_group") == 3)
                     {
-                        ack.received_skill = make_buff(skill_idx);
-                        su.user.buffskill_inven.add_skill(ack.received_skill);
+                        ack.received_skill = give_buff(su, skill_idx);
                     }
                     ack.refskill_idx = skill_idx;
                 }
@@ -194,7 +193,8 @@ namespace GameServerStandIn
         }
 
         // A drop's box: a draw of its gacha, a broken item to repair; with the inventory full it
-        // pays the gold of the monster that carried it (the game's own CCoreSettings gold).
+        // pays the gold of the monster that carried it (a tenth of its CCoreSettings health, as the
+        // game's get_monster_gold), raised by the user's gold buff.
         ItemDropOpenAck open_drop(ServerUser su, PendingDrop drop)
         {
             su.drops.Remove(drop);
@@ -202,7 +202,7 @@ namespace GameServerStandIn
             if (drawn != null && has_room(su))
                 return new ItemDropOpenAck { result = ItemDropOpenAck.RewardResult.Item, item = make_item(su, Tables.num(drawn, "item_id"), Item.ITEM_STATE.BROKEN, Tables.num(drawn, "item_num")) };
             float status = (float)Tables.real(tables.find("monster_type", drop_monster(drop.info.monster_type)), "status");
-            double gold = CCoreSettings.get_monster_gold(CCoreSettings.get_monster_health(drop.stage, drop.info.wave_number, status));
+            double gold = CCoreSettings.get_monster_health(drop.stage, drop.info.wave_number, status) * 0.1 * (1.0 + (su.user.buffskill_inven.find("gold_chance")?.buff_value ?? 0f));
             return new ItemDropOpenAck { result = ItemDropOpenAck.RewardResult.Gold, gold = gold };
         }
 

@@ -20,7 +20,7 @@ namespace GameServerStandIn
         const int TOURNAMENT_JOIN_CLOSE_SEC = 3600;   // joining closes this long before the end
         const int RANKING_TOP = 10, RANKING_AROUND = 1;   // the lists' ten rows, and one above and below the user
 
-        readonly DateTime tournament_epoch = DateTime.UtcNow;
+        readonly DateTime tournament_epoch = now;
         // Tournament idx -> user_idx -> best stage of that round.
         readonly Dictionary<long, Dictionary<long, long>> tournament_scores = new Dictionary<long, Dictionary<long, long>>();
 
@@ -70,8 +70,8 @@ namespace GameServerStandIn
                 joined_info = new TournamentJoinedInfo { idx = r.user.tournament_joined, grade = r.user.grade, reward_received = r.user.tournament_rewarded },
             };
             routes["tournamentnext"] = r => new TournamentNextInfoAck { remain_to_start = tournament_left_to_end };
-            // Joining pays the join reward of the stage's band to the mailbox and plays on one of
-            // the expedition maps (2 to 4, by round).
+            // Joining mails the skill points the start popup promises and the boxes of the stage's
+            // band, and plays on one of the expedition maps (2 to 4, by round).
             routes["tournamentjoin"] = r =>
             {
                 ServerUser su = r.user;
@@ -84,7 +84,8 @@ namespace GameServerStandIn
                     int stage = r.number("stage");
                     su.account.expedition_monster_day = stage;
                     JObject band = tables.rows("expedition_reward_join").FirstOrDefault(x => Tables.num(x, "stage_min") <= stage && stage <= Tables.num(x, "stage_max"));
-                    if (Tables.num(band, "skillpoint") > 0) add_mail(su, MailBoxDefine.REASON.TOURNAMENT_JOIN, MailBoxDefine.REWARD_TYPE.SKILL_POINT, 0, Tables.num(band, "skillpoint"));
+                    int points = reward_skillpoint(su, stage);
+                    if (points > 0) add_mail(su, MailBoxDefine.REASON.TOURNAMENT_JOIN, MailBoxDefine.REWARD_TYPE.SKILL_POINT, 0, points);
                     if (Tables.num(band, "gacha_id") > 0) add_gacha_mails(su, MailBoxDefine.REASON.TOURNAMENT_JOIN, Tables.num(band, "gacha_id"), Tables.num(band, "gacha_count"));
                     refresh(su);
                 }
@@ -155,7 +156,6 @@ namespace GameServerStandIn
                 SurvivalState state = su.user.survival_state;
                 if (state.ticket <= 0) throw new ApiError(ErrorCode.SystemError, "no survival ticket");
                 state.ticket--;
-                su.survival_running = true;
                 if (su.survival_refill_at == DateTime.MinValue) su.survival_refill_at = now.AddSeconds(SURVIVAL_REFILL_SEC);
                 refresh(su);
                 return state;
@@ -166,21 +166,12 @@ namespace GameServerStandIn
             {
                 ServerUser su = r.user;
                 SurvivalState state = su.user.survival_state;
-                su.survival_running = false;
                 state.cleared_stage = Math.Max(state.cleared_stage, r.number("stage") - 1);
                 su.account.best_score_survival = Math.Max(su.account.best_score_survival, state.cleared_stage);
                 return new SurvivalEndAck { cleared_stage = state.cleared_stage, refill_remain_time = state.remain_time, remain_mail_count = su.mails.Count };
             };
-            // A run given up gives its ticket back.
-            routes["survivalcancel"] = r =>
-            {
-                ServerUser su = r.user;
-                SurvivalState state = su.user.survival_state;
-                if (su.survival_running && state.ticket < state.max_ticket) state.ticket++;
-                su.survival_running = false;
-                refresh(su);
-                return new SurvivalCancelAck { refill_remain_time = state.remain_time };
-            };
+            // A run given up keeps its ticket spent, as the game shows it.
+            routes["survivalcancel"] = r => new SurvivalCancelAck { refill_remain_time = r.user.user.survival_state.remain_time };
 
             // The friends named (by social id) who play here, and the user, with their classic
             // bests.

@@ -1,6 +1,6 @@
 // stand-in for the game's server: its users, kept in memory. Each holds the game's own User model
-// (what the logins answer) and the few things only the server knows: pending drops, mails, repair
-// and ad timers, the survival refill, tournament entries and support cool-downs.
+// (what the logins answer) and the few things only the server knows: pending drops, mails, repair,
+// ad and buff timers, the survival refill, tournament entries and support cool-downs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,8 +30,8 @@ namespace GameServerStandIn
         public List<MailBoxInfoAck> mails = new List<MailBoxInfoAck>();
         public Dictionary<long, DateTime> repair_end = new Dictionary<long, DateTime>();
         public Dictionary<long, DateTime> ad_ready = new Dictionary<long, DateTime>();
+        public Dictionary<string, DateTime> buff_end = new Dictionary<string, DateTime>();   // by buff type, one of each held
         public DateTime survival_refill_at = DateTime.MinValue;
-        public bool survival_running;
         public Dictionary<string, DateTime> supported = new Dictionary<string, DateTime>();
         public Dictionary<int, DateTime> daily_event_taken = new Dictionary<int, DateTime>();
         public Dictionary<int, int> inapp_purchases = new Dictionary<int, int>();
@@ -51,7 +51,7 @@ namespace GameServerStandIn
         const int START_CRAFTSMEN = 1;
         const int SURVIVAL_TICKETS = 3;
         const int SURVIVAL_REFILL_SEC = 1800;
-        const int REPAIR_AD_CUT_SEC = 1800;
+        const int REPAIR_AD_CUT_SEC = 3 * 3600;   // the -3H on CPopupEquipInfo's ad buttons
         const int REPAIR_AD_COOLDOWN_SEC = 600;
         const int DRONE_INTERVAL_SEC = 300;
         const int FRIEND_SUPPORT_COOLDOWN_SEC = 86400;
@@ -61,9 +61,10 @@ namespace GameServerStandIn
         readonly List<ServerUser> users = new List<ServerUser>();
         long last_user_idx, last_item_idx = 1000, last_mail_idx, last_drop_idx;
 
-        // The server's clock; a test moves it on (clock_ahead) to see what a later hour brings.
-        public static TimeSpan clock_ahead;
-        static DateTime now => DateTime.UtcNow + clock_ahead;
+        // The server's clock: the wall clock, or the game's time when the server runs beside the game
+        // (the start and the tests set it so).
+        public static Func<DateTime> clock = () => DateTime.UtcNow;
+        static DateTime now => clock();
         static string new_token() => Guid.NewGuid().ToString("N");
 
         // For tests: the user the server holds under a guest id (null when it holds none).
@@ -164,11 +165,15 @@ namespace GameServerStandIn
                 skill_group = Tables.num(row, "skill_group"), buff_value = skill_stat(row).Value };
         }
 
-        BuffSkill make_buff(int ref_skill_idx)
+        // A buff for its table duration, held by the user until it ends on the server's clock.
+        BuffSkill give_buff(ServerUser su, int ref_skill_idx)
         {
             JObject row = tables.find("skill_list", ref_skill_idx) ?? throw new ApiError(ErrorCode.SystemError, "unknown skill " + ref_skill_idx);
             KeyValuePair<string, float> stat = skill_stat(row);
-            return new BuffSkill { ref_skill_idx = ref_skill_idx, buff_type = stat.Key, buff_value = stat.Value, apply_remain_time = Tables.num(row, "durationtime") };
+            var buff = new BuffSkill { ref_skill_idx = ref_skill_idx, buff_type = stat.Key, buff_value = stat.Value, apply_remain_time = Tables.num(row, "durationtime") };
+            su.user.buffskill_inven.add_skill(buff);
+            su.buff_end[buff.buff_type] = now.AddSeconds(buff.apply_remain_time);
+            return buff;
         }
 
         // A new item in the user's inventory; its paybacks come from its rarity's disassemble
@@ -218,8 +223,9 @@ namespace GameServerStandIn
             }
         }
 
-        // Brings the timers up to now before each request: finished repairs, ad cool-downs, the
-        // survival ticket refill, the tournament the user is in, and the time last seen.
+        // Brings the timers up to now before each request: finished repairs, ad cool-downs, buffs
+        // (an ended one is gone), the survival ticket refill, the tournament the user is in, and the
+        // time last seen.
         void refresh(ServerUser su)
         {
             foreach (Item item in su.user.items.elements)
@@ -231,6 +237,10 @@ namespace GameServerStandIn
                 }
                 item.remain_ad_time = su.ad_ready.TryGetValue(item.item_idx, out DateTime ready) ? Math.Max(0, (int)Math.Ceiling((ready - now).TotalSeconds)) : 0;
             }
+
+            foreach (BuffSkill buff in su.user.buffskill_inven.skills)
+                buff.apply_remain_time = su.buff_end.TryGetValue(buff.buff_type, out DateTime until) ? Math.Max(0, (int)Math.Ceiling((until - now).TotalSeconds)) : 0;
+            su.user.buffskill_inven.skills.RemoveAll(b => b.apply_remain_time <= 0);
 
             SurvivalState survival = su.user.survival_state;
             if (su.survival_refill_at != DateTime.MinValue)

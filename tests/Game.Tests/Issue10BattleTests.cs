@@ -249,7 +249,7 @@ public class Issue10BattleTests
     }
 
     [Fact]
-    public void Leaving_a_survival_run_through_its_menu_cancels_it_and_gives_the_ticket_back()
+    public void Leaving_a_survival_run_through_its_menu_cancels_it_and_keeps_the_ticket_spent_on_both_sides()
     {
         CGameManager game = World.boot();
         int stage = CDataManager.Instance.user.stage_progress.stage;
@@ -259,7 +259,8 @@ public class Issue10BattleTests
         World.click("popup_twobutton/b_ok");
         World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
 
-        Assert.Equal(3, server_user().survival_state.ticket);
+        Assert.Equal(2, server_user().survival_state.ticket);
+        Assert.Equal(2, CDataManager.Instance.user.survival_state.ticket);
         Assert.Equal(0, server_side().account.best_score_survival);
         Assert.Equal(stage.ToString(), label("day/no"));
     }

@@ -126,7 +126,7 @@ public class Issue11HeroTests
     }
 
     [Fact]
-    public void Opening_and_upgrading_passives_and_the_active_skill_spends_skill_points_and_raises_the_heros_stats()
+    public void Opening_and_upgrading_passives_of_any_tree_and_the_active_skill_spends_skill_points_and_raises_the_heros_stats()
     {
         Transform tree = open_skill_tree(true);
         Assert.Equal(50, user.account.skill_point);
@@ -147,6 +147,10 @@ public class Issue11HeroTests
         Assert.Equal(2, user.skill_inven.find(1, 10201).level);
         Assert.Equal(27, user.account.skill_point);
         Assert.Equal("27", tree.Find("skillpoint").GetComponent<UILabel>().text);
+
+        World.click("popup_skilltree/skill2/a1");      // another tree than Nelson's own
+        click_and_wait("character/upgrade/b_skillpoint", 27);
+        Assert.Equal(1, user.skill_inven.find(1, 22101).level);
 
         CCoreManager.Instance.refresh();
         Assert.True(CCoreManager.Instance.get_hero_data(1).damage > damage);

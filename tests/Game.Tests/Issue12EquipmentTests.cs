@@ -14,13 +14,14 @@ public class Issue12EquipmentTests
     static T ui<T>() where T : Component => CUIManager.Instance.get_component<T>();
     static Transform find(UI_STATE state, string path) => CUIManager.Instance.get_object(state).transform.Find(path);
 
-    // The first box of the first wave, tapped on the field.
+    // The first box on the field (of the first wave, at the start), tapped.
     static Item open_first_box()
     {
+        int count = user.items.elements.Count;
         World.run_until(() => Object.FindObjectOfType<CDropItem>() != null, 30);
         click("DropItem(Clone)");
-        World.run_until(() => user.items.elements.Count == 1);
-        return user.items.elements[0];
+        World.run_until(() => user.items.elements.Count == count + 1);
+        return user.items.elements[count];
     }
 
     // An item given through the API test page's dev path.
@@ -64,6 +65,20 @@ public class Issue12EquipmentTests
         Assert.True(find(UI_STATE.MENU_BUTTON, "button_item/new").GetComponent<UISprite>().enabled);
         CMainItemUp up = CUIManager.Instance.get_object(UI_STATE.MAIN).GetComponentsInChildren<CMainItemUp>().Single();
         Assert.Equal(RefItemList.get_item(item.ref_item_idx).icon_name, up.icon.spriteName);
+    }
+
+    [Fact]
+    public void With_the_inventory_full_a_box_pays_its_monsters_gold_by_the_servers_user_not_the_games_gold_skill()
+    {
+        CGameManager game = World.boot();
+        for (int i = 0; i < user.account.item_inven; i++) dev_item(SMG);
+        World.run_until(() => Object.FindObjectOfType<CDropItem>() != null, 30);      // wave 1's last zombie is down
+        game.skill_manager.use_skill(10205);      // Mirana's gold skill, +50% on the game's side
+        World.run_until(() => CCoreManager.Instance.get_public_data().active_skill.gold_chance > 0);
+
+        double gold = user.gold;
+        click("DropItem(Clone)");
+        Assert.Equal(CCoreSettings.get_monster_health(1, 1, CTableManager.Instance.monster_type[101].status) * 0.1, user.gold - gold, 6);
     }
 
     // ---- 2. the equipment list
@@ -208,7 +223,7 @@ public class Issue12EquipmentTests
     }
 
     [Fact]
-    public void A_repair_left_to_run_out_frees_its_repairer_once()
+    public void A_repair_left_to_run_out_frees_its_repairer_once_and_the_server_then_lets_it_be_worn()
     {
         World.boot();
         Item item = open_first_box();
@@ -217,16 +232,24 @@ public class Issue12EquipmentTests
         World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
         World.run_until(() => item.state == Item.ITEM_STATE.NORMAL, item.repair_remain_time + 3);
         wait(1);
-
         Assert.Equal(0, user.account.working_craftsmen);
+
+        click("main_list/item/b_exit");
+        click("button_team");
+        click("slot01(Clone)/b_item1");
+        wait(0.5f);
+        click("popup_equip/equipment/Scroll view/UIGrid/slot01(Clone)/b_equip");
+        World.run_until(() => hero_slot.equip_items[0].item_idx == item.item_idx);
     }
 
     [Fact]
-    public void A_cancel_gives_the_repair_back_broken_and_an_ad_cuts_its_time_to_the_end()
+    public void A_cancel_gives_the_repair_back_broken_and_an_ad_takes_three_hours_off_it()
     {
         World.boot();
-        Item item = open_first_box();
-        open_info();
+        Item item;
+        do item = open_first_box();      // up to the stage boss's box: an hour's repair or more
+        while (CTableManager.Instance.item_rarity[RefItemList.get_item(item.ref_item_idx).rarity].fix_time < 3600);
+        open_info(item);
         click("popup_equip_info/repair/b_repair");
         World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
         click("popup_equip_info/time/b_allclear");
@@ -234,11 +257,11 @@ public class Issue12EquipmentTests
         World.run_until(() => item.state == Item.ITEM_STATE.BROKEN);
         Assert.Equal(0, user.account.working_craftsmen);
 
-        open_info();
+        open_info(item);
         click("popup_equip_info/repair/b_repair");
         World.run_until(() => item.state == Item.ITEM_STATE.REPAIR);
         click("popup_equip_info/time/b_break");
-        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL); // the minute's repair less the ad's cut
+        World.run_until(() => item.state == Item.ITEM_STATE.NORMAL, 5); // the repair less the ad's three hours
         Assert.Equal(0, user.account.working_craftsmen);
     }
 

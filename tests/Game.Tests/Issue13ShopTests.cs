@@ -25,7 +25,7 @@ public class Issue13ShopTests
     // ---- 1. shop products
 
     [Fact]
-    public void A_random_box_shows_price_and_cash_then_spends_the_cash_and_shows_its_prize_and_a_buff_pack_grants_its_buff()
+    public void A_random_box_shows_price_and_cash_then_spends_the_cash_and_shows_its_prize_and_a_buff_pack_grants_its_buff_whose_time_runs_on_the_server()
     {
         open("button_shop");
         click("slot01(Clone)/button#2");
@@ -43,6 +43,11 @@ public class Issue13ShopTests
         click("popup_twobutton_buy/b_money");
         World.run_until(() => account.cash == 240);
         Assert.NotNull(CDataManager.Instance.user.buffskill_inven.skills.Find(s => s.ref_skill_idx == 31001));
+
+        wait(60);
+        World.restart();      // the next start's login answers the buff with the minute gone
+        World.run_until(() => UnityEngine.Object.FindObjectOfType<CGameManager>()?.state == GameState.IDLE, 30);
+        Assert.InRange(CDataManager.Instance.user.buffskill_inven.skills.Find(s => s.ref_skill_idx == 31001).apply_remain_time, 1, 1740);
     }
 
     [Fact]
@@ -180,7 +185,8 @@ public class Issue13ShopTests
         World.boot();
         foreach (var (type, skill, from) in new[] { (DailyTimeEventType.Daily_1200_1400, 31002, 12), (DailyTimeEventType.Daily_2000_2200, 31001, 20) })
         {
-            bool open = from <= DateTime.Now.Hour && DateTime.Now.Hour < from + 2;
+            int hour = GameServerStandIn.GameServerHost.clock().ToLocalTime().Hour;      // the server's hour
+            bool open = from <= hour && hour < from + 2;
             for (int i = 0; i < 2; i++)
             {
                 CDataManager.Instance.user.buffskill_inven.skills.Clear();

@@ -95,48 +95,42 @@ public class Issue14SocialTests
     static bool relogged_in() => CGameManager.Instance != null && CGameManager.Instance.state == GameState.IDLE;
 
     [Fact]
-    public void Joining_the_tournament_shows_its_join_reward_then_its_ranking_and_prizes_and_after_the_end_the_reward_comes_as_mail()
+    public void Joining_the_tournament_mails_the_join_reward_it_shows_then_its_ranking_and_prizes_and_a_start_a_day_later_gets_the_reward_as_mail()
     {
         World.boot();
-        try
-        {
-            events.on_reach_stage(51);
-            EngineLoop.run_seconds(2);
-            World.click("left/b_visit");
-            GameObject expedition = ui(UI_STATE.POPUP_EXPEDITION);
-            Assert.True(expedition.activeSelf);
-            World.click("popup_expedition/b_expedition");
-            GameObject start = ui(UI_STATE.POPUP_EXPEDITION_START);
-            RefExpeditionRewardJoin join = RefExpeditionRewardJoin.find(CDataManager.Instance.user.stage_progress.stage);
-            Assert.EndsWith("x" + join.gacha_count, text(start, "txt_reward"));
+        CDataManager.Instance.user.stage_progress.stage = 51;      // the stage the expedition opens at
+        events.on_reach_stage(51);
+        EngineLoop.run_seconds(2);
+        World.click("left/b_visit");
+        GameObject expedition = ui(UI_STATE.POPUP_EXPEDITION);
+        Assert.True(expedition.activeSelf);
+        World.click("popup_expedition/b_expedition");
+        GameObject start = ui(UI_STATE.POPUP_EXPEDITION_START);
+        RefExpeditionRewardJoin join = RefExpeditionRewardJoin.find(CDataManager.Instance.user.stage_progress.stage);
+        Assert.EndsWith("x" + join.gacha_count, text(start, "txt_reward"));
+        int points = CDataManager.Instance.user.account.calculate_reward_skillpoint();
+        Assert.EndsWith("+" + points, text(start, "txt2"));
+        Assert.True(points > 0);
 
-            World.click("popup_expedition_start/b_ok");
-            World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && relogged_in(), 30);
-            Assert.True(CDataManager.Instance.user.account.mailbox_count > 0);
+        World.click("popup_expedition_start/b_ok");
+        World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && relogged_in(), 30);
+        GameServerStandIn.ServerUser me = World.game_server.find_by_guest_id(CDataManager.Instance.user.account.guest_id);
+        Assert.Contains(me.mails, m => m.reward_type == GameServer.Models.Account.MailBoxDefine.REWARD_TYPE.SKILL_POINT && m.quantity == points);
 
-            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromMinutes(1);
-            World.click("left/b_visit");
-            GameObject rank = ui(UI_STATE.POPUP_EXPEDITION_RANK);
-            World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && rank.transform.Find("rank6").gameObject.activeSelf);
-            Assert.False(rank.transform.Find("wait").gameObject.activeSelf);
-            Assert.False(rank.transform.Find("rank2").gameObject.activeSelf);
-            Assert.Contains("23", text(rank, "time"));
-            World.click("popup_expedition_rank/b_reward_list");
-            Assert.EndsWith("+300", text(ui(UI_STATE.POPUP_EXPEDITION_PRIZE), "equipment/slot01/txt"));
+        World.click("left/b_visit");
+        GameObject rank = ui(UI_STATE.POPUP_EXPEDITION_RANK);
+        World.run_until(() => rank.transform.Find("rank1").gameObject.activeSelf && rank.transform.Find("rank6").gameObject.activeSelf);
+        Assert.False(rank.transform.Find("wait").gameObject.activeSelf);
+        Assert.False(rank.transform.Find("rank2").gameObject.activeSelf);
+        Assert.Contains("23", text(rank, "time"));
+        World.click("popup_expedition_rank/b_reward_list");
+        Assert.EndsWith("+300", text(ui(UI_STATE.POPUP_EXPEDITION_PRIZE), "equipment/slot01/txt"));
 
-            int mails = CDataManager.Instance.user.account.mailbox_count;
-            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromDays(1);
-            CGameManager.Instance.move_to_login_page();
-            World.run_until(() => CDataManager.Instance.user.account.expedition_now == 0, 30);
-            EngineLoop.run_seconds(40);
-            GameServer.Models.Tournament.TournamentAck round = null;
-            CMirotraApiSender.get_current_joinable_tournament(a => round = a);
-            World.run_until(() => round != null);
-            Assert.True(round.joined_info.reward_received);
-            Assert.Equal(1, round.joined_info.grade);
-            Assert.True(CDataManager.Instance.user.account.mailbox_count > mails + 1);
-        }
-        finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
+        World.restart(86400);      // the player comes back a day later, the round over
+        World.run_until(() => me.tournament_rewarded, 30);
+        Assert.Equal(0, CDataManager.Instance.user.account.expedition_now);
+        Assert.Equal(1, me.grade);
+        Assert.Contains(me.mails, m => m.reason == GameServer.Models.Account.MailBoxDefine.REASON.TOURNAMENT_RANKING);
     }
 
     // ---- 4. survival tickets
@@ -145,32 +139,26 @@ public class Issue14SocialTests
     public void A_spent_survival_ticket_counts_down_and_comes_back_at_the_end_and_the_start_button_shows_the_arrow_and_the_presets()
     {
         World.boot();
-        try
-        {
-            GameObject buttons = ui(UI_STATE.MAIN_BUTTON);
-            Transform start = buttons.transform.Find("right/b_survival");
-            events.on_reach_stage(51);
-            World.run_until(() => start.GetComponentInChildren<CTutorialPointer>() is CTutorialPointer p && p.transform.Find("arrow").gameObject.activeSelf);
+        GameObject buttons = ui(UI_STATE.MAIN_BUTTON);
+        Transform start = buttons.transform.Find("right/b_survival");
+        events.on_reach_stage(51);
+        World.run_until(() => start.GetComponentInChildren<CTutorialPointer>() is CTutorialPointer p && p.transform.Find("arrow").gameObject.activeSelf);
 
-            bool spent = false;
-            CMirotraApiSender.start_survival(s => { CGameManager.Instance.survival_manager.restart_countdown(); CMirotraApiSender.end_survival(e => spent = true); });
-            World.run_until(() => spent);
-            events.on_refresh_survival_ticket();
-            EngineLoop.run_seconds(3);
-            Assert.Equal("[ffa800]2[-]/3", text(buttons, "right/b_survival/no"));
-            Assert.StartsWith("29:5", text(buttons, "right/b_survival/time"));
+        bool spent = false;
+        CMirotraApiSender.start_survival(s => { CGameManager.Instance.survival_manager.restart_countdown(); CMirotraApiSender.end_survival(e => spent = true); });
+        World.run_until(() => spent);
+        events.on_refresh_survival_ticket();
+        EngineLoop.run_seconds(3);
+        Assert.Equal("[ffa800]2[-]/3", text(buttons, "right/b_survival/no"));
+        Assert.StartsWith("29:5", text(buttons, "right/b_survival/time"));
 
-            GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.FromSeconds(1800);
-            CDataManager.Instance.user.survival_state.update_remain_time(2);
-            World.run_until(() => text(buttons, "right/b_survival/no") == "[ffa800]3[-]/3");
-            Assert.Equal(3, CDataManager.Instance.user.survival_state.ticket);
+        World.run_until(() => text(buttons, "right/b_survival/no") == "[ffa800]3[-]/3", 1800);
+        Assert.Equal(3, CDataManager.Instance.user.survival_state.ticket);
 
-            CMain.show_survival_mode();
-            GameObject menu = ui(UI_STATE.SURVIVAL_MENU_BUTTON);
-            Assert.Equal("menu_back_green", menu.transform.Find("button_team1").GetComponent<UISprite>().spriteName);
-            Assert.False(menu.transform.Find("button_team2").gameObject.activeSelf);
-        }
-        finally { GameServerStandIn.GameServerHost.clock_ahead = System.TimeSpan.Zero; }
+        CMain.show_survival_mode();
+        GameObject menu = ui(UI_STATE.SURVIVAL_MENU_BUTTON);
+        Assert.Equal("menu_back_green", menu.transform.Find("button_team1").GetComponent<UISprite>().spriteName);
+        Assert.False(menu.transform.Find("button_team2").gameObject.activeSelf);
     }
 
     // ---- 5. Facebook friends

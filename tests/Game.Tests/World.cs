@@ -18,6 +18,7 @@ static class World
         new_launch();
         PlayerPrefs.DeleteAll();
         server?.stop();
+        clock_from(DateTime.UtcNow);
         server = new GameServerStandIn.GameServerHost(seed: 1);
         CMirotraApiManager.GATEWAY_SERVER_URL = server.start(0);
     }
@@ -74,15 +75,20 @@ static class World
         Xunit.Assert.True(done(), "timed out");
     }
 
+    // The server's clock moves with the engine's time from the moment given.
+    static void clock_from(DateTime at) => GameServerStandIn.GameServerHost.clock = () => at.AddSeconds(Time.realtimeSinceStartup);
+
     // The server stand-in of this world, for a test that reads or sets the server's side.
     public static GameServerStandIn.GameServerHost game_server => server;
 
-    // A second run of the start: the engine emptied, the saved prefs (the same data folder) and the
-    // server kept.
-    public static void restart()
+    // A second run of the start, the seconds given after the first (the app closed meanwhile): the
+    // engine emptied, the saved prefs (the same data folder) and the server kept, its clock gone on.
+    public static void restart(double away = 0)
     {
         string gateway = CMirotraApiManager.GATEWAY_SERVER_URL;
+        DateTime at = GameServerStandIn.GameServerHost.clock().AddSeconds(away);
         EngineLoop.reset();
+        clock_from(at);
         new_launch();
         CMirotraApiManager.GATEWAY_SERVER_URL = gateway;
         EngineLoop.load_first_scene("start");
