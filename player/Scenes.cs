@@ -262,7 +262,7 @@ public static class Scenes
 
     // A projectile prefab (the bullet type's name, made through RSC): its script by the bullet's track
     // (1 straight, 2 grenade arc, 3 rocket), its body, a trigger as long as one frame's flight, and
-    // the hit effect it leaves.
+    // the hit effect it leaves, which destroys itself a second later (CAutoDestroy, a prefab-only script).
     static void projectile(RefBulletType bullet)
     {
         GameObject prefab = RSC.Get(bullet.name);
@@ -273,6 +273,7 @@ public static class Scenes
         trigger.isTrigger = true;
         trigger.size = new Vector3(0.2f, 0.2f, bullet.speed * EngineLoop.frame_step);
         GameObject hit = RSC.Get("hit_" + bullet.name);
+        set(hit.GetComponent<CAutoDestroy>(), "duration", 1f);   // the effect's prefab goes away on its own timer
         if (script == typeof(CBullet)) { set(projectile, "hit_particle", hit); set(projectile, "test_hit_particle", hit); }
         else { set(projectile, "hit_effect", hit); set(projectile, "explosion_range", (float)bullet.splash); set(projectile, "explosion_force", 5f); }
     }
