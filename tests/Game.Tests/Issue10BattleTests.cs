@@ -11,15 +11,6 @@ public class Issue10BattleTests
 
     static CCharacter hero(CGameManager game) => game.hero_manager.characters.First(c => c != null && c.character != null).character;
 
-    // The server stand-in's own copy of the signed-in user.
-    static GameServer.Models.userdata.User server_user() => server_side().user;
-    static GameServerStandIn.ServerUser server_side()
-    {
-        object host = typeof(World).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        var users = (System.Collections.IList)host.GetType().GetField("users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host);
-        return (GameServerStandIn.ServerUser)users[0];
-    }
-
     // Taps the touch zone as the player does until the condition holds.
     static void tap_until(System.Func<bool> done, float seconds)
     {
@@ -118,10 +109,10 @@ public class Issue10BattleTests
         CGameManager game = World.boot();
 
         tap_until(() => CDataManager.Instance.user.stage_progress.stage == 2, 120);
-        World.run_until(() => server_user().stage_progress.stage == 2, 5);
+        World.run_until(() => World.server_user().user.stage_progress.stage == 2, 5);
 
         Assert.Equal("2", label("day/no"));
-        Assert.Equal(1, server_user().stage_progress.wave);
+        Assert.Equal(1, World.server_user().user.stage_progress.wave);
     }
 
     [Fact]
@@ -184,41 +175,29 @@ public class Issue10BattleTests
     {
         CGameManager game = World.boot();
         hire_all();
+        foreach (CHeroManager.CCharacterInfo info in game.hero_manager.characters) info?.character?.gameObject.SetActive(false);      // nobody fires
+        Transform mimi = game.hero_manager.get_hero_info(5).character.transform.parent;
+        CDataManager.Instance.game_data.resource = 0;
+        World.click("skill/b_s1");      // without the mana nothing fires
+        Assert.False(game.skill_manager.find_in_active_skill_by_skill_idx(10205).is_duration());
         string log = World.logged(() =>
         {
             int[] heroes = { 2, 3, 4, 5, 7, 9 };      // the six buttons' heroes
             for (int n = 1; n <= 6; n++)
             {
                 ActiveSkill skill = game.skill_manager.find_in_active_skill_by_skill_idx(CTableManager.Instance.hero[heroes[n - 1]].basic_active_skill_id);
+                double health = game.spawn_manager.get_monster_all_health_current();
                 CDataManager.Instance.game_data.resource = 100;
                 World.click("skill/b_s" + n);
-                EngineLoop.run_seconds(1f);
                 Assert.Equal(100 - skill.ref_skill.mp_use, CWall.get_current_mana());
+                EngineLoop.run_seconds(3f);
                 Assert.True(skill.is_duration() || skill.is_cooltime(), skill.ref_skill.name);
+                if (n == 2) Assert.True(game.spawn_manager.get_monster_all_health_current() < health);      // the carpet bombing's shells hit
             }
-            Assert.Equal(2, game.hero_manager.get_hero_info(5).character.transform.parent.GetComponentsInChildren<CCharacter>().Length);   // Mimi and her shadow
-            World.run_until(() => game.hero_manager.get_hero_info(5).character.transform.parent.GetComponentsInChildren<CCharacter>().Length == 1, 20);
+            Assert.Equal(2, mimi.GetComponentsInChildren<CCharacter>(true).Length);   // Mimi and her shadow
+            World.run_until(() => mimi.GetComponentsInChildren<CCharacter>(true).Length == 1, 20);
         });
         Assert.DoesNotContain("Exception", log);
-        CDataManager.Instance.game_data.resource = 0;
-        World.run_until(() => !game.skill_manager.find_in_active_skill_by_skill_idx(10205).is_cooltime(), 120);
-        World.click("skill/b_s1");
-        Assert.False(game.skill_manager.find_in_active_skill_by_skill_idx(10205).is_duration());
-    }
-
-    [Fact]
-    public void The_carpet_bombings_shells_land_and_hurt_the_zombies_under_them()
-    {
-        CGameManager game = World.boot();
-        hire_all();
-        foreach (CHeroManager.CCharacterInfo info in game.hero_manager.characters) info?.character?.gameObject.SetActive(false);      // nobody fires
-        World.run_until(() => game.spawn_manager.get_monster_count() > 0, 30);
-        double health = game.spawn_manager.get_monster_all_health_current();
-        CDataManager.Instance.game_data.resource = 100;
-
-        World.click("skill/b_s2");
-        EngineLoop.run_seconds(3f);
-        Assert.True(game.spawn_manager.get_monster_all_health_current() < health);
     }
 
     [Fact]
@@ -273,9 +252,9 @@ public class Issue10BattleTests
     public void A_survival_run_takes_the_last_ticket_jumps_stages_by_clear_time_its_end_sends_the_stage_reached_then_the_wait_button_counts_down()
     {
         CGameManager game = World.boot();
-        server_user().survival_state.ticket = 1;      // the last ticket
+        World.server_user().user.survival_state.ticket = 1;      // the last ticket
         start_survival(game);
-        Assert.Equal(0, server_user().survival_state.ticket);
+        Assert.Equal(0, World.server_user().user.survival_state.ticket);
         Assert.Equal(1, game.survival_manager.current_stage);
         Assert.Equal(1, CDataManager.Instance.user.get_active_preset_number());
         int remain = CDataManager.Instance.user.survival_state.remain_time;
@@ -289,7 +268,7 @@ public class Issue10BattleTests
         game.wall.on_damage(CWall.get_current_health());
         World.run_until(() => game.is_gameover, 2);
         World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
-        Assert.Equal(reached - 1, server_side().account.best_score_survival);
+        Assert.Equal(reached - 1, World.server_user().account.best_score_survival);
         Assert.Equal(reached - 1, CDataManager.Instance.user.account.best_score_survival);
 
         // Without a ticket the main screen shows the wait button, counting down to the refill.
@@ -312,9 +291,9 @@ public class Issue10BattleTests
         World.click("popup_twobutton/b_ok");
         World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
 
-        Assert.Equal(2, server_user().survival_state.ticket);
+        Assert.Equal(2, World.server_user().user.survival_state.ticket);
         Assert.Equal(2, CDataManager.Instance.user.survival_state.ticket);
-        Assert.Equal(0, server_side().account.best_score_survival);
+        Assert.Equal(0, World.server_user().account.best_score_survival);
         Assert.Equal(stage.ToString(), label("day/no"));
     }
 
@@ -339,6 +318,6 @@ public class Issue10BattleTests
 
         int stage = CDataManager.Instance.user.stage_progress.stage;
         tap_until(() => CDataManager.Instance.user.stage_progress.stage > stage, 120);
-        World.run_until(() => server_side().account.best_score_expedition == stage, 5);      // the stage cleared, as CAchievementManager.on_reach_stage sends it
+        World.run_until(() => World.server_user().account.best_score_expedition == stage, 5);      // the stage cleared, as CAchievementManager.on_reach_stage sends it
     }
 }

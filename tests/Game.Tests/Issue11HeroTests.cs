@@ -236,15 +236,6 @@ public class Issue11HeroTests
 
     // --- 6. The gate ---
 
-    // The server's copy of the account, read through the game's own guest login request.
-    static User server_user()
-    {
-        User found = null;
-        CMirotraApiManager.Instance.send(CRequestMaker.login(CMirotraApiManager.Instance.load_guest_id(), json => found = JsonFx.Json.JsonReader.Deserialize<User>(json)));
-        World.run_until(() => found != null);
-        return found;
-    }
-
     [Fact]
     public void The_gates_level_up_spends_gold_raises_its_health_and_mana_and_the_stage_save_sends_the_wall()
     {
@@ -265,7 +256,7 @@ public class Issue11HeroTests
 
         CGameEventNotifier.Instance.on_reach_stage(2);
         EngineLoop.run_seconds(1);
-        Assert.Equal(level, server_user().wall.level);
+        Assert.Equal(level, World.server_user().user.wall.level);
     }
 
     // --- 7. Team presets ---
@@ -308,7 +299,7 @@ public class Issue11HeroTests
 
         hire_mirana();
 
-        User server = server_user();
+        User server = World.server_user().user;
         foreach (User side in new[] { user, server })
         {
             Assert.Equal(3, side.team_presets.get_count());
@@ -342,7 +333,7 @@ public class Issue11HeroTests
         Assert.Equal(1, heroes.characters[1].hero_idx);
         Assert.Same(heroes.characters[0].character.transform.parent, CSpawnPointHero.Instance.hero_spawn_point[0]);
         Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.team));
-        Assert.Equal(1, server_user().team_presets.find(x => x.preset_number == 1).find_slot(2).slot_num);
+        Assert.Equal(1, World.server_user().user.team_presets.find(x => x.preset_number == 1).find_slot(2).slot_num);
 
         World.click("b_page2");
         EngineLoop.run_frames(2);

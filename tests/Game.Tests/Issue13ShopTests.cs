@@ -46,7 +46,7 @@ public class Issue13ShopTests
 
         wait(60);
         World.restart();      // the next start's login answers the buff with the minute gone
-        World.run_until(() => UnityEngine.Object.FindObjectOfType<CGameManager>()?.state == GameState.IDLE, 30);
+        World.run_to_battle();
         Assert.InRange(CDataManager.Instance.user.buffskill_inven.skills.Find(s => s.ref_skill_idx == 31001).apply_remain_time, 1, 1740);
     }
 
@@ -113,7 +113,7 @@ public class Issue13ShopTests
         PlayerPrefs.SetString(CUnityInapp.key_pending_purchase, JsonFx.Json.JsonWriter.Serialize(new[] { new CUnityInapp.PendingPurchase { product_id = "cash_100", transaction_id = "standin.cash_100.9", receipt = receipt } }));
         World.restart();
         World.run_until(() => PlayerPrefs.GetString(CUnityInapp.key_pending_purchase) == "[]", 30);
-        Assert.Equal(cash, World.game_server.find_by_guest_id(account.guest_id).account.cash);
+        Assert.Equal(cash, World.server_user().account.cash);
     }
 
     // ---- 3. shop events

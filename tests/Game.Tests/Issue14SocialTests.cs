@@ -114,7 +114,7 @@ public class Issue14SocialTests
 
         World.click("popup_expedition_start/b_ok");
         World.run_until(() => CDataManager.Instance.user.account.expedition_now == 1 && relogged_in(), 30);
-        GameServerStandIn.ServerUser me = World.game_server.find_by_guest_id(CDataManager.Instance.user.account.guest_id);
+        GameServerStandIn.ServerUser me = World.server_user();
         Assert.Contains(me.mails, m => m.reward_type == GameServer.Models.Account.MailBoxDefine.REWARD_TYPE.SKILL_POINT && m.quantity == points);
 
         World.click("left/b_visit");
@@ -273,7 +273,7 @@ public class Issue14SocialTests
             CPopupOption.show();
             GameObject option = ui(UI_STATE.POPUP_OPTION);
             Assert.False(option.transform.Find("b_facebook/log").gameObject.activeSelf);
-            GameServerStandIn.ServerUser me = World.game_server.find_by_guest_id(CDataManager.Instance.user.account.guest_id);
+            GameServerStandIn.ServerUser me = World.server_user();
 
             World.click("popup_option/b_facebook");
             World.run_until(() => me.account.social_id != null && option.transform.Find("b_facebook/log").gameObject.activeSelf);

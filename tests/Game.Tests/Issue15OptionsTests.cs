@@ -177,8 +177,7 @@ public class Issue15OptionsTests
         string again = World.logged(() =>
         {
             CGameManager.Instance.move_to_login_page_v2();
-            CGameManager game = null;
-            World.run_until(() => (game = UnityEngine.Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE, 30);
+            World.run_to_battle();
             play_until_the_stage_is_cleared();
         });
         Assert.Contains("[Analytics] CustomEvent every_login", again);

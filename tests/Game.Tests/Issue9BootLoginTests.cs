@@ -11,15 +11,6 @@ using Object = UnityEngine.Object;
 // joins them.
 public class Issue9BootLoginTests
 {
-    static CGameManager run_to_battle()
-    {
-        CGameManager game = null;
-        World.run_until(() => (game = Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE, 30);
-        return game;
-    }
-
-    static ServerUser server_user() => World.game_server.find_by_guest_id(CMirotraApiManager.Instance.load_guest_id());
-
     static GameObject ui(UI_STATE panel) => CUIManager.Instance.get_object(panel);
 
 
@@ -59,7 +50,7 @@ public class Issue9BootLoginTests
     {
         CGameManager game = World.boot();
 
-        ServerUser su = server_user();
+        ServerUser su = World.server_user();
         Assert.Equal(su.account.user_idx, CDataManager.Instance.user.account.user_idx);
         Assert.Equal("google:" + GooglePlayManager.Instance.player.playerId, su.store_key);
         Assert.Contains("\"gold\"", su.user.game_data);
@@ -83,7 +74,7 @@ public class Issue9BootLoginTests
         var tutorial = CDataManager.Instance.user.tutorial_state.completed_list.ToList();
 
         World.restart();
-        run_to_battle();
+        World.run_to_battle();
 
         Assert.Equal(user_idx, CDataManager.Instance.user.account.user_idx);
         Assert.Equal(gold, CDataManager.Instance.user.gold);
@@ -98,10 +89,10 @@ public class Issue9BootLoginTests
         PlayerPrefs.SetString("guest_id", "unknown");
         Scenes.register();
         World.restart();
-        run_to_battle();
+        World.run_to_battle();
 
         Assert.NotEqual("unknown", CMirotraApiManager.Instance.load_guest_id());
-        Assert.Equal(server_user().account.user_idx, CDataManager.Instance.user.account.user_idx);
+        Assert.Equal(World.server_user().account.user_idx, CDataManager.Instance.user.account.user_idx);
     }
 
     // Job 4: a banned account loads nothing and its message box's button quits.
@@ -109,7 +100,7 @@ public class Issue9BootLoginTests
     public void A_banned_user_loads_no_data_and_sees_the_ban_time_in_a_box_whose_button_quits()
     {
         World.boot();
-        server_user().account.ban_remain_time = 3600;
+        World.server_user().account.ban_remain_time = 3600;
         World.restart();
         World.run_until(() => Object.FindObjectOfType<CUIManager>() != null && ui(UI_STATE.POPUP_MESSAGEBOX_ONEBUTTON).activeInHierarchy);
         EngineLoop.run_seconds(1);
@@ -146,7 +137,7 @@ public class Issue9BootLoginTests
         World.game_server.stop();
 
         World.restart();
-        run_to_battle();
+        World.run_to_battle();
 
         Assert.Equal(user_idx, CDataManager.Instance.user.account.user_idx);
     }
@@ -170,7 +161,7 @@ public class Issue9BootLoginTests
         World.click("b_start");
         World.run_until(() => Object.FindObjectOfType<CUITest_Option>() != null);
 
-        Assert.Equal(server_user().account.nickname, Object.FindObjectOfType<CUITest_Option>().transform.Find("title").GetComponent<UILabel>().text);
+        Assert.Equal(World.server_user().account.nickname, Object.FindObjectOfType<CUITest_Option>().transform.Find("title").GetComponent<UILabel>().text);
         World.click("button_cancel");
         Assert.NotNull(Object.FindObjectOfType<CUITest_Login>());
     }
@@ -199,11 +190,11 @@ public class Issue9BootLoginTests
         Assert.Contains("Login completed.", press(page, "button_guest"));
         string answer;
         answer = press(page, "button_dev_add_cash", "input_console", "input_dev_cash_quantity", "100");
-        Assert.Contains($"current cash {server_user().account.cash}", answer);
+        Assert.Contains($"current cash {World.server_user().account.cash}", answer);
         Assert.Contains("current skillpoint 30", press(page, "button_dev_add_skillpoint", "input_console", "input_dev_skillpoint_quantity", "30"));
         Assert.Contains("current craftsman 2", press(page, "button_dev_add_craftsman"));
         answer = press(page, "button_dev_add_item_inventory");
-        Assert.Contains($"current item inventory {server_user().account.item_inven}", answer);
+        Assert.Contains($"current item inventory {World.server_user().account.item_inven}", answer);
         Assert.Contains("idx 1001,  ref item 10201001,  quantity 1", press(page, "button_dev_add_item", "input_console", "input_dev_item_idx", "10201001", "input_dev_item_quantity", "1"));
         Assert.Contains("drop count : 5", press(page, "button_dropitem"));
         Assert.Contains("idx 5, gacha id 2, wave 5, monster BOSS", press(page, "button_view_dropbox", "input_userinfo"));
@@ -214,12 +205,12 @@ public class Issue9BootLoginTests
         Assert.Equal("1, no item 999, itemenhance", press(page, "button_enhanceitem", "input_console", "input_enhanceitem", "999"));
         Assert.Contains("[repair] idx 1002, remain sec", press(page, "button_repairitem", "input_console", "input_repairitem", "1002"));
         Assert.Matches(@"^(\[repair\] idx 1003|11, NoMoreCraftsman, itemrepair)", press(page, "button_repairitem_all"));
-        Assert.Contains(1003L, server_user().repair_end.Keys);
+        Assert.Contains(1003L, World.server_user().repair_end.Keys);
         answer = press(page, "button_disassembleitem", "input_console", "input_disassembleitem", "1004");
-        Assert.Contains($"skill point : {server_user().account.skill_point}", answer);
+        Assert.Contains($"skill point : {World.server_user().account.skill_point}", answer);
         Program.run("type input_registerhero 2");
         World.click("button_registerhero");
-        World.run_until(() => server_user().user.heroes.get_count() == 2);
+        World.run_until(() => World.server_user().user.heroes.get_count() == 2);
         Assert.Contains("refchar 2,", press(page, "button_view_heroes", "input_userinfo"));
         Assert.Contains("skillopen", press(page, "button_openskill", "input_console", "input_openskill_char", "1", "input_openskill_skill", "1"));
         Assert.Contains("ref hero 1,  skill 10201,  level 2", press(page, "button_upgradeskill", "input_console", "input_upgradeskill_char", "1", "input_upgradeskill_skill", "10201"));
@@ -228,7 +219,7 @@ public class Issue9BootLoginTests
         Assert.Contains("remain count : 0", press(page, "button_takemail", "input_console", "input_takemail", "2"));
         Assert.Contains("*** Buff Skill ***", press(page, "button_view_buffskill", "input_userinfo"));
         answer = press(page, "button_view_account", "input_userinfo");
-        Assert.Contains($"skill point {server_user().account.skill_point}, cash {server_user().account.cash}", answer);
+        Assert.Contains($"skill point {World.server_user().account.skill_point}, cash {World.server_user().account.cash}", answer);
     }
 
     [Fact]

@@ -29,6 +29,11 @@ static class World
         fresh();
         Scenes.register();
         EngineLoop.load_first_scene("start");
+        return run_to_battle();
+    }
+
+    public static CGameManager run_to_battle()
+    {
         CGameManager game = null;
         run_until(() => (game = UnityEngine.Object.FindObjectOfType<CGameManager>()) != null && game.state == GameState.IDLE, 30);
         return game;
@@ -78,8 +83,10 @@ static class World
     // The server's clock moves with the engine's time from the moment given.
     static void clock_from(DateTime at) => GameServerStandIn.GameServerHost.clock = () => at.AddSeconds(Time.realtimeSinceStartup);
 
-    // The server stand-in of this world, for a test that reads or sets the server's side.
+    // The server stand-in of this world, for a test that reads or sets the server's side, and its
+    // copy of the signed-in guest.
     public static GameServerStandIn.GameServerHost game_server => server;
+    public static GameServerStandIn.ServerUser server_user() => server.find_by_guest_id(CMirotraApiManager.Instance.load_guest_id());
 
     // A second run of the start, the seconds given after the first (the app closed meanwhile): the
     // engine emptied, the saved prefs (the same data folder) and the server kept, its clock gone on.
