@@ -33,13 +33,6 @@ public class Issue12EquipmentTests
         return item;
     }
 
-    static void dev_cash(int cash)
-    {
-        long now = -1;
-        CMirotraApiSender.DEV_ADD_CASH(cash, c => now = c);
-        World.run_until(() => now >= 0);
-    }
-
     static void dev_skill_point(int points)
     {
         int now = -1;
@@ -202,7 +195,6 @@ public class Issue12EquipmentTests
     {
         World.boot();
         Item item = open_first_box();
-        dev_cash(100);
         long cash = user.account.cash;
         click("button_item");
         click("main_list/item/b_exit");
@@ -317,7 +309,6 @@ public class Issue12EquipmentTests
     public void Buying_storage_and_a_repairer_for_cash_raises_the_counts()
     {
         World.boot();
-        dev_cash(1000);
         long cash = user.account.cash;
         int storage = user.account.item_inven, repairers = user.account.craftsman_inven;
         click("button_item");

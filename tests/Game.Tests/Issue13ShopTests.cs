@@ -203,9 +203,11 @@ public class Issue13ShopTests
     {
         World.boot();
         foreach (var (type, skill, from) in new[] { (DailyTimeEventType.Daily_1200_1400, 31002, 12), (DailyTimeEventType.Daily_2000_2200, 31001, 20) })
+        foreach (int hour in new[] { from - 1, from + 1 })
         {
-            int hour = GameServerStandIn.GameServerHost.clock().ToLocalTime().Hour;      // the server's hour
-            bool open = from <= hour && hour < from + 2;
+            DateTime at = new DateTime(2026, 1, 1, hour, 30, 0, DateTimeKind.Local).ToUniversalTime();
+            GameServerStandIn.GameServerHost.clock = () => at;      // the server's hour
+            bool open = hour == from + 1;
             for (int i = 0; i < 2; i++)
             {
                 CDataManager.Instance.user.buffskill_inven.skills.Clear();

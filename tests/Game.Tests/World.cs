@@ -18,7 +18,7 @@ static class World
         new_launch();
         PlayerPrefs.DeleteAll();
         server?.stop();
-        clock_from(DateTime.UtcNow);
+        clock_from(new DateTime(2026, 1, 1, 9, 0, 0, DateTimeKind.Local).ToUniversalTime());      // outside the daily events' hours
         server = new GameServerStandIn.GameServerHost(seed: 1);
         CMirotraApiManager.GATEWAY_SERVER_URL = server.start(0);
     }
