@@ -1,4 +1,3 @@
-using System.Linq;
 using GameServer.Models.userdata;
 using UnityEngine;
 using Xunit;

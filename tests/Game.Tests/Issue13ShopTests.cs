@@ -95,7 +95,7 @@ public class Issue13ShopTests
         Assert.Equal(5, account.ad_skip_count);
         Assert.Equal(items + 1, CDataManager.Instance.user.items.elements.Count);
         Assert.Equal(1, account.limited_inapps.Find(x => x.ref_inapp_id == 2).purchase_count);
-        Assert.False(CUIManager.Instance.get_component<CMainList>().shop.GetComponentsInChildren<CStoreInappSlot>().Any(s => s.ref_data.idx == 2));
+        Assert.DoesNotContain(CUIManager.Instance.get_component<CMainList>().shop.GetComponentsInChildren<CStoreInappSlot>(), s => s.ref_data.idx == 2);
 
         // Bought once, it is not sold again even when the store answers paid.
         CInappStore.mark_paid("starter_package");

@@ -1,6 +1,5 @@
 using System;
 using GameServer.Models.userdata;
-using UnityEngine;
 using Xunit;
 
 // The number rules the battle rests on, through the game's classes as the login joins them.
