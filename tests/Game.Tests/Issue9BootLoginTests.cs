@@ -228,7 +228,7 @@ public class Issue9BootLoginTests
         World.run_until(() => field(page, "input_console").Contains("Login completed."));
         World.click("button_ranking");
         CTestRankingPage ranking = Object.FindObjectOfType<CTestRankingPage>();
-        ranking.transform.Find("input_save_score").GetComponent<UnityEngine.UI.InputField>().text = "7";
+        Program.run("type panel_ranking/input_save_score 7");
         World.click("button_save_score");
         EngineLoop.run_seconds(1);
         World.click("button_single_world");
@@ -255,7 +255,7 @@ public class Issue9BootLoginTests
         Assert.Contains("idx 0,  grade 0", click("button_expedition_state"));
         Assert.Contains("*** Start expedition!! ***", click("button_join_expedition"));
         Assert.Contains("*** Current touurnament ***\ntournament id 1", click("button_expedition_state"));
-        ranking.transform.Find("input_save_expedition_score").GetComponent<UnityEngine.UI.InputField>().text = "12";
+        Program.run("type panel_ranking/input_save_expedition_score 12");
         World.click("button_save_expedition_score");
         EngineLoop.run_seconds(1);
         Assert.Contains("nick guest2, rank 1, score 12", click("button_expedition"));
