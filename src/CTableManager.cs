@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds every design table read from Resources/tables as JSON. Each table is keyed by its idx
-/// column, except animation, which has two keys, and national_flags, which is a list. The maps are
+/// column, except animation, which has two keys, gacha_group and gacha_group_chance, which have no
+/// unique column and are keyed by row number, and national_flags, which is a list. The maps are
 /// filled only by initialize and are read-only to other classes through their private setters.
 /// </summary>
 public class CTableManager : CSingletonMonobehaviour<CTableManager>
@@ -412,11 +413,13 @@ public class CTableManager : CSingletonMonobehaviour<CTableManager>
         for (int i = 0, max = jsonArray.Count; i < max; ++i)
         {
             Hashtable tableData = jsonArray[i] as Hashtable;
-            // This table's rows are checked for gacha_id rather than idx.
+            // This table's rows are checked for gacha_id rather than idx, and kept by row number,
+            // since a gacha_id repeats over its groups.
             if (is_invalid(tableData, "gacha_id"))
                 continue;
 
             RefGachaGroup rf = new RefGachaGroup(tableData);
+            gacha_group.Add(i, rf);
         }
     }
 
@@ -428,11 +431,13 @@ public class CTableManager : CSingletonMonobehaviour<CTableManager>
         for (int i = 0, max = jsonArray.Count; i < max; ++i)
         {
             Hashtable tableData = jsonArray[i] as Hashtable;
-            // This table's rows are checked for gacha_group_id rather than idx.
+            // This table's rows are checked for gacha_group_id rather than idx, and kept by row
+            // number, since a gacha_group_id repeats over its items.
             if (is_invalid(tableData, "gacha_group_id"))
                 continue;
 
             RefGachaGroupChance rf = new RefGachaGroupChance(tableData);
+            gacha_group_chance.Add(i, rf);
         }
     }
 

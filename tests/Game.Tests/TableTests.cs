@@ -19,6 +19,8 @@ public class TableTests
         Assert.Equal(1, RefMonsterWave.get_wave_info(account, WAVE_GROUP.Basic, 1).wave_group);
         Assert.Equal(2, RefMonsterWave.get_wave_info(account, WAVE_GROUP.Add, 5).wave_group);
         Assert.NotNull(RefLaboratory.find(RefLaboratory.COLD_SLEEP));
+        Assert.Contains(CTableManager.Instance.gacha_group.Values, g => g.gacha_id == 2 && g.gacha_group_id == 3 && g.chance == 30);
+        Assert.Contains(CTableManager.Instance.gacha_group_chance.Values, c => c.gacha_group_id == 2 && c.item_id == 10102001);
 
         Localization.LoadCSV(Resources.Load<TextAsset>("tables/Localization_data"), false);
         Localization.LoadCSV(Resources.Load<TextAsset>("tables/Localization_system"), true);
