@@ -453,7 +453,8 @@ public class CMirotraUtility {
         }
 
         // 2차 최대치 검사
-        if ((current_value + increase) <= current_value)
+        // short operands add as int; the cast back to short lets an overflow wrap and be caught.
+        if ((short)(current_value + increase) <= current_value)
         {
             current_value = short.MaxValue;
             return current_value;

@@ -78,4 +78,10 @@ public class RuleTests
         // From stage 11 the add wave joins the basic one: stage 13 has stage 1's basic pattern and more.
         Assert.True(RefMonsterWave.get_drop_gold_by_stageprogress(13, 1) > RefMonsterWave.get_drop_gold_by_stageprogress(1, 1) * Math.Pow(1.1, 12));
     }
+
+    [Fact]
+    public void An_increase_past_short_MaxValue_stops_at_short_MaxValue()
+    {
+        Assert.Equal(short.MaxValue, CMirotraUtility.increase_value((short)32000, (short)1000));
+    }
 }
