@@ -20,6 +20,10 @@ public class TextureDownloader : MonoBehaviour {
 	{
 		if( gameObject.activeInHierarchy )
 		{
+            // Only one download runs per component, because a new request cancels the earlier
+            // one, whether or not its own address is cached.
+            StopAllCoroutines();
+
             // A cached null entry shows nothing and starts no download.
             if (CFacebookPicture.cache.ContainsKey(url))
             {
@@ -32,9 +36,6 @@ public class TextureDownloader : MonoBehaviour {
             }
             else
             {
-                // Only one download runs per component, because a new request cancels the earlier
-                // one.
-                StopAllCoroutines();
                 StartCoroutine( routine_download() );
             }
 		}
