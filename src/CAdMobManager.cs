@@ -22,8 +22,8 @@ public class CAdMobManager : CSingletonMonobehaviour<CAdMobManager>
 
     public void CreateBanner(TextAnchor anchor, GADBannerSize size)
     {
-        // This replaces the stored reference. Only DestroyBanner destroys a banner, so an earlier
-        // one stays alive here.
+        // An earlier banner is destroyed first, so its reference is not lost while it still shows.
+        if (banner != null) DestroyBanner();
         banner = GoogleMobileAd.CreateAdBanner(anchor, size);
         banner.OnLoadedAction += OnBannerLoadedAction;
         banner.ShowOnLoad = true;
@@ -31,6 +31,7 @@ public class CAdMobManager : CSingletonMonobehaviour<CAdMobManager>
 
     public void CreateBanner(int x, int y, GADBannerSize size)
     {
+        if (banner != null) DestroyBanner();
         banner = GoogleMobileAd.CreateAdBanner(x, y, size);
         banner.OnLoadedAction += OnBannerLoadedAction;
         banner.ShowOnLoad = true;

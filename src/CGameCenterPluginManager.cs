@@ -11,6 +11,7 @@ public delegate void OnAppInstalledResult(bool is_installed);
 public class CGameCenterPluginManager : CSingletonMonobehaviour<CGameCenterPluginManager>
 {
     private OnAppInstalledResult callback_app_installed;
+    private string leaderboard_id;
 
     // check sign in
     public bool is_signed_in()
@@ -44,7 +45,9 @@ public class CGameCenterPluginManager : CSingletonMonobehaviour<CGameCenterPlugi
         else
         {
             // The handler is added before sign_in so a connection reported during sign-in still
-            // reaches it. Each call made while signed out adds one more subscription.
+            // reaches it. It is removed first, so calls made while signed out subscribe it once.
+            leaderboard_id = null;
+            GooglePlayConnection.ActionPlayerConnected -= on_android_connected_for_leaderboard;
             GooglePlayConnection.ActionPlayerConnected += on_android_connected_for_leaderboard;
             CSingletonMonobehaviour<CLeaderboardManager>.Instance.sign_in();
         }
@@ -59,8 +62,9 @@ public class CGameCenterPluginManager : CSingletonMonobehaviour<CGameCenterPlugi
         }
         else
         {
-            // Once connected, the handler shows the general leaderboard UI, not the board for this
-            // id.
+            // Once connected, the handler shows the board for this id.
+            leaderboard_id = id;
+            GooglePlayConnection.ActionPlayerConnected -= on_android_connected_for_leaderboard;
             GooglePlayConnection.ActionPlayerConnected += on_android_connected_for_leaderboard;
             CSingletonMonobehaviour<CLeaderboardManager>.Instance.sign_in();
         }
@@ -69,9 +73,13 @@ public class CGameCenterPluginManager : CSingletonMonobehaviour<CGameCenterPlugi
     // GooglePlayConnection.ActionPlayerConnected + show Leaderboards (android)
     private void on_android_connected_for_leaderboard()
     {
-        // Removes itself first, so one connection opens the leaderboard once per subscription.
+        // Removes itself first, so one connection opens the leaderboard once, the board asked for
+        // by id if one was.
         GooglePlayConnection.ActionPlayerConnected -= on_android_connected_for_leaderboard;
-        CSingletonMonobehaviour<CLeaderboardManager>.Instance.show();
+        if (leaderboard_id == null)
+            CSingletonMonobehaviour<CLeaderboardManager>.Instance.show();
+        else
+            CSingletonMonobehaviour<CLeaderboardManager>.Instance.show(leaderboard_id);
     }
 
     // GameCenterManager.OnAuthFinished + show Leaderboards (ios)

@@ -168,23 +168,23 @@ public class CMirotraUtility {
 		if( Application.platform == RuntimePlatform.Android )
 		{
 			// Only Android shares, and other platforms do nothing.
-			var intent_class = new AndroidJavaClass("android.content.Intent");
-			var intent_object = new AndroidJavaObject("android.content.Intent");
+			using var intent_class = new AndroidJavaClass("android.content.Intent");
+			using var intent_object = new AndroidJavaObject("android.content.Intent");
 
 			intent_object.Call<AndroidJavaObject>("setAction", intent_class.GetStatic<string>("ACTION_SEND"));
 			intent_object.Call<AndroidJavaObject>("setType", "image/png");
 
-			var uri_class = new AndroidJavaClass("android.net.Uri");
-			var uri_object = uri_class.CallStatic<AndroidJavaObject>("parse", "file://" + path);
+			using var uri_class = new AndroidJavaClass("android.net.Uri");
+			using var uri_object = uri_class.CallStatic<AndroidJavaObject>("parse", "file://" + path);
 			intent_object.Call<AndroidJavaObject>("putExtra", intent_class.GetStatic<string>("EXTRA_STREAM"), uri_object);
 
 			intent_object.Call<AndroidJavaObject>("putExtra", intent_class.GetStatic<string>("EXTRA_SUBJECT"), "homerunking");
 			intent_object.Call<AndroidJavaObject>("putExtra", intent_class.GetStatic<string>("EXTRA_TEXT"), text);
 
-			var unity_class = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var currentActivity = unity_class.GetStatic<AndroidJavaObject>("currentActivity");
+			using var unity_class = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            using var currentActivity = unity_class.GetStatic<AndroidJavaObject>("currentActivity");
 			// text is both the message body and the chooser title.
-			var chooser_object = intent_class.CallStatic<AndroidJavaObject>("createChooser", intent_object, text);
+			using var chooser_object = intent_class.CallStatic<AndroidJavaObject>("createChooser", intent_object, text);
 
             currentActivity.Call("startActivity", chooser_object);
         }
