@@ -920,11 +920,8 @@ public class CMirotraApiSender
 					CSingletonMonobehaviour<CGameEventNotifier>.Instance.on_collect_item();
 
 					CSingletonMonobehaviour<CDataManager>.Instance.user.items.add(response.received_items[i]);
-
-					// This call sits inside the loop and passes the whole received list each time,
-					// so with three items the notification fires three times with all three items.
-					CSingletonMonobehaviour<CGameManager>.Instance.on_new_item_received(response.received_items);
 				}
+				CSingletonMonobehaviour<CGameManager>.Instance.on_new_item_received(response.received_items);
 				CSingletonMonobehaviour<CDataManager>.Instance.user.add_gold(response.gold);
 				break;
 			case MailBoxDefine.REWARD_TYPE.SKILL:
@@ -966,11 +963,8 @@ public class CMirotraApiSender
 				{
 					add_item(response.items[i]);
 				}
-				// The callback sits inside the items check, so a response with no event items
-				// never reaches the caller; callers waiting on it after a gold-only or empty clear
-				// are left hanging.
-				callback(response);
 			}
+			callback(response);
 		});
 
 		CSingletonMonobehaviour<CMirotraApiManager>.Instance.send(request);
@@ -1054,9 +1048,6 @@ public class CMirotraApiSender
 		CApiRequest request = CRequestMaker.equip_item(preset_number, ref_char_idx, group, ref_item_idx, item_idx, takeoff_items[EQUIP_GROUP.Ammo], takeoff_items[EQUIP_GROUP.Accessory], response =>
 		{
 			slot.update_equip_items( equip_group, item_idx, ref_item_idx);
-			// Data is saved before the auto-removed ammo and accessory slots are cleared, so that
-			// clearing is not part of this save.
-			CSingletonMonobehaviour<CDataManager>.Instance.save();
 
 			// 무기 교체시 자동 해제된 아이템도 정보 교체
 			if (takeoff_items[EQUIP_GROUP.Ammo] > 0)
@@ -1064,7 +1055,8 @@ public class CMirotraApiSender
 
 			if (takeoff_items[EQUIP_GROUP.Accessory] > 0)
 				slot.update_equip_items(EQUIP_GROUP.Accessory, 0, 0);
-			
+
+			CSingletonMonobehaviour<CDataManager>.Instance.save();
 			callback(response);
 		});
 
@@ -1140,9 +1132,8 @@ public class CMirotraApiSender
             CSingletonMonobehaviour<CDataManager>.Instance.user.survival_state.update_remain_time(response.refill_remain_time);
             CSingletonMonobehaviour<CDataManager>.Instance.user.survival_state.update_stage(response.cleared_stage);
             CSingletonMonobehaviour<CDataManager>.Instance.user.account.update_mailbox_count(response.remain_mail_count);
-            // The cleared stage is written as the best survival score directly, with no comparison
-            // to the previous best.
-            CSingletonMonobehaviour<CDataManager>.Instance.user.account.best_score_survival = response.cleared_stage;
+            // The best survival score only rises; a run below it leaves it as it was.
+            CSingletonMonobehaviour<CDataManager>.Instance.user.account.best_score_survival = System.Math.Max(CSingletonMonobehaviour<CDataManager>.Instance.user.account.best_score_survival, response.cleared_stage);
 
             callback(response);
         });

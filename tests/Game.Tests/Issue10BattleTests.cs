@@ -113,6 +113,10 @@ public class Issue10BattleTests
 
         Assert.Equal("2", label("day/no"));
         Assert.Equal(1, World.server_user().user.stage_progress.wave);
+
+        object cleared = null;      // a clear with no event items answers its caller too
+        CMirotraApiSender.save_stage_progress(ack => cleared = ack);
+        World.run_until(() => cleared != null, 5);
     }
 
     [Fact]
@@ -278,6 +282,17 @@ public class Issue10BattleTests
         Assert.True(wait.gameObject.activeInHierarchy);
         Assert.NotEqual(time, wait.Find("Label").GetComponent<UILabel>().text);
         Assert.Equal(CMirotraUtility.convert_to_time_v3(CDataManager.Instance.user.survival_state.remain_time), wait.Find("Label").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void A_survival_run_ending_below_the_best_leaves_the_best()
+    {
+        CGameManager game = World.boot();
+        World.server_user().account.best_score_survival = CDataManager.Instance.user.account.best_score_survival = 50;      // an earlier best
+        start_survival(game);
+        game.wall.on_damage(CWall.get_current_health());
+        World.run_until(() => !CUIManager.Instance.get_object(UI_STATE.SURVIVAL_MENU_BUTTON).activeInHierarchy && game.state == GameState.IDLE, 20);
+        Assert.Equal(50, CDataManager.Instance.user.account.best_score_survival);
     }
 
     [Fact]

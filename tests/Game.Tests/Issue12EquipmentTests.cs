@@ -111,6 +111,18 @@ public class Issue12EquipmentTests
         World.run_until(() => hero_slot.equip_items[0].item_idx != smg.item_idx);
         wait(0.5f);
         Assert.Equal(RIFLE, hero.weapon.ref_item.idx);
+
+        // A weapon the worn ammo does not fit takes the ammo off, in the saved data too.
+        byte preset = user.get_active_preset_number();
+        foreach (Item item in new[] { dev_item(20101001), dev_item(10401001) })      // light ammo, then a heavy machine gun
+        {
+            bool done = false;
+            EQUIP_GROUP group = (EQUIP_GROUP)RefItemList.get_item(item.ref_item_idx).equip_group;
+            CMirotraApiSender.equip_item(hero_slot, group, preset, hero_slot.ref_char_idx, group, item.ref_item_idx, item.item_idx, r => done = true);
+            World.run_until(() => done);
+        }
+        User saved = PlayerPrefsPro.GetClass<User>(user.account.guest_id);
+        Assert.Equal(0, saved.team_presets.find(p => p.preset_number == preset).slots[0].equip_items[(int)EQUIP_GROUP.Ammo - 1].item_idx);
     }
 
     // The item's info pop-up from its slot in its tab of the equipment list.
