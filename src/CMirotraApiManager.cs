@@ -87,22 +87,23 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
         while (true)
         {
             // Urgent requests are drained completely before any normal request runs, and each call
-            // is awaited before the next is dequeued, so requests run one at a time in order. A
-            // request enqueued while a normal call is in flight waits for that call, then goes
-            // behind the urgent ones on the next pass.
+            // is awaited before the next is dequeued, so requests run one at a time in order. An
+            // urgent request enqueued while a normal call is in flight waits for that call, then
+            // runs before the normal requests still queued.
             while (this.urgent_api_queue.Count > 0)
             {
                 CApiRequest request = this.urgent_api_queue.Dequeue();
                 yield return this.StartCoroutine(this.routine_urgent_call(request));
+                this.check_network_loading();
             }
 
-            while (this.api_queue.Count > 0)
+            while (this.api_queue.Count > 0 && this.urgent_api_queue.Count == 0)
             {
                 CApiRequest request = this.api_queue.Dequeue();
                 yield return this.StartCoroutine(this.routine_call(request));
-                // The loading indicator is re-evaluated only after normal calls: it is hidden once
-                // the normal queue is empty, and shown again if the next queued request belongs to
-                // the user. Urgent calls never hide it here.
+                // The loading indicator is re-evaluated after each call: it is hidden once the
+                // normal queue is empty, and shown again if the next queued request belongs to the
+                // user.
                 this.check_network_loading();
             }
 
@@ -183,14 +184,21 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
         yield return www;
 
         string error_title = www.error;
-        if (string.IsNullOrEmpty(error_title))
+        try
         {
-            request.callback(www.text);
+            if (string.IsNullOrEmpty(error_title))
+            {
+                request.callback(www.text);
+            }
+            else
+            {
+                Debug.Log(string.Format("[mirotra api-urgent] network or server error!! please retry."));
+                this.on_error(error_title, www.text, request);
+            }
         }
-        else
+        catch (Exception e)
         {
-            Debug.Log(string.Format("[mirotra api-urgent] network or server error!! please retry."));
-            this.on_error(error_title, www.text, request);
+            Debug.LogErrorFormat("{0} : {1}\n{2}", e.ToString(), e.Message, e.StackTrace);
         }
     }
 
@@ -208,8 +216,8 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
         string error_title = www.error;
 
         // Exceptions thrown by the success callback or by the error handling are logged and
-        // swallowed, so one bad response does not end routine_update and stall the queues. The
-        // urgent path has no such guard.
+        // swallowed, so one bad response does not end routine_update and stall the queues, as on
+        // the urgent path.
         try
         {
             if (string.IsNullOrEmpty(error_title))
@@ -318,6 +326,10 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
         {
             this.initialize_for_editor();
         }
+        else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            this.initialize_for_ios_gamecenter();
+        }
         else
         {
             this.initialize_for_google_play();
@@ -325,11 +337,12 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
     }
 
     /// <summary>
-    /// Token renewal always runs the Google Play login path, whatever platform started the session.
+    /// Token renewal runs the store login of the session's platform again.
     /// </summary>
     void request_token()
     {
-        this.on_android_connected_for_mirotra_api();
+        this.is_initialized = false;
+        this.initialize_store_platform();
     }
     #endregion
 
@@ -337,7 +350,7 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
     void initialize_for_editor()
     {
         // is_initialized is shared by the editor, Google Play and Game Center paths, so only the
-        // first of them ever runs for this instance.
+        // first of them runs for this instance, until a token renewal clears it.
         if (this.is_initialized == false)
         {
             this.is_initialized = true;

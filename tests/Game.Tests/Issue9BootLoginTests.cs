@@ -127,6 +127,16 @@ public class Issue9BootLoginTests
     }
 
     [Fact]
+    public void A_players_urgent_request_hides_the_loading_it_showed_once_answered()
+    {
+        World.boot();
+        int mails = -1;
+        CMirotraApiManager.Instance.send(CRequestMaker.get_mailbox_count(ack => mails = ack.mail_count), true);
+        Assert.True(ui(UI_STATE.NET_LOADING).activeSelf);
+        World.run_until(() => mails >= 0 && !ui(UI_STATE.NET_LOADING).activeSelf);
+    }
+
+    [Fact]
     public void A_start_that_cannot_reach_the_server_plays_from_the_local_data()
     {
         World.boot();
