@@ -608,7 +608,7 @@ public class CApiTestManager : MonoBehaviour
             ItemDropInfo drop = this.drop_boxes.drops[i];
             // The placeholders are not in argument order. Gacha is {2} and wave is {1}, so the
             // printed order is idx, gacha, wave, monster.
-            log += string.Format("idx {0}, gacha id {2}, wave {1}, monster {3}",
+            log += string.Format("idx {0}, gacha id {2}, wave {1}, monster {3}\n",
                 drop.drop_item_idx, drop.wave_number, drop.ref_gacha_idx, drop.monster_type);
         }
 

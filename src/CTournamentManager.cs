@@ -141,6 +141,7 @@ public class CTournamentManager : CSingletonMonobehaviour<CTournamentManager>
         {
             yield return sec;
             CSingletonMonobehaviour<CDataManager>.Instance.user.account.decrease_expedition_remain_time();
+            remain_to_finish = CSingletonMonobehaviour<CDataManager>.Instance.user.account.expedition_remain_time;
         }
 
         on_expedition_finished();
