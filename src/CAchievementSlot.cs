@@ -40,18 +40,19 @@ public class CAchievementSlot : MonoBehaviour
 		progress_text = transform.Find("bar").Find("no").GetComponent<UILabel>();
 	}
 
-	public void initialize(int idx, RefAchievement[] data)
+	public void initialize(int idx, RefAchievement[] data, AchievementInfo info)
 	{
 		Debug.Log("CAchievementSlot - initialize");
 
 		ref_idx = idx;
 		ref_data = data;
+		ref_info = info;
 
-		// ref_info is never assigned in this class, so it must be set before initialize runs.
 		icon.spriteName = ref_data[ref_info.tier_level-1].icon_name;
 		title.text = ref_data[ref_info.tier_level-1].name;
 
-		if(5 <= ref_info.tier_level)
+		// Tier 5 stays at 5 once claimed, so its own completion flag tells a claimed last tier.
+		if(ref_info.is_completed[4])
 		{
 			progress.gameObject.SetActive(false);
 			reward_button.gameObject.SetActive(false);

@@ -137,10 +137,12 @@ public class CFacebookRankingSlotUI : CSlot {
 		}
 
 		// The cooldown comes from the server reply, so the button stays as it was until the reply
-		// arrives. The running countdown reads the new value from user.
+		// arrives. The countdown, which ended when the button came back, starts again on it.
 		CMirotraApiSender.support_to_friend(user.social_id, delegate(FriendSupportAck ack) {
 			user.support_remain_time = ack.remain_time;
 			refresh_support_state(ack.remain_time);
+			StopAllCoroutines();
+			StartCoroutine(routine_countdown());
 		});
 	}
 

@@ -65,6 +65,20 @@ public class Issue14SocialTests
         Assert.True(manager.find(RefAchievement.Type.KILL_BOSSES).is_finished());
     }
 
+    [Fact]
+    public void An_achievement_row_reads_the_info_it_is_given_and_offers_a_reached_last_tier_not_yet_claimed()
+    {
+        World.boot();
+        RefAchievement[] tiers = CTableManager.Instance.achievement.Values.Take(5).ToArray();   // five rows, as the row's five tiers
+        var info = new AchievementInfo { tier_level = 5, ref_value = tiers[4].condition };
+        GameObject row = (GameObject)Object.Instantiate(Resources.Load("achievement_row"));
+        CAchievementSlot slot = row.AddComponent<CAchievementSlot>();
+        slot.initialize(3, tiers, info);
+        slot.refresh();
+        Assert.Equal(tiers[4].name, text(row, "line"));
+        Assert.True(row.transform.Find("button").gameObject.activeSelf && row.transform.Find("button").GetComponent<UIButton>().isEnabled);
+    }
+
     // ---- 2. rankings
 
     [Fact]
@@ -222,10 +236,13 @@ public class Issue14SocialTests
             Assert.False(row.transform.Find("button").gameObject.activeSelf);
             Assert.Equal("24h", text(row, "button_off/Label"));
 
+            var data = (GameServer.Models.Account.FriendScoreSlot)typeof(CFacebookRankingSlotUI).GetField("user", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(row.GetComponent<CFacebookRankingSlotUI>());
+            float remain = data.support_remain_time;
             GameServer.Models.Account.FriendSupportAck again = null;
             CMirotraApiSender.support_to_friend("friend-1", a => again = a);
             EngineLoop.run_seconds(2);
             Assert.Null(again);
+            Assert.True(data.support_remain_time < remain, "the cooldown counts down");
             Assert.Equal(mails + 1, friend.mails.Count);
         }
         finally { friends(null); Facebook.Unity.FB.LogOut(); }
