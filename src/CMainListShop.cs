@@ -204,15 +204,19 @@ public class CMainListShop : MonoBehaviour
 			CSingletonMonobehaviour<CUIManager>.Instance.hide(UI_STATE.POPUP_DRESS_SHOP);
 		}
 
-		// Uses a fixed list position, index 10; fewer than 11 slots throws, and a hidden page-like
-		// slot moves which row that is.
-		StartCoroutine(routine_scroll_to_inapp(delay, slots[10].transform.position));
+		StartCoroutine(routine_scroll_to_inapp(delay));
 	}
 
-	IEnumerator routine_scroll_to_inapp(float delay, Vector3 target_position)
+	/// <summary>
+	/// Scrolls to the first shown in-app slot, found and placed after the delay, once a shop just
+	/// opened has built and laid out its grid.
+	/// </summary>
+	IEnumerator routine_scroll_to_inapp(float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		CMirotraUtility.ngui_scroll_to_target(scroll_view, target_position, 6.0f);
+		CSlot target = slots.Find(x => x is CStoreInappSlot && x.gameObject.activeSelf);
+		if (target != null)
+			CMirotraUtility.ngui_scroll_to_target(scroll_view, target.transform.position, 6.0f);
 	}
 
 	public void show()

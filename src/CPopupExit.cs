@@ -20,13 +20,14 @@ public class CPopupExit : MonoBehaviour
 
 	/// <summary>
 	/// Only the b_bomb group appears while the player owns at least one bomb. Inside it, b_bomb_use
-	/// appears only while no bomb is in use yet (use_bomb equals CONSTANTS.NONE).
+	/// appears only while no bomb is in use yet (use_bomb equals CONSTANTS.NONE), and b_nobomb
+	/// otherwise.
 	/// </summary>
 	public void refresh()
 	{
 		transform.Find("b_bomb").gameObject.SetActive(CSingletonMonobehaviour<CDataManager>.Instance.user.account.item_bomb_count > 0);
 		transform.Find("b_bomb/b_bomb_use").gameObject.SetActive(CSingletonMonobehaviour<CDataManager>.Instance.game_data.use_bomb == CONSTANTS.NONE);
-		transform.Find("b_bomb/b_nobomb").gameObject.SetActive(CSingletonMonobehaviour<CDataManager>.Instance.user.account.item_bomb_count <= 0);
+		transform.Find("b_bomb/b_nobomb").gameObject.SetActive(CSingletonMonobehaviour<CDataManager>.Instance.game_data.use_bomb != CONSTANTS.NONE);
 		// The top-level b_nobomb group appears only when the bomb count is exactly zero.
 		transform.Find("b_nobomb").gameObject.SetActive(CSingletonMonobehaviour<CDataManager>.Instance.user.account.item_bomb_count == 0);
 	}

@@ -69,11 +69,26 @@ public class Issue13ShopTests
         Assert.Equal(0, account.cash);
         Assert.Equal(150, account.skill_point);
 
-        // Its shop button scrolls the shop to the first in-app pack, the list's row 10.
+        // Its shop button scrolls the shop to the first in-app pack.
         Assert.DoesNotContain("Exception", World.logged(() => { click("popup_twobutton/b_ok"); wait(2); }));
+        assert_scrolled_to_first_pack();
+    }
+
+    static void assert_scrolled_to_first_pack()
+    {
         Transform panel = GameObject.Find("shop").transform.Find("Scroll view");
         Transform first_pack = panel.GetComponentInChildren<CStoreInappSlot>().transform;
         Assert.True(first_pack.localPosition.magnitude > 0 && (panel.localPosition + panel.InverseTransformPoint(first_pack.position)).magnitude < 1);
+    }
+
+    [Fact]
+    public void The_lack_of_cash_scroll_opens_a_shop_not_yet_built_at_its_first_in_app_pack()
+    {
+        World.boot();
+        CMainList.show();   // as the box's ok does when the list is hidden
+        CUIManager.Instance.get_component<CMainList>().shop.scroll_to_inapp();
+        wait(2);
+        assert_scrolled_to_first_pack();
     }
 
     // ---- 2. in-app packs
@@ -324,5 +339,12 @@ public class Issue13ShopTests
         CPopupExit.show();
         Assert.True(on(UI_STATE.POPUP_EXIT, "b_bomb") && on(UI_STATE.POPUP_EXIT, "b_bomb/b_bomb_use"));
         Assert.False(on(UI_STATE.POPUP_EXIT, "b_nobomb") || on(UI_STATE.POPUP_EXIT, "b_bomb/b_nobomb"));
+
+        // With a bomb already in use, its group offers the plain quit instead.
+        CUIManager.Instance.hide(UI_STATE.POPUP_EXIT);
+        CDataManager.Instance.game_data.use_bomb = 1;
+        CPopupExit.show();
+        Assert.True(on(UI_STATE.POPUP_EXIT, "b_bomb/b_nobomb"));
+        Assert.False(on(UI_STATE.POPUP_EXIT, "b_bomb/b_bomb_use"));
     }
 }
