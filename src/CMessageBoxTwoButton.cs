@@ -56,13 +56,13 @@ public class CMessageBoxTwoButton : MonoBehaviour
     {
         CSingletonMonobehaviour<CUIManager>.Instance.hide(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON);
 
-        // callback_close runs on every close path that goes through on_close and is then reset, so
-        // it fires once.
+        // callback_close runs on every close path that goes through on_close; then all three
+        // callbacks are reset, so none is left for a later use of the box.
         callback_close();
 
         // 추가 작업한 후 callback 객체를 초기화 시킴.
         // 이유 : 코루틴 처리시 주의! 콜백이 중복해서 들어가는 것에 대한 확실한 방어책이 필요함.
-        callback_close = delegate { };
+        callback_close = callback_negative = callback_positive = delegate { };
     }
     private void on_cancel()
     {
@@ -70,14 +70,19 @@ public class CMessageBoxTwoButton : MonoBehaviour
         // for them.
         CSingletonMonobehaviour<CUIManager>.Instance.hide(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON);
 
-        // The negative and positive callbacks are not reset here and persist across shows.
-        callback_negative();
+        // All three callbacks are reset before the chosen one runs, so none is left for a later
+        // use, and one that shows the box again keeps the callbacks it sets.
+        System.Action callback = callback_negative;
+        callback_close = callback_negative = callback_positive = delegate { };
+        callback();
     }
     private void on_ok()
     {
         CSingletonMonobehaviour<CUIManager>.Instance.hide(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON);
 
-        callback_positive();
+        System.Action callback = callback_positive;
+        callback_close = callback_negative = callback_positive = delegate { };
+        callback();
     }
 
 

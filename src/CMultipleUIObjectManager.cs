@@ -83,6 +83,9 @@ public class CMultipleUIObjectManager : CSingletonMonobehaviour<CMultipleUIObjec
     {
         // 새롭게 복사해서 생성한 오브젝트를 반환함.
         var ret = ui_objects[state].pop();
+        // restore_to_pool_immediately leaves an object without a parent, so it goes back under
+        // the original's parent.
+        ret.transform.parent = CSingletonMonobehaviour<CUIManager>.Instance.get_object(state).transform.parent;
 
         // 현재 사용 중인 것에 대한 기록해 둔다.
         used_states[state].Add(ret);

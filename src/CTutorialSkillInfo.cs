@@ -34,6 +34,7 @@ public class CTutorialSkillInfo : MonoBehaviour
     //-------------------------------------------------------------
     public void show()
     {
+        this.initialize();
         if (CSingletonMonobehaviour<CDataManager>.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.skill_info) == true)
         {
             this.pointer.hide();
@@ -54,7 +55,6 @@ public class CTutorialSkillInfo : MonoBehaviour
             this.enabled = false;
             return;
         }
-        this.initialize();
         this.pointer.attach(this.transform);
         this.pointer.show_arrow(true);
     }

@@ -67,6 +67,8 @@ public class CTutorialTeam : MonoBehaviour {
     /// </summary>
     public void show()
     {
+        initialize();
+
         // 튜토리얼 완료라면 포인터 사라지도록
         if (CSingletonMonobehaviour<CDataManager>.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.team) == true)
         {
@@ -82,8 +84,6 @@ public class CTutorialTeam : MonoBehaviour {
             // With fewer than four heroes the pointer is left as it was, not hidden.
             return;
         }
-
-        initialize();
 
         pointer.attach(transform);
         pointer.show_arrow(true);

@@ -58,6 +58,8 @@ public class CTutorialUpgrade : MonoBehaviour {
     /// </summary>
     public void show()
     {
+        initialize();
+
         // 튜토리얼 완료라면 포인터 사라지도록
         if (CSingletonMonobehaviour<CDataManager>.Instance.user.tutorial_state.is_completed(TutorialState.TYPE.upgrade) == true)
         {
@@ -66,8 +68,6 @@ public class CTutorialUpgrade : MonoBehaviour {
 
             return;
         }
-
-        initialize();
 
         pointer.attach(transform);
         pointer.show_arrow(true);

@@ -109,6 +109,18 @@ public class Issue15OptionsTests
         Assert.Equal("Do you want to quit the game?", label("popup_twobutton/txt"));
         Assert.Contains((int)NotificationType.EXPEDTION_START, LocalNotification.scheduled.Keys);
         Assert.Contains("Application.Quit", World.logged(() => World.click("popup_twobutton/b_ok")));
+
+        // A tap spends the box's callbacks: a later box that sets none runs none of them.
+        Assert.DoesNotContain("Application.Quit", World.logged(() => { CMessageBoxTwoButton.show("", "", "", ""); World.click("popup_twobutton/b_ok"); }));
+        int negative = 0, close = 0;
+        CMessageBoxTwoButton.callback_negative = () => negative++;
+        CMessageBoxTwoButton.callback_close = () => close++;
+        foreach (string button in new[] { "b_cancel", "b_cancel", "bg" })
+        {
+            CMessageBoxTwoButton.show("", "", "", "");
+            World.click("popup_twobutton/" + button);
+        }
+        Assert.Equal((1, 0), (negative, close));
     }
 
     // ---- 6. local notifications
@@ -216,6 +228,25 @@ public class Issue15OptionsTests
     // ---- 7. tutorials
     static CTutorialPointer pointer_on(string path) =>
         GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponentsInChildren<CTutorialPointer>().SingleOrDefault(p => p.is_visible());
+
+    [Fact]
+    public void A_tutorial_shown_before_its_button_wakes_hides_its_pointer_once_completed_and_a_pointer_returned_at_once_pops_back_under_the_ui()
+    {
+        World.boot();
+        foreach (TutorialState.TYPE type in new[] { TutorialState.TYPE.skill_info, TutorialState.TYPE.team, TutorialState.TYPE.upgrade })
+            CDataManager.Instance.user.tutorial_state.complete(type);
+        GameObject button = new GameObject("button");
+        button.SetActive(false);
+        button.AddComponent<CTutorialSkillInfo>().show();
+        button.AddComponent<CTutorialTeam>().show();
+        button.AddComponent<CTutorialUpgrade>().show();
+        Assert.False(button.GetComponent<CTutorialUpgrade>().is_visible());
+
+        // A pointer taken out of the hierarchy on its return comes back under the UI when popped.
+        CMultipleUIObjectManager pool = CMultipleUIObjectManager.Instance;
+        pool.restore_to_pool_immediately(UI_STATE.TUTORIAL_POINTER, pool.pop(UI_STATE.TUTORIAL_POINTER));
+        Assert.Same(CUIManager.Instance.get_object(UI_STATE.TUTORIAL_POINTER).transform.parent, pool.pop(UI_STATE.TUTORIAL_POINTER).transform.parent);
+    }
 
     [Fact]
     public void Skill_info_points_at_the_hero_list_and_skill_button_once_hired_with_10_points_and_saves_its_completion()
