@@ -126,7 +126,7 @@ public class CPopupEquipInfo : MonoBehaviour
 
             button_b_video_ads_gray = root.Find("b_break_gray").GetComponent<UIButton>();
             label_b_video_ads_time_gray = root.Find("b_break_gray/time").GetComponent<UILabel>();
-            label_b_video_ads_txt = root.Find("b_break_gray/txt").GetComponent<UILabel>();
+            label_b_video_ads_txt_gray = root.Find("b_break_gray/txt").GetComponent<UILabel>();
 
             button_ad_skip = root.Find("b_quick").gameObject;
             UILabel label_ad_skip_txt = button_ad_skip.transform.Find("txt").GetComponent<UILabel>();

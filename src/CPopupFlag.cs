@@ -265,9 +265,10 @@ public class CPopupFlag : MonoBehaviour {
 
 	CFlagSlotUI find(int flag)
 	{
-		// Hidden slots keep the refflag from an earlier page, so a stale slot can match here.
+		// Hidden slots keep the refflag from an earlier page (or have none yet), so only the
+		// slots shown on this page can match.
 		CFlagSlotUI item = slots.Find((CFlagSlotUI obj) => {
-			return obj.refflag.idx == flag;
+			return obj.gameObject.activeSelf && obj.refflag.idx == flag;
 		});
 
 		if (item == null) {

@@ -203,6 +203,9 @@ public class CPopupSkilltree : MonoBehaviour
 					}
 
 					sb.Append( Localization.Get( RefSkillList.get_skill( ref_skill.precede_skill_1 ).description_name ) ).Append( " Lv.3" );
+					// Closes the colour of a met first line, so the second line keeps its own.
+					if ( require_skill != null && 3 <= require_skill.level )
+						sb.Append( "[-]" );
 				}
 				if ( ref_skill.precede_skill_2 != 0 )
 				{
