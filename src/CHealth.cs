@@ -6,7 +6,7 @@ using UnityEngine;
 public class CHealth : MonoBehaviour
 {
     public delegate void DeadDelegate();
-    public static DeadDelegate OnDead;
+    public DeadDelegate OnDead;
 
     [SerializeField]
     private float health;

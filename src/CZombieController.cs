@@ -16,9 +16,8 @@ public class CZombieController : MonoBehaviour
     private void Awake()
     {
         health = gameObject.GetComponent<CHealth>();
-        // OnDead is static and shared by every CHealth, so any death destroys every controller
-        // that has subscribed.
-        CHealth.OnDead += on_dead_callback;
+        // OnDead belongs to this zombie's own CHealth, so only its own death destroys it.
+        health.OnDead += on_dead_callback;
     }
 
     private void Update()
@@ -28,7 +27,7 @@ public class CZombieController : MonoBehaviour
 
     private void on_dead_callback()
     {
-        CHealth.OnDead -= on_dead_callback;
+        health.OnDead -= on_dead_callback;
         Destroy(gameObject);
     }
 }

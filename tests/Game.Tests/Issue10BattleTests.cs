@@ -149,6 +149,26 @@ public class Issue10BattleTests
     }
 
     [Fact]
+    public void A_zombie_controllers_death_destroys_only_its_own_zombie()
+    {
+        EngineLoop.reset();
+        CHealth[] zombies = new CHealth[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var go = new GameObject("zombie");
+            zombies[i] = go.AddComponent<CHealth>();
+            typeof(CHealth).GetField("health", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(zombies[i], 10f);
+            go.AddComponent<CZombieController>();
+        }
+
+        zombies[0].on_damage(10f);
+        EngineLoop.run_frames(1);
+
+        Assert.True(zombies[0] == null);
+        Assert.False(zombies[1] == null);
+    }
+
+    [Fact]
     public void The_wall_regains_a_mana_point_a_minute_into_the_gauge()
     {
         CGameManager game = World.boot();
