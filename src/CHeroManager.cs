@@ -212,15 +212,17 @@ public class CHeroManager : CSubManager
             int char_idx = slot.ref_char_idx;
             CCharacterInfo temp = new CCharacterInfo();
 
-            // Falls back to index 0 when no entry holds this hero, which would swap with entry 0.
+            // A hero that no entry holds has nothing to move, so its slot is skipped.
             int char_info_index = get_hero_info_index(char_idx);
+            if (char_info_index < 0)
+                continue;
 
             //배치가 바뀌는것들 교체
             temp = characters[spawn_idx];
             characters[spawn_idx] = characters[char_info_index];
             characters[char_info_index] = temp;
 
-            // Assumes the swapped-in entry holds a live character; an empty slot throws here.
+            // The swapped-in entry is the one that holds this hero, so its character is live.
             characters[spawn_idx].character.transform.parent = CSpawnPointHero.Instance.hero_spawn_point[spawn_idx];
             characters[spawn_idx].character.transform.localPosition = Vector3.zero;
             characters[spawn_idx].character.input_type = ((slot.slot_num <= 3) ? CharacterInputType.Manual : CharacterInputType.Automatic);
@@ -249,13 +251,12 @@ public class CHeroManager : CSubManager
     }
 
     /// <summary>
-    /// Returns 0 both for a match at index 0 and for no match, so callers cannot tell the two
-    /// apart.
+    /// Returns the last matching index, or -1 when no entry holds the hero.
     /// </summary>
     public int get_hero_info_index(int hero_idx)
     {
         Debug.Log("get_hero_info_index" + hero_idx);
-        int ret = 0;
+        int ret = -1;
         for(int i = 0; i <  characters.Length; i++)
         {
             if (characters[i] == null)

@@ -338,5 +338,11 @@ public class Issue11HeroTests
         EngineLoop.run_frames(2);
         Assert.Equal(1, heroes.characters[0].hero_idx);
         Assert.Equal(2, heroes.characters[1].hero_idx);
+
+        // A preset hero with no entry on the field leaves the others where they stand.
+        heroes.destroy_hero(2);
+        heroes.refresh_hero_position_all();
+        Assert.Equal(1, heroes.characters[0].hero_idx);
+        Assert.Same(heroes.characters[0].character.transform.parent, CSpawnPointHero.Instance.hero_spawn_point[0]);
     }
 }
