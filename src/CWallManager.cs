@@ -182,8 +182,8 @@ public class CWallManager : CSubManager {
     public bool can_upgrade()
     {
         bool can_upgrade = false;
-        // Upgrading is allowed while wall hp is below 9999 and the gold covers the cost.
-        if (CSingletonMonobehaviour<CDataManager>.Instance.user.wall.hp < 9999)
+        // Upgrading is allowed while the wall level is below 9999 and the gold covers the cost.
+        if (CSingletonMonobehaviour<CDataManager>.Instance.user.wall.level < 9999)
         {
             double cost = get_wall_upgrade_cost();
             if (cost <= CSingletonMonobehaviour<CDataManager>.Instance.user.gold)

@@ -256,6 +256,11 @@ public class Issue11HeroTests
         CGameEventNotifier.Instance.on_reach_stage(2);
         EngineLoop.run_seconds(1);
         Assert.Equal(level, World.server_user().user.wall.level);
+
+        // Level 9999 is the cap, whatever the gold.
+        user.wall.level = 9999;
+        user.add_gold(CGameManager.Instance.wall_manager.get_wall_upgrade_cost());
+        Assert.False(CGameManager.Instance.wall_manager.can_upgrade());
     }
 
     // --- 7. Team presets ---
