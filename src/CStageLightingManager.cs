@@ -84,26 +84,26 @@ public class CStageLightingManager: CSubManager
             if (weather_type == 1)
             {
                 CEnvironment.Instance.get_object(CEnvironment.Type.Ground_Rain).SetActive(false);
-                // On map 2 a fresh material copy is assigned after ref_ground_mat was captured, so
-                // the reference held for tweening is no longer the one the renderer draws with.
-                CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_ground"));
-                CEnvironment.Instance.get_object(CEnvironment.Type.Prop).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_prop"));
+                // On map 2 the weather's fresh material copies replace the captured ones, so the
+                // references held for tweening are the ones the renderers draw with.
+                ref_ground_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_ground"));
+                ref_prop_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Prop).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_prop"));
                 ef_rain.SetActive(false);
                 ef_snow.SetActive(false);
             }
             else if (weather_type == 2)
             {
                 CEnvironment.Instance.get_object(CEnvironment.Type.Ground_Rain).SetActive(true);
-                CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_ground"));
-                CEnvironment.Instance.get_object(CEnvironment.Type.Prop).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_prop"));
+                ref_ground_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_ground"));
+                ref_prop_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Prop).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_prop"));
                 ef_rain.SetActive(true);
                 ef_snow.SetActive(false);
             }
             else if (weather_type == 3)
             {
                 CEnvironment.Instance.get_object(CEnvironment.Type.Ground_Rain).SetActive(false);
-                CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_ground_snow"));
-                CEnvironment.Instance.get_object(CEnvironment.Type.Prop).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_prop_snow"));
+                ref_ground_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_ground_snow"));
+                ref_prop_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Prop).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_forest_prop_snow"));
                 ef_rain.SetActive(false);
                 ef_snow.SetActive(true);
             }
@@ -122,21 +122,21 @@ public class CStageLightingManager: CSubManager
                 CEnvironment.Instance.get_object(CEnvironment.Type.Ground_Rain).SetActive(false);
                 // Desert weather swaps only the ground material; the prop material is left as it
                 // is.
-                CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_desert_ground"));
+                ref_ground_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_desert_ground"));
                 ef_rain.SetActive(false);
                 ef_snow.SetActive(false);
             }
             else if (weather_type == 2)
             {
                 CEnvironment.Instance.get_object(CEnvironment.Type.Ground_Rain).SetActive(true);
-                CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_desert_ground"));
+                ref_ground_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_desert_ground"));
                 ef_rain.SetActive(true);
                 ef_snow.SetActive(false);
             }
             else if (weather_type == 3)
             {
                 CEnvironment.Instance.get_object(CEnvironment.Type.Ground_Rain).SetActive(false);
-                CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_desert_ground_snow"));
+                ref_ground_mat = CEnvironment.Instance.get_object(CEnvironment.Type.Ground).GetComponent<MeshRenderer>().material = Instantiate(Resources.Load<Material>("imsi/bg_map_desert_ground_snow"));
                 ef_rain.SetActive(false);
                 ef_snow.SetActive(true);
             }

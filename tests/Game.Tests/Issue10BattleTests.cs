@@ -169,6 +169,23 @@ public class Issue10BattleTests
     }
 
     [Fact]
+    public void The_stage_lighting_tints_the_ground_and_props_that_maps_2_and_3_draw_with()
+    {
+        CGameManager game = World.boot();
+        Material drawn(CEnvironment.Type type) => CEnvironment.Instance.get_object(type).GetComponent<MeshRenderer>().sharedMaterial;
+        foreach (byte map in new byte[] { 2, 3 })
+        {
+            CDataManager.Instance.user.stage_progress.update_map(map);
+            game.stage_lighting_manager.initialize();
+            game.stage_lighting_manager.change_color();      // wave 1: the stage's own colours
+            EngineLoop.run_seconds(1.5f);
+
+            Assert.Equal(game.stage_lighting_manager.cur_data.ground_color.ToString(), drawn(CEnvironment.Type.Ground).color.ToString());
+            if (map == 2) Assert.Equal(game.stage_lighting_manager.cur_data.prop_color.ToString(), drawn(CEnvironment.Type.Prop).color.ToString());
+        }
+    }
+
+    [Fact]
     public void The_wall_regains_a_mana_point_a_minute_into_the_gauge()
     {
         CGameManager game = World.boot();
