@@ -13,8 +13,8 @@ public class CCharacterMountInfo : MonoBehaviour
 	public int accessory_idx { get; private set; }
 
 	/// <summary>
-	/// Returns false and changes nothing when the slot is already filled; unmount clears only the
-	/// index.
+	/// Returns false and changes nothing when the slot is already filled; unmount clears the index,
+	/// and for the weapon slot destroys the weapon object too.
 	/// </summary>
 	public bool mount (EQUIP_GROUP type, int idx)
 	{
@@ -58,6 +58,8 @@ public class CCharacterMountInfo : MonoBehaviour
 	{
 		if (type == EQUIP_GROUP.Weapon) {
 			weapon_idx = 0;
+			CWeapon weapon = root_weapon.GetComponentInChildren<CWeapon> ( );
+			if (weapon != null) Destroy ( weapon.gameObject );
 		} else if ( type == EQUIP_GROUP.Ammo ) {
 			ammo_idx = 0;
 		} else if ( type == EQUIP_GROUP.Accessory ) {

@@ -111,6 +111,12 @@ public class Issue12EquipmentTests
         World.run_until(() => hero_slot.equip_items[0].item_idx != smg.item_idx);
         wait(0.5f);
         Assert.Equal(RIFLE, hero.weapon.ref_item.idx);
+
+        // The weapon slot emptied and filled again holds one weapon object.
+        hero.mount_info.unmount(EQUIP_GROUP.Weapon);
+        hero.mount_info.mount(EQUIP_GROUP.Weapon, SMG);
+        wait(0.5f);
+        Assert.Single(hero.mount_info.root_weapon.GetComponentsInChildren<CWeapon>());
     }
 
     // The item's info pop-up from its slot in its tab of the equipment list.
