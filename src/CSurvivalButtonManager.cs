@@ -68,7 +68,8 @@ public class CSurvivalButtonManager : MonoBehaviour
     //-------------------------------------------------------------
     public void set_visible(bool flag)
     {
-        this.button_start.gameObject.SetActive(flag);
-        this.button_wait.gameObject.SetActive(flag);
+        this.button_start.gameObject.SetActive(false);
+        this.button_wait.gameObject.SetActive(false);
+        if (flag) this.refresh_button_state();
     }
 }

@@ -315,6 +315,9 @@ public class Issue10BattleTests
         Assert.True(wait.gameObject.activeInHierarchy);
         Assert.NotEqual(time, wait.Find("Label").GetComponent<UILabel>().text);
         Assert.Equal(CMirotraUtility.convert_to_time_v3(CDataManager.Instance.user.survival_state.remain_time), wait.Find("Label").GetComponent<UILabel>().text);
+        CUIManager.Instance.get_component<CMainButton>().enable_survival_button(true);      // shown again: still the wait button alone
+        Assert.False(wait.parent.Find("b_survival").gameObject.activeSelf);
+        Assert.True(wait.gameObject.activeSelf);
     }
 
     [Fact]
