@@ -20,8 +20,11 @@ public class CHealth : MonoBehaviour
     
     public void on_damage(float damage)
     {
+        // OnDead fires once, on the hit that takes health to zero; later hits do nothing.
+        if (health <= 0.0f)
+            return;
+
         health -= damage;
-        // OnDead fires on every hit while health stays at or below zero, not only on the first.
         if (health <= 0.0f)
         {
             health = 0.0f;

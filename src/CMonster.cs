@@ -264,6 +264,8 @@ public class CCrowdControlFreeze : CCrowdControl
 
     Color cache_color;
     Color cache_emission;
+    float cache_speed;
+    float cache_run_speed;
 
     public override bool is_playing()
     {
@@ -276,8 +278,10 @@ public class CCrowdControlFreeze : CCrowdControl
         time = DefaultDration;
 
         effect.gameObject.SetActive(true);
-        // Halves movement and the run and attack animations; turn_off puts back the base
-        // move_speed and an animation speed of 1.
+        // Halves movement and the run and attack animations; turn_off puts back the speeds
+        // cached here and an attack animation speed of 1.
+        cache_speed = target.agent.speed;
+        cache_run_speed = target.anim[target.monster_animations.run].speed;
         target.agent.speed = target.monster_info.move_speed * 0.5f;
         target.anim[target.monster_animations.run].speed = 0.5f;
         target.anim[target.monster_animations.attack].speed = 0.5f;
@@ -300,9 +304,9 @@ public class CCrowdControlFreeze : CCrowdControl
         time = 0.0f;
 
         effect.gameObject.SetActive(false);
-        // This drops the random speed ratio set in initialize for regular zombies.
-        target.agent.speed = target.monster_info.move_speed;
-        target.anim[target.monster_animations.run].speed = 1.0f;
+        // The cached speeds keep the random speed ratio set in initialize for regular zombies.
+        target.agent.speed = cache_speed;
+        target.anim[target.monster_animations.run].speed = cache_run_speed;
         target.anim[target.monster_animations.attack].speed = 1.0f;
         target.hit_interaction.turn_off();
         if (body.material.HasProperty("_Color"))

@@ -466,7 +466,8 @@ public class CSpawnManager : CSubManager
         // then times five, so the golden reward does not depend on monster kind.
         target.monster_info.gold = RefMonsterWave.get_drop_gold_by_stageprogress(stage_num, wave_num) * 5d;
         // Health is scaled after the zombie was already added to health_all_max, so the running
-        // total keeps the unscaled value for this zombie.
+        // total takes the four fifths more here.
+        health_all_max += target.monster_info.health * 4d;
         target.monster_info.health *= 5d;
         target.monster_info.max_health *= 5d;
 

@@ -172,8 +172,8 @@ public class CWall : MonoBehaviour
         if (health <= 0)
         { 
             health = 0;
-            if (CSingletonMonobehaviour<CGameManager>.Instance.state == GameState.WAIT) return;
-            CSingletonMonobehaviour<CGameManager>.Instance.state = GameState.OVER;
+            if (CSingletonMonobehaviour<CGameManager>.Instance.state != GameState.WAIT)
+                CSingletonMonobehaviour<CGameManager>.Instance.state = GameState.OVER;
         }
 
         if (CWallManager.OnRefreshWallHealth != null)
