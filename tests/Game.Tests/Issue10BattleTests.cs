@@ -153,6 +153,43 @@ public class Issue10BattleTests
     }
 
     [Fact]
+    public void A_zombie_controllers_death_destroys_only_its_own_zombie()
+    {
+        EngineLoop.reset();
+        CHealth[] zombies = new CHealth[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var go = new GameObject("zombie");
+            zombies[i] = go.AddComponent<CHealth>();
+            typeof(CHealth).GetField("health", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(zombies[i], 10f);
+            go.AddComponent<CZombieController>();
+        }
+
+        zombies[0].on_damage(10f);
+        EngineLoop.run_frames(1);
+
+        Assert.True(zombies[0] == null);
+        Assert.False(zombies[1] == null);
+    }
+
+    [Fact]
+    public void The_stage_lighting_tints_the_ground_and_props_that_maps_2_and_3_draw_with()
+    {
+        CGameManager game = World.boot();
+        Material drawn(CEnvironment.Type type) => CEnvironment.Instance.get_object(type).GetComponent<MeshRenderer>().sharedMaterial;
+        foreach (byte map in new byte[] { 2, 3 })
+        {
+            CDataManager.Instance.user.stage_progress.update_map(map);
+            game.stage_lighting_manager.initialize();
+            game.stage_lighting_manager.change_color();      // wave 1: the stage's own colours
+            EngineLoop.run_seconds(1.5f);
+
+            Assert.Equal(game.stage_lighting_manager.cur_data.ground_color.ToString(), drawn(CEnvironment.Type.Ground).color.ToString());
+            if (map == 2) Assert.Equal(game.stage_lighting_manager.cur_data.prop_color.ToString(), drawn(CEnvironment.Type.Prop).color.ToString());
+        }
+    }
+
+    [Fact]
     public void The_wall_regains_a_mana_point_a_minute_into_the_gauge()
     {
         CGameManager game = World.boot();
@@ -282,6 +319,9 @@ public class Issue10BattleTests
         Assert.True(wait.gameObject.activeInHierarchy);
         Assert.NotEqual(time, wait.Find("Label").GetComponent<UILabel>().text);
         Assert.Equal(CMirotraUtility.convert_to_time_v3(CDataManager.Instance.user.survival_state.remain_time), wait.Find("Label").GetComponent<UILabel>().text);
+        CUIManager.Instance.get_component<CMainButton>().enable_survival_button(true);      // shown again: still the wait button alone
+        Assert.False(wait.parent.Find("b_survival").gameObject.activeSelf);
+        Assert.True(wait.gameObject.activeSelf);
     }
 
     [Fact]

@@ -256,6 +256,11 @@ public class Issue11HeroTests
         CGameEventNotifier.Instance.on_reach_stage(2);
         EngineLoop.run_seconds(1);
         Assert.Equal(level, World.server_user().user.wall.level);
+
+        // Level 9999 is the cap, whatever the gold.
+        user.wall.level = 9999;
+        user.add_gold(CGameManager.Instance.wall_manager.get_wall_upgrade_cost());
+        Assert.False(CGameManager.Instance.wall_manager.can_upgrade());
     }
 
     // --- 7. Team presets ---
@@ -338,5 +343,11 @@ public class Issue11HeroTests
         EngineLoop.run_frames(2);
         Assert.Equal(1, heroes.characters[0].hero_idx);
         Assert.Equal(2, heroes.characters[1].hero_idx);
+
+        // A preset hero with no entry on the field leaves the others where they stand.
+        heroes.destroy_hero(2);
+        heroes.refresh_hero_position_all();
+        Assert.Equal(1, heroes.characters[0].hero_idx);
+        Assert.Same(heroes.characters[0].character.transform.parent, CSpawnPointHero.Instance.hero_spawn_point[0]);
     }
 }

@@ -123,6 +123,12 @@ public class Issue12EquipmentTests
         }
         User saved = PlayerPrefsPro.GetClass<User>(user.account.guest_id);
         Assert.Equal(0, saved.team_presets.find(p => p.preset_number == preset).slots[0].equip_items[(int)EQUIP_GROUP.Ammo - 1].item_idx);
+
+        // The weapon slot emptied and filled again holds one weapon object.
+        hero.mount_info.unmount(EQUIP_GROUP.Weapon);
+        hero.mount_info.mount(EQUIP_GROUP.Weapon, SMG);
+        wait(0.5f);
+        Assert.Single(hero.mount_info.root_weapon.GetComponentsInChildren<CWeapon>());
     }
 
     // The item's info pop-up from its slot in its tab of the equipment list.
