@@ -107,8 +107,8 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
                 this.check_network_loading();
             }
 
-            // Yield one frame when both queues are empty so the endless loop does not block the
-            // main thread.
+            // Yield one frame before the next pass (both queues empty, or an urgent request
+            // queued) so the endless loop does not block the main thread.
             yield return null;
         }
     }
