@@ -2,8 +2,8 @@ using GameServer.Models.userdata;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: heroes, skill trees, costumes, the gate and team presets, from the start's menu.
-public class Issue11HeroTests
+// Heroes, skill trees, costumes, the gate and team presets, from the start's menu.
+public class HeroTests
 {
     static User user => CDataManager.Instance.user;
     static CHeroManager heroes => CGameManager.Instance.hero_manager;

@@ -3,9 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: options, language, flag, rate prompt, back button, notifications, tutorials, analytics
+// Options, language, flag, rate prompt, back button, notifications, tutorials, analytics
 // and stage lighting, each driven from the booted game as the start joins it.
-public class Issue15OptionsTests
+public class OptionsTests
 {
     static string label(string path) => GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponent<UILabel>().text;
 

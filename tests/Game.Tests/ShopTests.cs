@@ -5,9 +5,9 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// Issue 13: the shop, in-app packs, laboratory, mail, daily gifts, offline gold, the supply drone
+// The shop, in-app packs, laboratory, mail, daily gifts, offline gold, the supply drone
 // and ads, each through the start's typed commands or the methods its buttons call.
-public class Issue13ShopTests
+public class ShopTests
 {
     static void click(string path) => World.click(path);
     static void wait(float seconds) => EngineLoop.run_seconds(seconds);

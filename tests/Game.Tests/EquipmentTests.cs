@@ -3,9 +3,9 @@ using GameServer.Models.userdata;
 using UnityEngine;
 using Xunit;
 
-// Issue 12, equipment: drops and boxes, the list, equip and take off, enhance, disassemble, repair,
+// Equipment: drops and boxes, the list, equip and take off, enhance, disassemble, repair,
 // storage and repairers, the equip tutorial; each through the game's own buttons as the start joins them.
-public class Issue12EquipmentTests
+public class EquipmentTests
 {
     const int SMG = 10201001, RIFLE = 10100001;
 

@@ -2,9 +2,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 14: achievements, rankings, the expedition tournament, survival tickets, Facebook friends
+// Achievements, rankings, the expedition tournament, survival tickets, Facebook friends
 // and leaderboards, from the booted game.
-public class Issue14SocialTests
+public class SocialTests
 {
     static GameObject ui(UI_STATE state) => CUIManager.Instance.get_object(state);
     static string text(GameObject top, string path) => top.transform.Find(path).GetComponent<UILabel>().text;

@@ -5,7 +5,7 @@ using Xunit;
 
 // The battle as the start joins it: waves, firing, kills, stage flow, skills, the wall, survival and
 // expedition runs, the battle tutorials.
-public class Issue10BattleTests
+public class BattleTests
 {
     static string label(string path) => CUIManager.Instance.get_object(UI_STATE.MAIN).transform.Find(path).GetComponent<UILabel>().text;
 

@@ -5,9 +5,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 9: boot, login, local save, ban, network error and the developer test pages, as the start
+// Boot, login, local save, ban, network error and the developer test pages, as the start
 // joins them.
-public class Issue9BootLoginTests
+public class BootLoginTests
 {
     static GameObject ui(UI_STATE panel) => CUIManager.Instance.get_object(panel);
 
