@@ -12,7 +12,7 @@ public class BootLoginTests
     static GameObject ui(UI_STATE panel) => CUIManager.Instance.get_object(panel);
 
 
-    // Job 1: the loading bar, the tables, the localization, the UI, then the login scene.
+    // The loading bar, the tables, the localization, the UI, then the login scene.
     [Fact]
     public void Boot_moves_the_loading_bar_while_it_loads_the_tables_and_the_ui_then_opens_the_login_page()
     {
@@ -41,7 +41,7 @@ public class BootLoginTests
         Assert.InRange(bar.Max(), 0.95f, 1f);
     }
 
-    // Job 2: a new guest: the server's user, its store sign-in and saved client data, the map, the
+    // A new guest: the server's user, its store sign-in and saved client data, the map, the
     // opening once, and the battle at stage 1.
     [Fact]
     public void A_new_guest_logs_in_saves_its_client_data_watches_the_opening_and_starts_stage_1()
@@ -58,7 +58,7 @@ public class BootLoginTests
         Assert.True(game.spawn_manager.get_monster_count() > 0);
     }
 
-    // Job 3: a second run with the same data folder: the same account, its local gold and tutorial,
+    // A second run with the same data folder: the same account, its local gold and tutorial,
     // and no opening again.
     [Fact]
     public void A_second_run_logs_in_to_the_same_account_with_the_locally_saved_gold_and_tutorial()
@@ -93,7 +93,7 @@ public class BootLoginTests
         Assert.Equal(World.server_user().account.user_idx, CDataManager.Instance.user.account.user_idx);
     }
 
-    // Job 4: a banned account loads nothing and its message box's button quits.
+    // A banned account loads nothing and its message box's button quits.
     [Fact]
     public void A_banned_user_loads_no_data_and_sees_the_ban_time_in_a_box_whose_button_quits()
     {
@@ -110,7 +110,7 @@ public class BootLoginTests
         Assert.Contains("Application.Quit", World.logged(() => World.click("popup_onebutton/b_ok")));
     }
 
-    // Job 5: a player's request that cannot reach the server shows the network error box; a start
+    // A player's request that cannot reach the server shows the network error box; a start
     // that cannot reach it plays from the local data.
     [Fact]
     public void A_request_that_cannot_reach_the_server_shows_the_network_error_box()
@@ -150,7 +150,7 @@ public class BootLoginTests
         Assert.Equal(user_idx, CDataManager.Instance.user.account.user_idx);
     }
 
-    // Job 6: the developer test pages, each loaded by its scene name as the start does.
+    // The developer test pages, each loaded by its scene name as the start does.
     static T open_page<T>(string scene) where T : Component
     {
         World.fresh();

@@ -45,7 +45,7 @@ public class EquipmentTests
     static CCharacter hero => CGameManager.Instance.hero_manager.get_hero_info(hero_slot.ref_char_idx).character;
     static CItemSlot[] item_slots => CUIManager.Instance.get_object(UI_STATE.MAIN_LIST).GetComponentsInChildren<CItemSlot>();
 
-    // ---- 1. drops and boxes
+    // ---- drops and boxes
     [Fact]
     public void Tapping_a_wave_drop_opens_its_box_into_the_inventory_with_the_pop_up_and_new_badges()
     {
@@ -74,7 +74,7 @@ public class EquipmentTests
         Assert.Equal(CCoreSettings.get_monster_health(1, 1, CTableManager.Instance.monster_type[101].status) * 0.1, user.gold - gold, 6);
     }
 
-    // ---- 2. the equipment list
+    // ---- the equipment list
     [Fact]
     public void The_item_button_lists_the_owned_item_in_its_tab_with_level_state_and_storage_count()
     {
@@ -93,7 +93,7 @@ public class EquipmentTests
         Assert.Empty(item_slots);
     }
 
-    // ---- 3. equip and take off
+    // ---- equip and take off
     [Fact]
     public void Equipping_on_a_hero_of_the_team_changes_its_weapon_at_once_and_taking_off_gives_back_the_basic_one()
     {
@@ -147,7 +147,7 @@ public class EquipmentTests
         return pointer != null && pointer.is_visible();
     }
 
-    // ---- 4. enhance
+    // ---- enhance
     [Fact]
     public void Enhancing_raises_the_level_for_its_skill_point_cost_and_the_damage_follows()
     {
@@ -165,7 +165,7 @@ public class EquipmentTests
         Assert.Contains("[54FF00]" + damage + "[-]", find(UI_STATE.POPUP_EQUIP_INFO, "info/info1").GetComponent<UILabel>().text);
     }
 
-    // ---- 5. disassemble
+    // ---- disassemble
     [Fact]
     public void Disassembling_a_broken_box_item_turns_it_into_skill_points_and_completes_its_tutorial()
     {
@@ -207,7 +207,7 @@ public class EquipmentTests
         Assert.Empty(item_slots);
     }
 
-    // ---- 6. repair
+    // ---- repair
     [Fact]
     public void A_broken_item_goes_to_a_repairer_with_its_countdown_on_the_slot_and_cash_finishes_it_at_once()
     {
@@ -322,7 +322,7 @@ public class EquipmentTests
         Assert.Equal(RIFLE, hero_slot.equip_items[0].ref_item_idx);
     }
 
-    // ---- 7. storage and repairers
+    // ---- storage and repairers
     [Fact]
     public void Buying_storage_and_a_repairer_for_cash_raises_the_counts()
     {
@@ -361,7 +361,7 @@ public class EquipmentTests
         Assert.True(ui<CMainList>().shop.gameObject.activeSelf);
     }
 
-    // ---- 8. equip tutorial
+    // ---- equip tutorial
     [Fact]
     public void The_equip_tutorial_points_at_equip_while_an_item_fits_and_completes_on_equipping()
     {

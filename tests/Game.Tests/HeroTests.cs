@@ -18,7 +18,7 @@ public class HeroTests
         return CUIManager.Instance.get_component<CMainList>().hero;
     }
 
-    // --- 1. Hire a hero ---
+    // --- Hire a hero ---
 
     [Fact]
     public void Hiring_Mirana_pays_her_open_cost_puts_her_in_every_preset_with_her_basic_weapon_and_spawns_her()
@@ -61,7 +61,7 @@ public class HeroTests
         Assert.Null(user.team_presets.get_at(0).find_slot(2));
     }
 
-    // --- 2. Level up a hero ---
+    // --- Level up a hero ---
 
     [Fact]
     public void Holding_level_up_repeats_spends_the_upgrade_costs_raises_the_damage_and_shows_the_milestone_at_20()
@@ -85,7 +85,7 @@ public class HeroTests
         Assert.True(user.tutorial_state.is_completed(TutorialState.TYPE.upgrade));
     }
 
-    // --- 3. Hero detail ---
+    // --- Hero detail ---
 
     [Fact]
     public void The_hero_icon_opens_the_detail_with_the_heros_level_stats_skill_passives_and_weapon()
@@ -105,7 +105,7 @@ public class HeroTests
         Assert.Equal(RefItemList.get_item(CTableManager.Instance.hero[1].basic_item_id).icon_name, popup.Find("equip1/item").GetComponent<UISprite>().spriteName);
     }
 
-    // --- 4. Skill tree ---
+    // --- Skill tree ---
 
     // Opens Nelson's skill tree from his slot's b_skill, with the skill points the shop's pack gives.
     static Transform open_skill_tree(bool with_points)
@@ -176,7 +176,7 @@ public class HeroTests
         Assert.Equal(0, user.account.skill_point);
     }
 
-    // --- 5. Costumes ---
+    // --- Costumes ---
 
     // Opens the dress shop from the shop list and picks Nelson's Commander costume (skin 102, 300 cash).
     static Transform open_dress_shop_on_the_commander()
@@ -233,7 +233,7 @@ public class HeroTests
         Assert.True(CUIManager.Instance.get_component<CMainList>().shop.gameObject.activeSelf);
     }
 
-    // --- 6. The gate ---
+    // --- The gate ---
 
     [Fact]
     public void The_gates_level_up_spends_gold_raises_its_health_and_mana_and_the_stage_save_sends_the_wall()
@@ -263,7 +263,7 @@ public class HeroTests
         Assert.False(CGameManager.Instance.wall_manager.can_upgrade());
     }
 
-    // --- 7. Team presets ---
+    // --- Team presets ---
 
     static void hire_mirana()
     {

@@ -10,7 +10,7 @@ public class OptionsTests
     static string label(string path) => GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponent<UILabel>().text;
 
 
-    // ---- 1. options
+    // ---- options
     [Fact]
     public void Options_pause_the_game_cycle_and_save_the_volumes_and_alarm_open_contact_and_resume_on_cancel()
     {
@@ -34,7 +34,7 @@ public class OptionsTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // ---- 2. language
+    // ---- language
     [Fact]
     public void Choosing_a_language_sets_it_tints_its_button_relabels_and_keeps_it_for_the_next_start()
     {
@@ -55,7 +55,7 @@ public class OptionsTests
         Assert.Equal("French", PlayerPrefs.GetString("Language"));
     }
 
-    // ---- 3. national flag
+    // ---- national flag
     [Fact]
     public void Picking_a_flag_changes_it_on_the_server_and_account_and_shows_it_in_the_rankings()
     {
@@ -94,7 +94,7 @@ public class OptionsTests
         World.click("popup_flag/b_ok");
         Assert.True(CUIManager.Instance.get_object(UI_STATE.POPUP_MESSAGEBOX_TWOBUTTON_BUY).activeSelf);
     }
-    // ---- 5. back button
+    // ---- back button
     [Fact]
     public void Back_closes_the_open_popup_then_at_the_main_screen_asks_to_quit_and_schedules_the_reminders()
     {
@@ -123,7 +123,7 @@ public class OptionsTests
         Assert.Equal((1, 0), (negative, close));
     }
 
-    // ---- 6. local notifications
+    // ---- local notifications
     [Fact]
     public void Leaving_the_game_schedules_the_reminders_at_their_times_and_coming_back_cancels_them()
     {
@@ -151,7 +151,7 @@ public class OptionsTests
         Program.run("pause");
         Assert.Empty(LocalNotification.scheduled);
     }
-    // ---- 4. rate prompt
+    // ---- rate prompt
     [Fact]
     public void At_stage_21_the_rate_prompt_shows_once_freezing_the_game_until_answered()
     {
@@ -170,7 +170,7 @@ public class OptionsTests
         World.run_until(() => game.state == GameState.IDLE);
     }
 
-    // ---- 8. analytics
+    // ---- analytics
     [Fact]
     public void First_time_events_fire_once_and_every_time_events_at_each_login_and_clear()
     {
@@ -204,7 +204,7 @@ public class OptionsTests
         World.run_until(() => CDataManager.Instance.user.stage_progress.stage > stage, 200);
     }
 
-    // ---- 9. stage lighting and weather
+    // ---- stage lighting and weather
     [Fact]
     public void Lighting_steps_a_fifth_toward_the_next_row_each_wave_with_the_rows_weather()
     {
@@ -225,7 +225,7 @@ public class OptionsTests
     }
 
     static bool near(Color a, Color b) => System.Math.Abs(a.r - b.r) + System.Math.Abs(a.g - b.g) + System.Math.Abs(a.b - b.b) + System.Math.Abs(a.a - b.a) < 1e-4f;
-    // ---- 7. tutorials
+    // ---- tutorials
     static CTutorialPointer pointer_on(string path) =>
         GameObject.Find("UI_2D(Clone)").transform.Find("Anchor_center/" + path).GetComponentsInChildren<CTutorialPointer>().SingleOrDefault(p => p.is_visible());
 

@@ -22,7 +22,7 @@ public class ShopTests
         wait(1);
     }
 
-    // ---- 1. shop products
+    // ---- shop products
 
     [Fact]
     public void A_random_box_shows_price_and_cash_then_spends_the_cash_and_shows_its_prize_and_a_buff_pack_grants_its_buff_whose_time_runs_on_the_server()
@@ -91,7 +91,7 @@ public class ShopTests
         assert_scrolled_to_first_pack();
     }
 
-    // ---- 2. in-app packs
+    // ---- in-app packs
 
     [Fact]
     public void An_unpaid_pack_grants_nothing_and_a_pack_marked_paid_grants_its_rewards_and_leaves_the_shop_once_bought()
@@ -131,7 +131,7 @@ public class ShopTests
         Assert.Equal(cash, World.server_user().account.cash);
     }
 
-    // ---- 3. shop events
+    // ---- shop events
 
     [Fact]
     public void Free_gold_pays_for_an_ad_then_waits_its_cooldown_and_the_like_reward_goes_to_the_mailbox_once()
@@ -152,7 +152,7 @@ public class ShopTests
         Assert.True(ui(UI_STATE.POPUP_DRESS_SHOP).activeSelf);
     }
 
-    // ---- 4. laboratory
+    // ---- laboratory
 
     [Fact]
     public void A_lab_skill_bought_for_cash_raises_its_level_and_the_lab_data_and_the_time_machine_pays_and_resets()
@@ -175,7 +175,7 @@ public class ShopTests
         World.run_until(() => CGameManager.Instance.state == GameState.IDLE && CDataManager.Instance.user.stage_progress.stage == 1, 60);
     }
 
-    // ---- 5. mail
+    // ---- mail
 
     [Fact]
     public void The_gift_button_counts_the_mails_and_taking_each_grants_it_and_shows_the_next()
@@ -197,7 +197,7 @@ public class ShopTests
         Assert.False(ui(UI_STATE.POPUP_REWARD).activeSelf);
     }
 
-    // ---- 6. daily gift
+    // ---- daily gift
 
     [Fact]
     public void The_first_login_of_a_day_shows_the_calendar_with_the_days_taken()
@@ -211,7 +211,7 @@ public class ShopTests
         Assert.Equal("10", calendar.transform.Find("img1/no").GetComponent<UILabel>().text);
     }
 
-    // ---- 7. daily time events
+    // ---- daily time events
 
     [Fact]
     public void A_daily_time_event_gives_its_buff_inside_its_hours_once_a_day()
@@ -234,7 +234,7 @@ public class ShopTests
         }
     }
 
-    // ---- 8. offline gold
+    // ---- offline gold
 
     [Fact]
     public void Gold_earned_away_is_collected_at_ten_times_after_an_ad_and_running_timers_advance()
@@ -258,7 +258,7 @@ public class ShopTests
         Assert.False(ui(UI_STATE.POPUP_MONEY).activeSelf);
     }
 
-    // ---- 9. supply drone
+    // ---- supply drone
 
     [Fact]
     public void The_drone_comes_after_five_minutes_and_again_after_a_refusal_and_its_box_taken_for_an_ad_grants_the_reward()
@@ -291,7 +291,7 @@ public class ShopTests
         else if (reward.reward_skill > 30000) Assert.True(CDataManager.Instance.user.buffskill_inven.skills.Exists(s => s.ref_skill_idx == reward.reward_skill));
     }
 
-    // ---- 10. video ads
+    // ---- video ads
 
     [Fact]
     public void Only_a_finished_view_pays_the_reward_that_asked_for_it()
@@ -306,7 +306,7 @@ public class ShopTests
         Assert.True(CDataManager.Instance.user.gold > gold);
     }
 
-    // ---- 11. extra-life and exit popups (no game code opens them; their own show() is called)
+    // ---- extra-life and exit popups (no game code opens them; their own show() is called)
 
     static bool on(UI_STATE state, string path) => ui(state).transform.Find(path).gameObject.activeSelf;
 

@@ -13,7 +13,7 @@ public class SocialTests
     static CAchievementSlotUI achievement_slot(int group) =>
         ui(UI_STATE.POPUP_ACHIEVEMENT).GetComponentsInChildren<CAchievementSlotUI>().FirstOrDefault(s => s.achievement_group_id == group);
 
-    // ---- 1. achievements
+    // ---- achievements
 
     [Fact]
     public void Boss_kills_are_saved_read_back_into_the_popup_and_a_reached_tier_pays_and_moves_the_stars()
@@ -79,7 +79,7 @@ public class SocialTests
         Assert.True(row.transform.Find("button").gameObject.activeSelf && row.transform.Find("button").GetComponent<UIButton>().isEnabled);
     }
 
-    // ---- 2. rankings
+    // ---- rankings
 
     [Fact]
     public void A_stage_clear_saves_the_classic_score_and_the_rank_tabs_show_the_player_with_flag_and_grade()
@@ -104,7 +104,7 @@ public class SocialTests
         World.run_until(() => rank.transform.Find("rank1/fame").gameObject.activeSelf);
     }
 
-    // ---- 3. expedition tournament
+    // ---- expedition tournament
 
     static bool relogged_in() => CGameManager.Instance != null && CGameManager.Instance.state == GameState.IDLE;
 
@@ -147,7 +147,7 @@ public class SocialTests
         Assert.Contains(me.mails, m => m.reason == GameServer.Models.Account.MailBoxDefine.REASON.TOURNAMENT_RANKING);
     }
 
-    // ---- 4. survival tickets
+    // ---- survival tickets
 
     [Fact]
     public void A_spent_survival_ticket_counts_down_and_comes_back_at_the_end_and_the_start_button_shows_the_arrow_and_the_presets()
@@ -175,7 +175,7 @@ public class SocialTests
         Assert.False(menu.transform.Find("button_team2").gameObject.activeSelf);
     }
 
-    // ---- 5. Facebook friends
+    // ---- Facebook friends
 
     [Fact]
     public void The_friend_button_logs_in_first_and_then_lists_the_friends_scores_with_the_player_in_it()
@@ -311,7 +311,7 @@ public class SocialTests
         finally { friends(null); Facebook.Unity.FB.LogOut(); }
     }
 
-    // ---- 6. leaderboards
+    // ---- leaderboards
 
     [Fact]
     public void Opening_the_leaderboard_signed_out_signs_in_through_google_play_first()
