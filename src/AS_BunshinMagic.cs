@@ -13,7 +13,7 @@ public class AS_BunshinMagic : ActiveSkill
         ref_skill = RefSkillList.get_skill(10102);
         // The template stays inactive, so copies come out inactive until they are parented and
         // placed.
-        effect = (GameObject)Instantiate(Resources.Load("prefab/hero/hero_5_shadow") as GameObject);
+        effect = Instantiate(Resources.Load("prefab/hero/hero_5_shadow") as GameObject);
         effect.SetActive(false);
         cache_effect = new List<GameObject>();
     }
@@ -35,7 +35,7 @@ public class AS_BunshinMagic : ActiveSkill
         CCharacter target = CSingletonMonobehaviour<CGameManager>.Instance.hero_manager.get_hero_info(5).character;
         // Every cast adds one more clone, and all of them are removed together when the duration
         // ends.
-        CCharacter clone_character = ((GameObject)Instantiate(effect)).GetComponent<CCharacter>();
+        CCharacter clone_character = Instantiate(effect).GetComponent<CCharacter>();
         clone_character.transform.parent = target.transform.parent;
         // The clone becomes a sibling of hero 5, one unit along the parent's x axis.
         clone_character.transform.localPosition = new Vector3(1, 0, 0);

@@ -13,7 +13,7 @@ public class AS_IncreasedDamage : ActiveSkill
         // Buff type and value are looked up by the same skill index as ref_skill.
         buff_type = CCoreSettings.get_buff_type_by_skill_idx(10206);
         buff_value = CCoreSettings.get_buff_value_by_skill_idx(10206);
-        effect = (GameObject)Instantiate(Resources.Load("prefab/effect/ef_buff_power_re") as GameObject);
+        effect = Instantiate(Resources.Load("prefab/effect/ef_buff_power_re") as GameObject);
         effect.transform.SetParent(transform);
         effect.SetActive(false);
         cache_effect = new List<GameObject>();

@@ -59,7 +59,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         stopwatch = new Stopwatch();
         stopwatch.Start();
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = 60;
 
 		// The data table loads with false and the system table with true; keep this order and
