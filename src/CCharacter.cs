@@ -29,7 +29,7 @@ public class CCharacter : MonoBehaviour
 	[SerializeField] private bool static_position;
 
 	private float automatic_timer;
-	private bool tmp = true;
+	private bool is_reload_pose_pending = true;
 
 	public bool skill_time { get; private set; }
 
@@ -204,15 +204,15 @@ public class CCharacter : MonoBehaviour
 				weapon.reload ();			// 재장전 시도
 				animation.play (ANIMATION_TYPE.Shoot);
 				weapon.play_reload_sound ();
-				tmp = true;
+				is_reload_pose_pending = true;
 				refresh_hero_local_position ();
 
 				// A finished reload drops the current target and looks for the nearest one again.
 				search_target ();
-			} else if (tmp) {
+			} else if (is_reload_pose_pending) {
 				transform.localEulerAngles = Vector3.zero;
 				animation.play (ANIMATION_TYPE.Reload);
-				tmp = false;
+				is_reload_pose_pending = false;
 				refresh_hero_local_position ();
 			} else if (animation.is_playing (ANIMATION_TYPE.Reload_Turn) == false) {
 				animation.play (ANIMATION_TYPE.Reload_Ready);
