@@ -709,9 +709,9 @@ public class CCoreManager : CSingletonMonobehaviour<CCoreManager>
         // copy with a matching reference index decides the state and level.
         if (CDataManager.Instance.user.items.exists(x => x.ref_item_idx == ref_item_idx) == true)
         {
-            var independently_item_idx = CDataManager.Instance.user.items.find(x => x.ref_item_idx == ref_item_idx);
-            item_state = independently_item_idx.state;
-            item_level = independently_item_idx.level;
+            var user_item = CDataManager.Instance.user.items.find(x => x.ref_item_idx == ref_item_idx);
+            item_state = user_item.state;
+            item_level = user_item.level;
         }
 
         result = CCoreSettings.get_item_damage
