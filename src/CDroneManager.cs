@@ -46,10 +46,10 @@ public class CDroneManager
 		CMirotraApiSender.open_dronebox(current_stage_number, (OpenDroneBoxAck obj) =>
 			{
 				int ref_adv_idx = CSingletonMonobehaviour<CDataManager>.Instance.user.account.dronebox.ref_adv_idx;
-				RefAdvertising bannus_boss = CSingletonMonobehaviour<CTableManager>.Instance.advertising[ref_adv_idx];
+				RefAdvertising ref_advertising = CSingletonMonobehaviour<CTableManager>.Instance.advertising[ref_adv_idx];
 				// Advertising type 1 takes the box at once without an ad. Other types show the
 				// popup.
-				if (bannus_boss.adv_type == 1)
+				if (ref_advertising.adv_type == 1)
 				{
 					take_dronebox(false);
 				}
