@@ -64,11 +64,11 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 
 		// The data table loads with false and the system table with true; keep this order and
 		// these flags as they are.
-		TextAsset asset = Resources.Load<TextAsset>("tables/Localization_data");
-		Localization.LoadCSV(asset, false);
+		TextAsset data_asset = Resources.Load<TextAsset>("tables/Localization_data");
+		Localization.LoadCSV(data_asset, false);
 
-		TextAsset asset1 = Resources.Load<TextAsset>("tables/Localization_system");
-		Localization.LoadCSV(asset1, true);
+		TextAsset system_asset = Resources.Load<TextAsset>("tables/Localization_system");
+		Localization.LoadCSV(system_asset, true);
 
         // Tables load before the state objects and UI below are created.
         CTableManager.Instance.initialize();
@@ -256,12 +256,12 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 			{
 			};
 			
-			string title1 = Localization.Get("popup_twobutton/title@lack_cash");
-			string content1 = Localization.Get("popup_twobutton/txt@lack_cash");
-			string negative_msg1 = Localization.Get("button_cancel");
-			string positive_msg1 = Localization.Get("button_ok");
+			string lack_cash_title = Localization.Get("popup_twobutton/title@lack_cash");
+			string lack_cash_content = Localization.Get("popup_twobutton/txt@lack_cash");
+			string lack_cash_negative_msg = Localization.Get("button_cancel");
+			string lack_cash_positive_msg = Localization.Get("button_ok");
 
-			CMessageBoxTwoButton.show(title1,content1,negative_msg1,positive_msg1);
+			CMessageBoxTwoButton.show(lack_cash_title,lack_cash_content,lack_cash_negative_msg,lack_cash_positive_msg);
 			break;
 		case ErrorCode.NoMoreCraftsman :
                 Debug.Log("수리공 부족함");
@@ -274,12 +274,12 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 			{
 			};
 			
-			string title2 = Localization.Get("popup_twobutton/title@lack_craftsman");
-			string content2 = Localization.Get("popup_twobutton/txt@lack_craftsman");
-			string negative_msg2 = Localization.Get("button_cancel");
-			string positive_msg2 = Localization.Get("button_hire");
+			string lack_craftsman_title = Localization.Get("popup_twobutton/title@lack_craftsman");
+			string lack_craftsman_content = Localization.Get("popup_twobutton/txt@lack_craftsman");
+			string lack_craftsman_negative_msg = Localization.Get("button_cancel");
+			string lack_craftsman_positive_msg = Localization.Get("button_hire");
 			
-			CMessageBoxTwoButton.show(title2,content2,negative_msg2,positive_msg2);
+			CMessageBoxTwoButton.show(lack_craftsman_title,lack_craftsman_content,lack_craftsman_negative_msg,lack_craftsman_positive_msg);
 			break;
         case ErrorCode.Ban:
                 // The ban time is read from the cached user data, not from the error payload.
