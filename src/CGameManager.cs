@@ -791,16 +791,16 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 
     public void refresh_zombie_kill_count(int add_value)
     {
-        // Adds 1 MP once val times kills reaches 1, e.g. val 0.25 needs 4 kills; val of 0 or less
-        // turns this off.
-        float val = CCoreManager.Instance.get_public_data().lab_skill.mana_after_each_kill;
-        if(val <= 0)
+        // Adds 1 MP once mana_after_each_kill times kills reaches 1, e.g. 0.25 needs 4 kills; a
+        // value of 0 or less turns this off.
+        float mana_after_each_kill = CCoreManager.Instance.get_public_data().lab_skill.mana_after_each_kill;
+        if(mana_after_each_kill <= 0)
         {
             return;
         }
 
         zombie_kill_count += add_value;
-        if(1 <= val * zombie_kill_count)
+        if(1 <= mana_after_each_kill * zombie_kill_count)
         {
             int mp = 1;
             CWall.mp_regen(mp);
