@@ -99,10 +99,10 @@ public class CHeroManager : CSubManager
             character.initialize(ref_hero);
 
             // Every slot is expected to carry exactly three equipment entries; fewer throw here.
-            int item_idx1 = slot.equip_items[0].ref_item_idx;
-            int item_idx2 = slot.equip_items[1].ref_item_idx;
-            int item_idx3 = slot.equip_items[2].ref_item_idx;
-            character.refresh_equip_items(item_idx1, item_idx2, item_idx3);
+            int weapon_idx = slot.equip_items[0].ref_item_idx;
+            int ammo_idx = slot.equip_items[1].ref_item_idx;
+            int accessory_idx = slot.equip_items[2].ref_item_idx;
+            character.refresh_equip_items(weapon_idx, ammo_idx, accessory_idx);
 
             // Slots 1 to 3 are driven by the player; slots 4 and above fire on their own.
             character.input_type = ((slot.slot_num <= 3) ? CharacterInputType.Manual : CharacterInputType.Automatic);
@@ -147,10 +147,10 @@ public class CHeroManager : CSubManager
 
                 character.initialize(ref_hero);
 
-                int item_idx1 = slot.equip_items[0].ref_item_idx;
-                int item_idx2 = slot.equip_items[1].ref_item_idx;
-                int item_idx3 = slot.equip_items[2].ref_item_idx;
-                character.refresh_equip_items(item_idx1, item_idx2, item_idx3);
+                int weapon_idx = slot.equip_items[0].ref_item_idx;
+                int ammo_idx = slot.equip_items[1].ref_item_idx;
+                int accessory_idx = slot.equip_items[2].ref_item_idx;
+                character.refresh_equip_items(weapon_idx, ammo_idx, accessory_idx);
 
                 character.input_type = ((slot.slot_num <= 3) ? CharacterInputType.Manual : CharacterInputType.Automatic);
 
