@@ -67,8 +67,7 @@ public class CPlayerController : MonoBehaviour
 		// there, without growing the queue.
 		if (type == InputType.UserTap) 					// 입력을 유저 입력으로 변경해주고
 		{
-			int cnt = input_list.Count;
-			if (cnt == 0) {								// 입력 항목이 없으면 유저 입력을 추가하고
+			if (input_list.Count == 0) {				// 입력 항목이 없으면 유저 입력을 추가하고
 				input_list.Add (type);
 			} else {									// 있으면 변경
 				input_list [0] = type;
