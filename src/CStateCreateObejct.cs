@@ -18,9 +18,9 @@ public class CStateCreateNewObject : IStateObjectGenerationType
         return result as IState;
     }
 
-    void IStateObjectGenerationType.set_active(IState obj, bool flag)
+    void IStateObjectGenerationType.set_active(IState state, bool active)
     {
-        (obj as MonoBehaviour).gameObject.SetActive(flag);
+        (state as MonoBehaviour).gameObject.SetActive(active);
     }
 }
 
@@ -35,9 +35,9 @@ public class CStateSingleObject : IStateObjectGenerationType
         return result as IState;
     }
 
-    void IStateObjectGenerationType.set_active(IState obj, bool flag)
+    void IStateObjectGenerationType.set_active(IState state, bool active)
     {
-        (obj as MonoBehaviour).StopAllCoroutines();
-        (obj as MonoBehaviour).enabled = flag;
+        (state as MonoBehaviour).StopAllCoroutines();
+        (state as MonoBehaviour).enabled = active;
     }
 }

@@ -18,7 +18,7 @@ public interface IState
 public interface IStateObjectGenerationType
 {
     IState make_state_object<T>(GameObject parent, Enum key) where T : Component;
-    void set_active(IState obj, bool flag);
+    void set_active(IState state, bool active);
 }
 
 /// <summary>
