@@ -66,10 +66,10 @@ public class CSurvivalButtonManager : MonoBehaviour
 		}
     }
     //-------------------------------------------------------------
-    public void set_visible(bool flag)
+    public void set_visible(bool visible)
     {
         this.button_start.gameObject.SetActive(false);
         this.button_wait.gameObject.SetActive(false);
-        if (flag) this.refresh_button_state();
+        if (visible) this.refresh_button_state();
     }
 }

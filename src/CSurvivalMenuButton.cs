@@ -65,14 +65,14 @@ public class CSurvivalMenuButton : MonoBehaviour
 		}
 	}
 	//-------------------------------------------------------------
-	private void set_open_state(int index, bool flag)
+	private void set_open_state(int index, bool is_open)
 	{
-		this.team_buttons[index].gameObject.SetActive(flag);
+		this.team_buttons[index].gameObject.SetActive(is_open);
 		// Every button is cleared to inactive here; refresh then marks only the current preset.
 		this.team_buttons[index].set_current_active_state(false);
 		if(this.team_lock_buttons[index] != null)
 		{
-			this.team_lock_buttons[index].gameObject.SetActive(!flag);
+			this.team_lock_buttons[index].gameObject.SetActive(!is_open);
 		}
 	}
 	//-------------------------------------------------------------

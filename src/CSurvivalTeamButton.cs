@@ -11,9 +11,9 @@ public class CSurvivalTeamButton : MonoBehaviour
     {
     }
     //-------------------------------------------------------------
-	public void set_current_active_state(bool flag)
+	public void set_current_active_state(bool is_current)
 	{
-		if(flag == true)
+		if(is_current == true)
 		{
 			GetComponent<UISprite>().spriteName = "menu_back_green";
 		}
