@@ -497,11 +497,11 @@ public class CSpawnManager : CSubManager
     }
     public void destroy_all()
     {
-        // item.deactive() must not call remove_me, because that would change spawn_list during
+        // zombie.deactive() must not call remove_me, because that would change spawn_list during
         // this foreach and throw.
-        foreach (var item in spawn_list)
+        foreach (var zombie in spawn_list)
         {
-            item.deactive();
+            zombie.deactive();
         }
         spawn_list.Clear();
     }
@@ -513,9 +513,9 @@ public class CSpawnManager : CSubManager
     {
         // The same holds here: gameover_action must not add to or remove from spawn_list while it
         // is being iterated.
-        foreach (var item in spawn_list)
+        foreach (var zombie in spawn_list)
         {
-            item.gameover_action();
+            zombie.gameover_action();
         }
     }
     public double get_monster_all_health_current()
@@ -523,9 +523,9 @@ public class CSpawnManager : CSubManager
         // This sums current health, including zombies that are already scaled, so it can exceed
         // health_all_max when a golden zombie is present. An empty list gives 0.
         double res = 0;
-        foreach (var item in spawn_list)
+        foreach (var zombie in spawn_list)
         {
-            res += item.monster_info.health;
+            res += zombie.monster_info.health;
         }
         return res;
     }
