@@ -95,8 +95,7 @@ public class AS_CarpetBombing : ActiveSkill
                 new_projectile.SendMessage("explosion", SendMessageOptions.DontRequireReceiver);
             });
 
-            float delay = 0.3f;
-            yield return new WaitForSeconds(delay);
+            yield return new WaitForSeconds(0.3f);
         }
     }
 

@@ -203,8 +203,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         // Outside an expedition the map is always map_1, whatever was saved.
         if (user.account.expedition_now == 0)
         {
-            byte map_idx = 1;
-            CDataManager.Instance.user.stage_progress.update_map(map_idx);
+            CDataManager.Instance.user.stage_progress.update_map(1);
         }
 
         // The scene name comes from the map index, e.g. map_idx 3 gives "map_3"; that scene must
@@ -802,8 +801,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         zombie_kill_count += add_value;
         if(1 <= mana_after_each_kill * zombie_kill_count)
         {
-            int mp = 1;
-            CWall.mp_regen(mp);
+            CWall.mp_regen(1);
             zombie_kill_count = 0;
         }
     }

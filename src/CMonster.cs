@@ -83,7 +83,6 @@ public abstract class CMonster : MonoBehaviour {
     public static CZombie[] OverlapSphere(Vector3 position, float radius)
     {
         List<CZombie> monster_list = new List<CZombie>();
-        List<CZombie> zombie_list = CSingletonMonobehaviour<CGameManager>.Instance.spawn_manager.get_monster_all_v2();
         foreach (CZombie zombie in CSingletonMonobehaviour<CGameManager>.Instance.spawn_manager.get_monster_all_v2())
         {
             float distance = Vector3.Distance(zombie.hit_point.position, position);
@@ -102,7 +101,6 @@ public abstract class CMonster : MonoBehaviour {
     public static CZombie[] OverlapSphereIgnoreY(Vector3 position, float radius)
     {
         List<CZombie> monster_list = new List<CZombie>();
-        List<CZombie> zombie_list = CSingletonMonobehaviour<CGameManager>.Instance.spawn_manager.get_monster_all_v2();
 
         // y is zeroed on both points so only the x and z distance counts.
         position.y = 0.0f;

@@ -76,8 +76,7 @@ public class CWallManager : CSubManager {
                 initialize_mp_healing_timer();
 
                 // Mana always regenerates one point per tick; only the interval varies.
-                int mana = 1;
-                CWall.mp_regen(mana);
+                CWall.mp_regen(1);
             }
         }
         else
