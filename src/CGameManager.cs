@@ -59,16 +59,16 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         stopwatch = new Stopwatch();
         stopwatch.Start();
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = 60;
 
 		// The data table loads with false and the system table with true; keep this order and
 		// these flags as they are.
-		TextAsset asset = Resources.Load<TextAsset>("tables/Localization_data");
-		Localization.LoadCSV(asset, false);
+		TextAsset data_asset = Resources.Load<TextAsset>("tables/Localization_data");
+		Localization.LoadCSV(data_asset, false);
 
-		TextAsset asset1 = Resources.Load<TextAsset>("tables/Localization_system");
-		Localization.LoadCSV(asset1, true);
+		TextAsset system_asset = Resources.Load<TextAsset>("tables/Localization_system");
+		Localization.LoadCSV(system_asset, true);
 
         // Tables load before the state objects and UI below are created.
         CTableManager.Instance.initialize();
@@ -203,8 +203,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         // Outside an expedition the map is always map_1, whatever was saved.
         if (user.account.expedition_now == 0)
         {
-            byte map_idx = 1;
-            CDataManager.Instance.user.stage_progress.update_map(map_idx);
+            CDataManager.Instance.user.stage_progress.update_map(1);
         }
 
         // The scene name comes from the map index, e.g. map_idx 3 gives "map_3"; that scene must
@@ -256,12 +255,12 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 			{
 			};
 			
-			string title1 = Localization.Get("popup_twobutton/title@lack_cash");
-			string content1 = Localization.Get("popup_twobutton/txt@lack_cash");
-			string negative_msg1 = Localization.Get("button_cancel");
-			string positive_msg1 = Localization.Get("button_ok");
+			string lack_cash_title = Localization.Get("popup_twobutton/title@lack_cash");
+			string lack_cash_content = Localization.Get("popup_twobutton/txt@lack_cash");
+			string lack_cash_negative_msg = Localization.Get("button_cancel");
+			string lack_cash_positive_msg = Localization.Get("button_ok");
 
-			CMessageBoxTwoButton.show(title1,content1,negative_msg1,positive_msg1);
+			CMessageBoxTwoButton.show(lack_cash_title,lack_cash_content,lack_cash_negative_msg,lack_cash_positive_msg);
 			break;
 		case ErrorCode.NoMoreCraftsman :
                 Debug.Log("수리공 부족함");
@@ -274,12 +273,12 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 			{
 			};
 			
-			string title2 = Localization.Get("popup_twobutton/title@lack_craftsman");
-			string content2 = Localization.Get("popup_twobutton/txt@lack_craftsman");
-			string negative_msg2 = Localization.Get("button_cancel");
-			string positive_msg2 = Localization.Get("button_hire");
+			string lack_craftsman_title = Localization.Get("popup_twobutton/title@lack_craftsman");
+			string lack_craftsman_content = Localization.Get("popup_twobutton/txt@lack_craftsman");
+			string lack_craftsman_negative_msg = Localization.Get("button_cancel");
+			string lack_craftsman_positive_msg = Localization.Get("button_hire");
 			
-			CMessageBoxTwoButton.show(title2,content2,negative_msg2,positive_msg2);
+			CMessageBoxTwoButton.show(lack_craftsman_title,lack_craftsman_content,lack_craftsman_negative_msg,lack_craftsman_positive_msg);
 			break;
         case ErrorCode.Ban:
                 // The ban time is read from the cached user data, not from the error payload.
@@ -791,19 +790,18 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 
     public void refresh_zombie_kill_count(int add_value)
     {
-        // Adds 1 MP once val times kills reaches 1, e.g. val 0.25 needs 4 kills; val of 0 or less
-        // turns this off.
-        float val = CCoreManager.Instance.get_public_data().lab_skill.mana_after_each_kill;
-        if(val <= 0)
+        // Adds 1 MP once mana_after_each_kill times kills reaches 1, e.g. 0.25 needs 4 kills; a
+        // value of 0 or less turns this off.
+        float mana_after_each_kill = CCoreManager.Instance.get_public_data().lab_skill.mana_after_each_kill;
+        if(mana_after_each_kill <= 0)
         {
             return;
         }
 
         zombie_kill_count += add_value;
-        if(1 <= val * zombie_kill_count)
+        if(1 <= mana_after_each_kill * zombie_kill_count)
         {
-            int mp = 1;
-            CWall.mp_regen(mp);
+            CWall.mp_regen(1);
             zombie_kill_count = 0;
         }
     }
