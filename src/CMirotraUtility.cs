@@ -90,10 +90,10 @@ public class CMirotraUtility {
             return string.Format("{0}h {1}m", hour, minute);
         }
 
-        string minu = ((int)(total_sec / 60)).ToString("00");
-        string seco = ((int)(total_sec % 60)).ToString("00");
+        string minutes = ((int)(total_sec / 60)).ToString("00");
+        string seconds = ((int)(total_sec % 60)).ToString("00");
 
-        return string.Format("{0}:{1}", minu, seco);
+        return string.Format("{0}:{1}", minutes, seconds);
     }
 
     /// <summary>
@@ -256,15 +256,13 @@ public class CMirotraUtility {
         hex = hex.Replace("#", string.Empty);
         byte a = 255;
         byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-        byte b = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-        // b holds the second pair and is passed as green, and g holds the third and is passed as
-        // blue. So "#FF8000" gives r 255, g 128, b 0.
-        byte g = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+        byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
         if (hex.Length == 8)
         {
             a = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
         }
-        return new Color32(r, b, g, a);
+        return new Color32(r, g, b, a);
     }
 
     public static string convert_to_comma(int num)
