@@ -95,8 +95,8 @@ public class CAndroidGameExitManager : MonoBehaviour
 
 		// The most recently opened UI takes priority, so the top popup closes first even if others
 		// are open beneath it.
-		bool a = behaviours[ BEHAVIOUR_TYPE.BACK ].Exists( obj => obj == CSingletonMonobehaviour< CUIManager >.Instance.latest_opened_ui );
-		if( a )
+		bool latest_in_back_list = behaviours[ BEHAVIOUR_TYPE.BACK ].Exists( obj => obj == CSingletonMonobehaviour< CUIManager >.Instance.latest_opened_ui );
+		if( latest_in_back_list )
 		{
 			Debug.Log( CSingletonMonobehaviour< CUIManager >.Instance.latest_opened_ui + " selected." );
 			CSingletonMonobehaviour< CUIManager >.Instance.get_object(CSingletonMonobehaviour< CUIManager >.Instance.latest_opened_ui).SendMessage( "on_backbutton" );

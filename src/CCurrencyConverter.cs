@@ -44,7 +44,7 @@ public static class CCurrencyConverter
 
         if (abs < 1000.0)
         {
-            return sign + floor2(abs, small_format == "0" ? 0 : 2).ToString(small_format);
+            return sign + floor_decimals(abs, small_format == "0" ? 0 : 2).ToString(small_format);
         }
 
         int unit = (int)Math.Floor(Math.Log10(abs) / 3.0);
@@ -56,13 +56,13 @@ public static class CCurrencyConverter
             unit += 1;
         }
 
-        return sign + floor2(scaled, 2).ToString("0.##") + unit_name(unit);
+        return sign + floor_decimals(scaled, 2).ToString("0.##") + unit_name(unit);
     }
 
     /// <summary>
     /// Cuts to the given number of decimals.
     /// </summary>
-    private static double floor2(double value, int decimals)
+    private static double floor_decimals(double value, int decimals)
     {
         double scale = Math.Pow(10.0, decimals);
         return Math.Floor(value * scale + 1e-9) / scale;

@@ -615,8 +615,8 @@ public class CMirotraApiManager : CSingletonMonobehaviour<CMirotraApiManager>
             string title = Localization.Get("popup_onebutton/title@gamecenter_auth_error");
             string message = Localization.Get("popup_onebutton/txt@gamecenter_auth_error");
             string ok = Localization.Get("button_ok");
-            IOSMessage androidPopup = IOSMessage.Create(title, message, ok);
-            androidPopup.OnComplete += delegate ()
+            IOSMessage iosPopup = IOSMessage.Create(title, message, ok);
+            iosPopup.OnComplete += delegate ()
             {
                 this.is_redirection = true;
                 CMirotraUtility.application_details_settings();

@@ -57,8 +57,8 @@ public static class CRequestMaker
         {
             // The reply must be a JSON array of items. Deserialize<long> and Deserialize<int> in
             // the next two methods expect a bare JSON number.
-            List<Item> q = JsonFx.Json.JsonReader.Deserialize<List<Item>>(response);
-            callback(q);
+            List<Item> items = JsonFx.Json.JsonReader.Deserialize<List<Item>>(response);
+            callback(items);
         });
     }
 
@@ -68,8 +68,8 @@ public static class CRequestMaker
         form.AddField("quantity", quantity);
         return new CApiRequest("devaddcash", form, (string response) =>
         {
-            long q = JsonFx.Json.JsonReader.Deserialize<long>(response);
-            callback(q);
+            long cash = JsonFx.Json.JsonReader.Deserialize<long>(response);
+            callback(cash);
         });
     }
 
@@ -79,8 +79,8 @@ public static class CRequestMaker
         form.AddField("quantity", quantity);
         return new CApiRequest("devaddskillpoint", form, (string response) =>
         {
-            int q = JsonFx.Json.JsonReader.Deserialize<int>(response);
-            callback(q);
+            int skill_point = JsonFx.Json.JsonReader.Deserialize<int>(response);
+            callback(skill_point);
         });
     }
 

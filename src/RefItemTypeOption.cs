@@ -35,13 +35,13 @@ public class RefItemTypeOption {
     /// Returns null when type_idx is absent.
     /// </summary>
     public static RefItemTypeOption get_item_type_option(int type_idx) {
-        RefItemTypeOption item_type = null;
+        RefItemTypeOption item_type_option = null;
         
         if(CSingletonMonobehaviour<CTableManager>.Instance.item_type_option.ContainsKey(type_idx)) {
-            item_type = CSingletonMonobehaviour<CTableManager>.Instance.item_type_option[type_idx];
+            item_type_option = CSingletonMonobehaviour<CTableManager>.Instance.item_type_option[type_idx];
         } // end if 
         
-        return item_type;
+        return item_type_option;
     } // public static RefItemTypeOption get_item_type_option(int type_idx)
     
     public override string ToString() {
