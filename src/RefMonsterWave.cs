@@ -136,9 +136,7 @@ public class RefMonsterWave
         // wave alone.
         if (11 <= stage_num)
         {
-            UserAccount user2 = CDataManager.Instance.user.account;
-
-            RefMonsterWave add = RefMonsterWave.get_wave_info(user2, WAVE_GROUP.Add, stage_num);
+            RefMonsterWave add = RefMonsterWave.get_wave_info(CDataManager.Instance.user.account, WAVE_GROUP.Add, stage_num);
             for (int i = 0; i < add.monster_count_101; i++)
             {
                 RefMonsterType ref_monster_type = CTableManager.Instance.monster_type[101];
@@ -149,18 +147,18 @@ public class RefMonsterWave
             }
             for (int i = 0; i < add.monster_count_102; i++)
             {
-                RefMonsterType ref_monster_type2 = CTableManager.Instance.monster_type[102];
-                MONSTER_TYPE monster_type2 = (MONSTER_TYPE)ref_monster_type2.idx;
+                RefMonsterType ref_monster_type = CTableManager.Instance.monster_type[102];
+                MONSTER_TYPE monster_type = (MONSTER_TYPE)ref_monster_type.idx;
 
-                double health = CCoreSettings.get_monster_health(stage_num, wave_num, ref_monster_type2.status);
+                double health = CCoreSettings.get_monster_health(stage_num, wave_num, ref_monster_type.status);
                 total_health += health;
             }
             for (int i = 0; i < add.monster_count_103; i++)
             {
-                RefMonsterType ref_monster_type3 = CTableManager.Instance.monster_type[103];
-                MONSTER_TYPE monster_type3 = (MONSTER_TYPE)ref_monster_type3.idx;
+                RefMonsterType ref_monster_type = CTableManager.Instance.monster_type[103];
+                MONSTER_TYPE monster_type = (MONSTER_TYPE)ref_monster_type.idx;
 
-                double health = CCoreSettings.get_monster_health(stage_num, wave_num, ref_monster_type3.status);
+                double health = CCoreSettings.get_monster_health(stage_num, wave_num, ref_monster_type.status);
                 total_health += health;
             }
         }
