@@ -28,7 +28,7 @@ public class CTournamentManager : CSingletonMonobehaviour<CTournamentManager>
 
         // There are three states here: already in an expedition, no tournament running, or a
         // tournament running that this account has not joined.
-        if (CSingletonMonobehaviour<CDataManager>.Instance.user.account.expedition_now == 1)
+        if (CSingletonMonobehaviour<CDataManager>.Instance.user.account.expedition_now == (byte)Account.EXPEDITION_STATE.ON)
         {
             remain_to_finish = CSingletonMonobehaviour<CDataManager>.Instance.user.account.expedition_remain_time;
             StartCoroutine(routine_countdown());
@@ -94,7 +94,7 @@ public class CTournamentManager : CSingletonMonobehaviour<CTournamentManager>
             // A player already in an expedition always counts as able to join, whatever the server
             // reports.
             if (!can_join_tournament)
-                can_join_tournament = CSingletonMonobehaviour<CDataManager>.Instance.user.account.expedition_now == 1 ? true : false;
+                can_join_tournament = CSingletonMonobehaviour<CDataManager>.Instance.user.account.expedition_now == (byte)Account.EXPEDITION_STATE.ON ? true : false;
         });
     }
 

@@ -39,7 +39,7 @@ public class RefMonsterWave
     /// </summary>
     public static RefMonsterWave get_wave_info(UserAccount user, WAVE_GROUP wave_group, int stage_num)
     {
-        if (user.expedition_now == 1)
+        if (user.expedition_now == (byte)Account.EXPEDITION_STATE.ON)
         {
             stage_num = user.expedition_monster_day;
             // A day of zero or less would silently select pattern 0, so it throws instead.
@@ -64,11 +64,11 @@ public class RefMonsterWave
         switch(wave_group)
         {
             case WAVE_GROUP.Basic:
-                check_wave_group = 1;
+                check_wave_group = (int)WAVE_GROUP.Basic;
                 pattern_num = stage_num % 12;
                 break;
             case WAVE_GROUP.Add:
-                check_wave_group = 2;
+                check_wave_group = (int)WAVE_GROUP.Add;
                 pattern_num = stage_num % 7;
                 break;
         }

@@ -38,7 +38,7 @@ namespace GameServer.Models.userdata {
                 list.Remove(slot_number);
             }
 
-            if (0 >= list.Count) return 255;
+            if (0 >= list.Count) return byte.MaxValue;
             return list[0];
         }
 

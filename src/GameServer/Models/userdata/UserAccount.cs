@@ -111,7 +111,7 @@ namespace GameServer.Models.userdata
         {
             long stage = CSingletonMonobehaviour<CDataManager>.Instance.user.stage_progress.stage - 1;
             long best_score = 0;
-            if (expedition_now == 1)
+            if (expedition_now == (byte)Account.EXPEDITION_STATE.ON)
             {
                 best_score = best_score_expedition;
             }
