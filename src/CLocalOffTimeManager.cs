@@ -90,7 +90,7 @@ public class CLocalOffTimeManager : CSubManager
 		if ( CWall.is_mana_full() ) return;
 
 		// Seconds offline divided by the regen interval gives the points to add, truncated.
-		int mp_regen_calc = ( int )( (float)off_duration / (float)CSingletonMonobehaviour<CCoreManager>.Instance.get_public_data().lab_skill.mp_regen );
+		int mp_regen_calc = ( int )( (float)off_duration / CSingletonMonobehaviour<CCoreManager>.Instance.get_public_data().lab_skill.mp_regen );
 
 		CWall.mp_regen( mp_regen_calc );
 	}

@@ -1065,7 +1065,6 @@ public class CMirotraApiSender
 
 	public static void takeoff_item(TeamSlot slot, EQUIP_GROUP equip_group, byte preset_number, int ref_char_idx, long item_idx, System.Action<string> callback)
 	{
-		long client_item_idx = item_idx;
 		Item item = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(obj => obj.item_idx == item_idx);
 
         // Auto takeoff is computed against the hero's basic weapon, since removing a weapon
@@ -1073,7 +1072,7 @@ public class CMirotraApiSender
         RefItemList weapon_item = RefItemList.get_item(RefHero.find(ref_char_idx).basic_item_id);
         Dictionary<EQUIP_GROUP, long> takeoff_items = slot.find_auto_takeoff_items(weapon_item);
         
-		CApiRequest request = CRequestMaker.takeoff_item(preset_number, ref_char_idx, client_item_idx, takeoff_items[EQUIP_GROUP.Ammo], takeoff_items[EQUIP_GROUP.Accessory], response =>
+		CApiRequest request = CRequestMaker.takeoff_item(preset_number, ref_char_idx, item_idx, takeoff_items[EQUIP_GROUP.Ammo], takeoff_items[EQUIP_GROUP.Accessory], response =>
 		{
 			// 무기 해제시 기본 무기로 돌아간다.
 			if (equip_group == EQUIP_GROUP.Weapon)

@@ -426,7 +426,7 @@ public static class CRequestMaker
         WWWForm form = new WWWForm();
         // The mode is narrowed to a byte and then widened to int for AddField, so only its low 8
         // bits are sent. An enum value of 256 would go out as 0.
-        form.AddField("mode", (int)(byte)mode);
+        form.AddField("mode", (byte)mode);
         form.AddField("stage", stage);
 
         return new CApiRequest("singleplayscores", form, (string response) =>
@@ -844,9 +844,7 @@ public static class CRequestMaker
     public static CApiRequest equip_item(byte preset_number, int ref_char_idx, EQUIP_GROUP group, int ref_item_idx, long item_idx, long takeoff_item_idx_ammo, long takeoff_item_idx_acc, System.Action<string> callback)
     {
         WWWForm form = new WWWForm();
-        // preset_number is already a byte, so the cast changes nothing. The value is widened to
-        // int for AddField.
-        form.AddField("preset_number", (byte)preset_number);
+        form.AddField("preset_number", preset_number);
         form.AddField("ref_char_idx", ref_char_idx);
         form.AddField("equip_group", (byte)group);
         form.AddField("ref_item_idx", ref_item_idx);
@@ -869,7 +867,7 @@ public static class CRequestMaker
     public static CApiRequest takeoff_item(byte preset_number, int ref_char_idx, long item_idx_weapon, long item_idx_ammo, long item_idx_acc, System.Action<string> callback)
     {//캐릭터의 덱을 해체
         WWWForm form = new WWWForm();
-        form.AddField("preset_number", (byte)preset_number);
+        form.AddField("preset_number", preset_number);
         form.AddField("ref_char_idx", ref_char_idx);
         // The field suffix sets the slot: _0 is the weapon, _1 the ammo and _2 the accessory.
         // Callers must pass them in that order.

@@ -12,9 +12,7 @@ namespace GameServer.Models.userdata {
         }
 
         public TeamSlot find_slot(int hero_idx) {
-            TeamSlot t = null;
-            t = slots.Find(x=>x.ref_char_idx == hero_idx);
-            return t;
+            return slots.Find(x=>x.ref_char_idx == hero_idx);
         }
 
         public void sort()
