@@ -24,7 +24,7 @@ public class CLocalNotificationManager : CSingletonMonobehaviour<CLocalNotificat
 		#if UNITY_EDITOR
 		Debug.Log("reserve_noti()");
 		#endif	
-		if ( CSingletonMonobehaviour<CDataManager>.Instance.game_option.alarm == (byte)GameServer.Models.userdata.Account.ALARM_STATE.OFF ) return;
+		if ( CSingletonMonobehaviour<CDataManager>.Instance.game_option.alarm == ALARM_STATE.Off ) return;
 
 		set_push( NotificationType.MP_MAX );
 		set_push( NotificationType.REPAIR_COMPLETED );

@@ -783,16 +783,12 @@ public static class CRequestMaker
         );
     }
 
-    /// <summary>
-    /// The map index is narrowed to a byte before being sent, and the stage and wave are sent as
-    /// they are.
-    /// </summary>
     public static CApiRequest save_stage_progress(StageProgress stage_progress, System.Action<StageClearAck> callback)
     {
         WWWForm form = new WWWForm();
         form.AddField("stage", stage_progress.stage);
         form.AddField("wave", stage_progress.wave);
-        form.AddField("map_idx", (byte)stage_progress.map_idx);
+        form.AddField("map_idx", stage_progress.map_idx);
 
         return new CApiRequest("stage", form, (string response) =>
         {
