@@ -195,7 +195,7 @@ public class CAchievementManager
         // reached.
         save_tap();
 
-        CAnalyticsManager.stage_clear((int)stage);
+        CAnalyticsManager.stage_clear(stage);
 
 
         // The survival ticket is refreshed only once the cleared stage reaches 50.

@@ -31,7 +31,7 @@ public class CExpeditionRankSlotUI : MonoBehaviour
 	public void refresh(UserRankingInfo data, byte grade)
 	{
 		this.label_rank.text = data.rank.ToString();
-		this.sprite_flag.spriteName = RefCountry.find_sprite((int)data.language_idx, data.flag);
+		this.sprite_flag.spriteName = RefCountry.find_sprite(data.language_idx, data.flag);
 		// The grade is the same for every row in a response, so all rows show the same grade icon.
 		this.sprite_grade.spriteName = RefExpeditionGrade.find((int)grade).icon_name;
 		// This resizes the sprite to its native size because grade icons may differ in size.

@@ -31,8 +31,8 @@ public class CFacebookInviteTap : MonoBehaviour
 		List<FacebookUser> list = CSingletonMonobehaviour<FacebookInviteManager>.Instance.userlist.invitable_friends.data;
 		for (int i = 0; i < list.Count; i++)
 		{
-			CFacebookInviteSlotUI cFacebookInviteSlotUI = (CFacebookInviteSlotUI)this.scroll_list.add_slot<CFacebookInviteSlotUI>();
-			cFacebookInviteSlotUI.set_data(list[i]);
+			CFacebookInviteSlotUI slot = (CFacebookInviteSlotUI)this.scroll_list.add_slot<CFacebookInviteSlotUI>();
+			slot.set_data(list[i]);
 		}
 		this.scroll_list.refresh();
 	}

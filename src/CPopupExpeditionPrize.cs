@@ -12,21 +12,21 @@ public class CPopupExpeditionPrize : MonoBehaviour
 	private void Awake()
 	{
 		this.slots = new List<CExpeditionPrizeSlotUI>();
-		Transform transform = base.transform.Find("equipment");
-		int num = 1;
+		Transform equipment = base.transform.Find("equipment");
+		int slot_number = 1;
 		foreach (KeyValuePair<int, RefExpeditionRewardRanking> current in CSingletonMonobehaviour<CTableManager>.Instance.expedition_reward_ranking)
 		{
 			// Slot names are two-digit and start at 1 (slot01, slot02, …). The prefab must have
 			// one slot for each ranking row.
-			string name = string.Format("slot{0:D2}", num);
-			CExpeditionPrizeSlotUI expeditionPrizeSlotUI = transform.Find(name).gameObject.AddComponent<CExpeditionPrizeSlotUI>();
-			expeditionPrizeSlotUI.initialize(current.Value);
-			num++;
-			this.slots.Add(expeditionPrizeSlotUI);
+			string name = string.Format("slot{0:D2}", slot_number);
+			CExpeditionPrizeSlotUI slot = equipment.Find(name).gameObject.AddComponent<CExpeditionPrizeSlotUI>();
+			slot.initialize(current.Value);
+			slot_number++;
+			this.slots.Add(slot);
 		}
 		CUIManager.add_button_event(base.transform.Find("bg").gameObject, base.gameObject, "on_exit");
 		// The exit button sits under "equipment", not under the root.
-		CUIManager.add_button_event(transform.Find("b_exit").gameObject, base.gameObject, "on_exit");
+		CUIManager.add_button_event(equipment.Find("b_exit").gameObject, base.gameObject, "on_exit");
 	}
 
 	public void refresh()

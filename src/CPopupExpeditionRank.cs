@@ -33,13 +33,13 @@ public class CPopupExpeditionRank : MonoBehaviour
 		this.list_around_owner = new List<CExpeditionRankSlotUI>();
 		// rank1 to rank5 are the top list and rank6 to rank8 are the rows around the player, so
 		// the prefab needs rank1 through rank8.
-		int num = 5;
-		for (int i = 1; i <= num; i++)
+		int last_rank = 5;
+		for (int i = 1; i <= last_rank; i++)
 		{
 			this.toplist.Add(base.transform.Find(string.Format("rank{0}", i)).gameObject.AddComponent<CExpeditionRankSlotUI>());
 		}
-		num = 8;
-		for (int j = 6; j <= num; j++)
+		last_rank = 8;
+		for (int j = 6; j <= last_rank; j++)
 		{
 			this.list_around_owner.Add(base.transform.Find(string.Format("rank{0}", j)).gameObject.AddComponent<CExpeditionRankSlotUI>());
 		}
@@ -111,34 +111,34 @@ public class CPopupExpeditionRank : MonoBehaviour
 		base.StartCoroutine(this.routine_countdown(response.remain_time));
 		// The count is capped by both the slot count and the list length, so short server lists
 		// leave extra slots hidden.
-		int num = Mathf.Min(this.toplist.Count, response.top_list.Count);
-		for (int i = 0; i < num; i++)
+		int count = Mathf.Min(this.toplist.Count, response.top_list.Count);
+		for (int i = 0; i < count; i++)
 		{
-			UserRankingInfo userRankingInfo = response.top_list[i];
+			UserRankingInfo top_info = response.top_list[i];
 			this.toplist[i].gameObject.SetActive(true);
-			this.toplist[i].refresh(userRankingInfo, response.grade);
+			this.toplist[i].refresh(top_info, response.grade);
 			this.toplist[i].set_back_color(i % 2 == 0);
-			if (userRankingInfo.user_idx == CSingletonMonobehaviour<CDataManager>.Instance.user.account.user_idx)
+			if (top_info.user_idx == CSingletonMonobehaviour<CDataManager>.Instance.user.account.user_idx)
 			{
 				this.toplist[i].set_owner_color();
 			}
 		}
-		num = Mathf.Min(this.list_around_owner.Count, response.around_user.Count);
-		for (int j = 0; j < num; j++)
+		count = Mathf.Min(this.list_around_owner.Count, response.around_user.Count);
+		for (int j = 0; j < count; j++)
 		{
-			UserRankingInfo userRankingInfo2 = response.around_user[j];
+			UserRankingInfo around_info = response.around_user[j];
 			this.list_around_owner[j].gameObject.SetActive(true);
-			this.list_around_owner[j].refresh(userRankingInfo2, response.grade);
+			this.list_around_owner[j].refresh(around_info, response.grade);
 			this.list_around_owner[j].set_back_color(j % 2 == 0);
-			if (userRankingInfo2.user_idx == CSingletonMonobehaviour<CDataManager>.Instance.user.account.user_idx)
+			if (around_info.user_idx == CSingletonMonobehaviour<CDataManager>.Instance.user.account.user_idx)
 			{
 				this.list_around_owner[j].set_owner_color();
 			}
 		}
 		// The prize panels appear only when the player is inside around_user. Otherwise both stay
 		// hidden.
-		UserRankingInfo userRankingInfo3 = response.around_user.Find((UserRankingInfo obj) => obj.user_idx == CSingletonMonobehaviour<CDataManager>.Instance.user.account.user_idx);
-		if (userRankingInfo3 == null)
+		UserRankingInfo owner_info = response.around_user.Find((UserRankingInfo obj) => obj.user_idx == CSingletonMonobehaviour<CDataManager>.Instance.user.account.user_idx);
+		if (owner_info == null)
 		{
 			this.current_prize.gameObject.SetActive(false);
 			this.next_prize.gameObject.SetActive(false);
@@ -146,24 +146,23 @@ public class CPopupExpeditionRank : MonoBehaviour
 		else
 		{
 			this.current_prize.gameObject.SetActive(true);
-			RefExpeditionRewardRanking refReward = RefExpeditionRewardRanking.find((int)userRankingInfo3.percentage);
-			this.current_prize.refresh(userRankingInfo3.rank, refReward);
+			RefExpeditionRewardRanking current_reward = RefExpeditionRewardRanking.find((int)owner_info.percentage);
+			this.current_prize.refresh(owner_info.rank, current_reward);
 			// A tier idx of 1 or below is treated as the top tier, so no next prize is shown.
-			if (refReward.idx <= 1)
+			if (current_reward.idx <= 1)
 			{
 				this.next_prize.gameObject.SetActive(false);
 			}
 			else
 			{
 				this.next_prize.gameObject.SetActive(true);
-				int num2 = refReward.idx - 1;
-				RefExpeditionRewardRanking refReward2 = RefExpeditionRewardRanking.find_by_idx(num2);
+				RefExpeditionRewardRanking next_reward = RefExpeditionRewardRanking.find_by_idx(current_reward.idx - 1);
 				// This is the rank needed to reach the better tier. With total_count 200 and
 				// percent_max 10 it gives 20. The value is floored at 1 so a tiny field never
 				// shows rank 0.
-				int rank = (int)((float)response.total_count * (refReward2.percent_max / 100f));
+				int rank = (int)((float)response.total_count * (next_reward.percent_max / 100f));
 				rank = Mathf.Max(rank, 1);
-				this.next_prize.refresh(rank, refReward2);
+				this.next_prize.refresh(rank, next_reward);
 			}
 		}
 	}

@@ -41,11 +41,11 @@ public class CPopupExpeditionStart : MonoBehaviour
 	{
 		// The join reward row is chosen by the current stage progress. The gacha row gives both
 		// the icon and the description.
-		RefExpeditionRewardJoin refExpeditionRewardJoin = RefExpeditionRewardJoin.find(CSingletonMonobehaviour<CDataManager>.Instance.user.stage_progress.stage);
-		this.sprite_gacha.spriteName = RefGacha.find(refExpeditionRewardJoin.gacha_id).icon_name;
-		this.label_gacha.text = string.Format("{0} x{1}", Localization.Get(RefGacha.find(refExpeditionRewardJoin.gacha_id).description_name), refExpeditionRewardJoin.gacha_count);
-		int num = CSingletonMonobehaviour<CDataManager>.Instance.user.account.calculate_reward_skillpoint();
-		this.label_skillpoint.text = string.Format("{0} +{1}", Localization.Get("monetary_skillpoint"), num);
+		RefExpeditionRewardJoin join_reward = RefExpeditionRewardJoin.find(CSingletonMonobehaviour<CDataManager>.Instance.user.stage_progress.stage);
+		this.sprite_gacha.spriteName = RefGacha.find(join_reward.gacha_id).icon_name;
+		this.label_gacha.text = string.Format("{0} x{1}", Localization.Get(RefGacha.find(join_reward.gacha_id).description_name), join_reward.gacha_count);
+		int skillpoint = CSingletonMonobehaviour<CDataManager>.Instance.user.account.calculate_reward_skillpoint();
+		this.label_skillpoint.text = string.Format("{0} +{1}", Localization.Get("monetary_skillpoint"), skillpoint);
 	}
 
 	private void on_backbutton()
