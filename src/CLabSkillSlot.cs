@@ -165,7 +165,7 @@ public class CLabSkillSlot : MonoBehaviour {
                 bool is_buyable = (lab_skill != null) ? true : false;
 
                 // 비용이 충분한지
-                bool enough_cash = (cost_skillpoint <= CSingletonMonobehaviour<CDataManager>.Instance.user.account.skill_point) ? true : false;
+                bool enough_skillpoint = (cost_skillpoint <= CSingletonMonobehaviour<CDataManager>.Instance.user.account.skill_point) ? true : false;
 
                 if (is_buyable == true)
                 {
@@ -178,8 +178,8 @@ public class CLabSkillSlot : MonoBehaviour {
                         label_button_level.text = CMirotraUtility.convert_to_comma(cost_skillpoint);
                         label_button_level_off.text = CMirotraUtility.convert_to_comma(cost_skillpoint);
 
-                        button_level.SetActive(enough_cash);
-                        button_level_off.SetActive(enough_cash == false);
+                        button_level.SetActive(enough_skillpoint);
+                        button_level_off.SetActive(enough_skillpoint == false);
                     }
                     else
                     {
@@ -193,8 +193,8 @@ public class CLabSkillSlot : MonoBehaviour {
                     label_button_level.text = CMirotraUtility.convert_to_comma(cost_skillpoint);
                     label_button_level_off.text = CMirotraUtility.convert_to_comma(cost_skillpoint);
 
-                    button_level.SetActive(enough_cash);
-                    button_level_off.SetActive(enough_cash == false);
+                    button_level.SetActive(enough_skillpoint);
+                    button_level_off.SetActive(enough_skillpoint == false);
                 }
             }
 
@@ -313,7 +313,7 @@ public class CLabSkillSlot : MonoBehaviour {
             {
                 CAnalyticsManager.v2_use_skillpoint("laboratory");
             }
-            CAnalyticsManager.v2_laboratory_upgrade((int)ref_data.idx);
+            CAnalyticsManager.v2_laboratory_upgrade(ref_data.idx);
         });
     }
 }

@@ -11,11 +11,11 @@ public class CLoading : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-        bool flag = get_intro_state(CDataManager.key_game_data);
+        bool can_see_intro = get_intro_state(CDataManager.key_game_data);
         loading_gauge = transform.Find ("gauge").GetComponent<UISlider> ();
 
         logo = transform.Find("logo").GetComponent<UISprite>();
-        logo.enabled = !flag;
+        logo.enabled = !can_see_intro;
     }
 
     /// <summary>

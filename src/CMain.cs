@@ -107,14 +107,14 @@ public class CMain : MonoBehaviour {
                 // At five or fewer rounds the gauge is split into fixed fifths, so each bullet
                 // left fills 0.2 of it. For example, 3 bullets left gives 0.6.
                 if (cache_character.weapon.ref_core_data.ammo <= 5.0f) {
-                    float cooltime = 0.2f * cache_character.weapon.get_bullet_count();
-                    bullet_gauge.fillAmount = cooltime;
+                    float fill_amount = 0.2f * cache_character.weapon.get_bullet_count();
+                    bullet_gauge.fillAmount = fill_amount;
                 }
                 else {
                     // Above five rounds the gauge is proportional to the magazine. For example, 12
                     // bullets left of 30 gives 0.4.
-                    float cooltime = cache_character.weapon.get_bullet_count() / cache_character.weapon.ref_core_data.ammo;
-                    bullet_gauge.fillAmount = cooltime;
+                    float fill_amount = cache_character.weapon.get_bullet_count() / cache_character.weapon.ref_core_data.ammo;
+                    bullet_gauge.fillAmount = fill_amount;
                 }
             }
         }
@@ -127,12 +127,12 @@ public class CMain : MonoBehaviour {
             // This matches the fifths layout in refresh(). For a magazine of 4, the max sprite
             // fills 0.8, so four of five segments are drawn behind the live gauge.
             if (character.weapon.ref_core_data.ammo <= 5.0f) {
-                float ingredient = character.weapon.ref_core_data.ammo * 0.2f;
-                bullet_gauge_max.fillAmount = ingredient;
+                float fill_amount = character.weapon.ref_core_data.ammo * 0.2f;
+                bullet_gauge_max.fillAmount = fill_amount;
             }
             else {
-                float cooltime = character.weapon.ref_core_data.ammo * 1.0f;
-                bullet_gauge_max.fillAmount = cooltime;
+                float fill_amount = character.weapon.ref_core_data.ammo * 1.0f;
+                bullet_gauge_max.fillAmount = fill_amount;
             }
         }
 
@@ -325,14 +325,14 @@ public class CMain : MonoBehaviour {
         // of the list and never puts them back here. Once all six are used, further pickups show
         // nothing. The template itself is hidden.
         item_up = new List<CMainItemUp>();
-        GameObject obj = transform.Find("item_up").gameObject;
-        for (int num = 0; num < 6; ++num) {
-            GameObject obj_to = GameObject.Instantiate(obj);
+        GameObject item_up_template = transform.Find("item_up").gameObject;
+        for (int i = 0; i < 6; ++i) {
+            GameObject obj_to = GameObject.Instantiate(item_up_template);
             obj_to.transform.parent = transform;
             obj_to.transform.localScale = Vector3.one;
             item_up.Add(obj_to.AddComponent<CMainItemUp>());
         }
-        obj.SetActive(false);
+        item_up_template.SetActive(false);
 
         // These are plain assignments, not subscriptions. The most recently awakened CMain
         // replaces any earlier wall handler.
@@ -424,10 +424,10 @@ public class CMain : MonoBehaviour {
     }
 
     void refresh_wall_health() {
-        float temp = (float)(CWall.get_current_health() / CWall.get_max_health());
+        float health_ratio = (float)(CWall.get_current_health() / CWall.get_max_health());
         // The low-health overlay appears at or below 30 percent. For example, 300 of 1000 gives
         // 0.3 and shows it.
-        if (temp <= 0.3f) {
+        if (health_ratio <= 0.3f) {
             // Checking activeSelf first means SetActive is only called when the state actually
             // changes.
             if (null != slider_gate_health_overlay && false == slider_gate_health_overlay.gameObject.activeSelf) {
@@ -439,10 +439,10 @@ public class CMain : MonoBehaviour {
                 slider_gate_health_overlay.gameObject.SetActive(false);
             }
         }
-        slider_gate_health.value = temp;
+        slider_gate_health.value = health_ratio;
         // The overlay slider is updated even while it is hidden, so it already shows the right
         // value when it appears.
-        slider_gate_health_overlay.value = temp;
+        slider_gate_health_overlay.value = health_ratio;
         label_gate_health.text = string.Format("HP [ffae00]{0}[-]",
                                                CCurrencyConverter.get_currency_into_string(CWall.get_current_health()));
     }

@@ -81,8 +81,8 @@ public class CMainButton : MonoBehaviour {
 
 		this.obj_getcoin = this.transform.Find("b_getcoin").gameObject;
 
-		Transform utile = this.transform.Find("left/b_ach");
-		this.obj_achievement_reward = utile.Find("no").gameObject;
+		Transform button_achievement = this.transform.Find("left/b_ach");
+		this.obj_achievement_reward = button_achievement.Find("no").gameObject;
 		this.label_achievement_reward = this.obj_achievement_reward.transform.Find("Label").GetComponent<UILabel>();
 
 		//others
@@ -233,10 +233,10 @@ public class CMainButton : MonoBehaviour {
 	public void refresh_getcoin_button()
 	{
 		// The coin button shows only while offline gold is strictly positive.
-		bool flag = CSingletonMonobehaviour<CGameManager>.Instance.local_offtime_manager.gold > 0 ? true : false;
+		bool has_off_gold = CSingletonMonobehaviour<CGameManager>.Instance.local_offtime_manager.gold > 0 ? true : false;
 
 		//----
-		this.obj_getcoin.SetActive(flag);
+		this.obj_getcoin.SetActive(has_off_gold);
 	}
 
 	public void refresh()
