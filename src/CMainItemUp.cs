@@ -30,10 +30,10 @@ public class CMainItemUp : MonoBehaviour
             return;
         }
         base.StopAllCoroutines();
-        CMain com = CSingletonMonobehaviour<CUIManager>.Instance.get_component<CMain>();
-        if (com.item_up.Contains(this) == false)
+        CMain ref_main = CSingletonMonobehaviour<CUIManager>.Instance.get_component<CMain>();
+        if (ref_main.item_up.Contains(this) == false)
         {
-            com.item_up.Add(this);
+            ref_main.item_up.Add(this);
         }
         this.gameObject.SetActive(false);
     }

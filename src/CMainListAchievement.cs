@@ -47,9 +47,9 @@ public class CMainListAchievement : MonoBehaviour
 	void refresh()
 	{
 		// If the list is empty this does nothing, so the panel still opens.
-		foreach (CAchievementSlot item in slots)
+		foreach (CAchievementSlot slot in slots)
 		{
-			item.refresh();
+			slot.refresh();
 		}
 	}
 

@@ -108,12 +108,12 @@ public class CMainListHero : MonoBehaviour
 		label_gate_health.text = string.Format("{0} ({1:f0}%)", CCurrencyConverter.get_currency_into_string(hp), health);
         label_gold.text        = CCurrencyConverter.get_currency_into_string(CSingletonMonobehaviour<CDataManager>.Instance.user.gold);
 
-		foreach(CSlot item in slots)
+		foreach(CSlot slot in slots)
 		{
 			// Hidden slots are skipped, so locked heroes cost nothing per frame.
-			if(item.gameObject.activeSelf)
+			if(slot.gameObject.activeSelf)
 			{
-				item.refresh();
+				slot.refresh();
 			}
 		}
 	}

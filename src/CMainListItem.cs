@@ -30,7 +30,7 @@ public class CMainListItem : MonoBehaviour
 	List<CItemSlot>	slots;
 	UIScrollView    scroll_view;
 	UIGrid          ui_grid;
-	GameObject      slot;
+	GameObject      slot_template;
 	/// <summary>
 	/// Remembers the tab that refresh reopens. Any value other than 2 or 3 falls back to tab 1.
 	/// </summary>
@@ -76,8 +76,8 @@ public class CMainListItem : MonoBehaviour
 
 		scroll_view = transform.Find("Scroll view").GetComponent<UIScrollView>();
 		ui_grid     = transform.Find("Scroll view").Find("UIGrid").GetComponent<UIGrid>();
-		slot        = transform.Find("Scroll view").Find("UIGrid").Find("item").gameObject;
-		slot.SetActive(false);
+		slot_template = transform.Find("Scroll view").Find("UIGrid").Find("item").gameObject;
+		slot_template.SetActive(false);
 		latest_tab_number = 1;
 		// Smooth animation is off, so tab switches lay slots out instantly.
 		ui_grid.animateSmoothly = false;
@@ -111,7 +111,7 @@ public class CMainListItem : MonoBehaviour
 			if(itemlist.equip_group != (int)equip_group)
 				continue;
 
-			CItemSlot slot = GameObject.Instantiate(this.slot).AddComponent<CItemSlot>();
+			CItemSlot slot = GameObject.Instantiate(this.slot_template).AddComponent<CItemSlot>();
 			slot.set_item(item);
 			slot.initialize();
 			slot.refresh();
@@ -180,9 +180,9 @@ public class CMainListItem : MonoBehaviour
 
 		/////////////////////////////////////////////////
 		// 갯수 : 3개/0개, 수리불필요/수리필요
-		Item item1 = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(obj => obj.get_item_state() == Item.ITEM_STATE.BROKEN);
+		Item broken_item = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(obj => obj.get_item_state() == Item.ITEM_STATE.BROKEN);
 		// A pointer is shown only if some item is broken.
-		if (item1 == null)
+		if (broken_item == null)
 		{
 			return;
 		}
@@ -256,8 +256,8 @@ public class CMainListItem : MonoBehaviour
 
 		/////////////////////////////////////////////////
 		// 갯수 : 3개/0개, 수리불필요/수리필요
-		Item item1 = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(obj => obj.get_item_state() == Item.ITEM_STATE.BROKEN);
-		if(item1 == null)
+		Item broken_item = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(obj => obj.get_item_state() == Item.ITEM_STATE.BROKEN);
+		if(broken_item == null)
 		{
 			return;
 		}
@@ -281,8 +281,8 @@ public class CMainListItem : MonoBehaviour
 
 	void show_tutorial_pointer_on_lowest_item_tap()
 	{
-		Item item1 = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find_lowest_rarity_broken_item();
-		if(item1 == null)
+		Item broken_item = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find_lowest_rarity_broken_item();
+		if(broken_item == null)
 		{
 			return;
 		}
@@ -295,7 +295,7 @@ public class CMainListItem : MonoBehaviour
 			return;
 		}
 
-		EQUIP_GROUP equip_group = (EQUIP_GROUP)RefItemList.get_item(item1.ref_item_idx).equip_group;
+		EQUIP_GROUP equip_group = (EQUIP_GROUP)RefItemList.get_item(broken_item.ref_item_idx).equip_group;
 		tutorial_on_taps[equip_group].show();
 		// The depth is raised so the pointer draws above the tab buttons.
 		tutorial_on_taps[equip_group].update_depth(17);

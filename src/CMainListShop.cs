@@ -60,12 +60,12 @@ public class CMainListShop : MonoBehaviour
 		if (CSingletonMonobehaviour<CDataManager>.Instance.user.account.is_received_facebook_like() == false)
 		{
 			GameObject obj_slot = Instantiate(slot_event) as GameObject;
-			CStoreEventSlot comp_slot_freegold = obj_slot.AddComponent<CStoreEventSlot>();
-			comp_slot_freegold.gameObject.SetActive(true);
-			comp_slot_freegold.transform.SetParent(ui_grid.transform, false);
-			comp_slot_freegold.set_data(CStoreEventSlot.EventType.PageLike);
-			comp_slot_freegold.initialize();
-			slots.Add(comp_slot_freegold);
+			CStoreEventSlot comp_slot_pagelike = obj_slot.AddComponent<CStoreEventSlot>();
+			comp_slot_pagelike.gameObject.SetActive(true);
+			comp_slot_pagelike.transform.SetParent(ui_grid.transform, false);
+			comp_slot_pagelike.set_data(CStoreEventSlot.EventType.PageLike);
+			comp_slot_pagelike.initialize();
+			slots.Add(comp_slot_pagelike);
 		}
 
 		// store list

@@ -137,8 +137,8 @@ public class CMainListTeam : MonoBehaviour
 			{
 				var data = enumerator.Current;
 				// slot_num is 1-based, so slot 1 fills row 0.
-				int slot = data.slot_num - 1;
-				CTeamSlot slot_cache = slots[slot].GetComponent<CTeamSlot>();
+				int row = data.slot_num - 1;
+				CTeamSlot slot_cache = slots[row].GetComponent<CTeamSlot>();
 				slot_cache.set_data(data);
 				slot_cache.refresh();
 
