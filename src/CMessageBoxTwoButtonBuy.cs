@@ -51,13 +51,13 @@ public class CMessageBoxTwoButtonBuy : MonoBehaviour
 
         // The index must be valid for the store list, or the indexer throws before any label
         // changes.
-        var store_list = CSingletonMonobehaviour<CTableManager>.Instance.store_list[ref_store_list_idx];
+        var ref_store = CSingletonMonobehaviour<CTableManager>.Instance.store_list[ref_store_list_idx];
 
-        sprite_icon.spriteName = store_list.icon_name;
+        sprite_icon.spriteName = ref_store.icon_name;
 
         label_txt.text = message;
 
-        label_positive_button_price.text = store_list.buy_cash.ToString();
+        label_positive_button_price.text = ref_store.buy_cash.ToString();
     }
     /// <summary>
     /// This overload takes icon and price directly for items that are not store list entries.

@@ -171,20 +171,20 @@ public class CPopupCharacter : MonoBehaviour
         {
             // Slots are read by position: 0 weapon, 1 ammo, 2 accessory; an index of 0 means the
             // slot is empty.
-            var m1 = team_slot.equip_items[0].ref_item_idx;
-            var m2 = team_slot.equip_items[1].ref_item_idx;
-            var m3 = team_slot.equip_items[2].ref_item_idx;
+            var weapon_item_idx = team_slot.equip_items[0].ref_item_idx;
+            var ammo_item_idx = team_slot.equip_items[1].ref_item_idx;
+            var accessory_item_idx = team_slot.equip_items[2].ref_item_idx;
 
-            if (m1 != 0)
+            if (weapon_item_idx != 0)
             {
-                equip_weapon.icon.spriteName = RefItemList.get_item(m1).icon_name;
+                equip_weapon.icon.spriteName = RefItemList.get_item(weapon_item_idx).icon_name;
 
-                var count = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(x => x.item_idx == team_slot.equip_items[0].item_idx);
+                var item = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(x => x.item_idx == team_slot.equip_items[0].item_idx);
                 // The level label shows only for a found item above level 0, for example +3; level
                 // 0 shows no label.
-                if (count != null && count.level != 0)
+                if (item != null && item.level != 0)
                 {
-                    equip_weapon.level.text = string.Format("+{0}", count.level);
+                    equip_weapon.level.text = string.Format("+{0}", item.level);
                     equip_weapon.level.enabled = true;
                 }
                 else
@@ -202,14 +202,14 @@ public class CPopupCharacter : MonoBehaviour
             }
 
 
-            if (m2 != 0)
+            if (ammo_item_idx != 0)
             {
-                equip_ammo.icon.spriteName = RefItemList.get_item(m2).icon_name;
+                equip_ammo.icon.spriteName = RefItemList.get_item(ammo_item_idx).icon_name;
 
-                var count = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(x => x.item_idx == team_slot.equip_items[1].item_idx);
-                if (count != null && count.level != 0)
+                var item = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(x => x.item_idx == team_slot.equip_items[1].item_idx);
+                if (item != null && item.level != 0)
                 {
-                    equip_ammo.level.text = string.Format("+{0}", count.level);
+                    equip_ammo.level.text = string.Format("+{0}", item.level);
                     equip_ammo.level.enabled = true;
                 }
                 else
@@ -225,14 +225,14 @@ public class CPopupCharacter : MonoBehaviour
             }
 
 
-            if (m3 != 0)
+            if (accessory_item_idx != 0)
             {
-                equip_accessory.icon.spriteName = RefItemList.get_item(m3).icon_name;
+                equip_accessory.icon.spriteName = RefItemList.get_item(accessory_item_idx).icon_name;
 
-                var count = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(x => x.item_idx == team_slot.equip_items[2].item_idx);
-                if (count != null && count.level != 0)
+                var item = CSingletonMonobehaviour<CDataManager>.Instance.user.items.find(x => x.item_idx == team_slot.equip_items[2].item_idx);
+                if (item != null && item.level != 0)
                 {
-                    equip_accessory.level.text = string.Format("+{0}", count.level);
+                    equip_accessory.level.text = string.Format("+{0}", item.level);
                     equip_accessory.level.enabled = true;
                 }
                 else

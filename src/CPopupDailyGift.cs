@@ -29,10 +29,10 @@ public class CPopupDailyGift : MonoBehaviour
         for (int i = 0; i < this.slots.Count; ++i)
         {
             // Slots are numbered from 1 and that number is the reward table key. With
-            // attendance_day 3, slots 1 to 3 get flag true and slot 4 onward gets false.
+            // attendance_day 3, slots 1 to 3 get is_attendance true and slot 4 onward gets false.
             int slot_idx = i + 1;
-            bool flag = (slot_idx <= current_day);
-            this.slots[i].refresh(CSingletonMonobehaviour<CTableManager>.Instance.login_bonus_reward[slot_idx], flag, slot_idx);
+            bool is_attendance = (slot_idx <= current_day);
+            this.slots[i].refresh(CSingletonMonobehaviour<CTableManager>.Instance.login_bonus_reward[slot_idx], is_attendance, slot_idx);
         }
     }
 

@@ -99,17 +99,17 @@ public class CPopupDressShop : MonoBehaviour
 
     IEnumerator routine_refresh()
     {
-        int num = selected_hero_idx;
+        int hero_idx = selected_hero_idx;
         // Starts each rebuild on the costume the hero currently has, so changing hero drops the
         // previous costume selection.
-        selected_skin_idx = RefHeroSkin.find(HeroSkinInventory.get_hero_skin_idx(num)).idx;
+        selected_skin_idx = RefHeroSkin.find(HeroSkinInventory.get_hero_skin_idx(hero_idx)).idx;
 
         foreach (Slot slot in character_list)
         {
             // Slots of heroes the user does not own are hidden rather than removed, so slot order
             // never shifts.
-            bool act = CSingletonMonobehaviour<CDataManager>.Instance.user.heroes.elements.Exists(x => x.ref_char_idx == slot.hero_idx);
-            slot.root.gameObject.SetActive(act);
+            bool is_owned = CSingletonMonobehaviour<CDataManager>.Instance.user.heroes.elements.Exists(x => x.ref_char_idx == slot.hero_idx);
+            slot.root.gameObject.SetActive(is_owned);
         }
 
         refresh_character_view();
@@ -122,7 +122,7 @@ public class CPopupDressShop : MonoBehaviour
         foreach (var dress in CSingletonMonobehaviour<CTableManager>.Instance.hero_skin)
         {
             // Only costumes whose ref_hero_idx matches the selected hero are listed.
-            if (dress.Value.ref_hero_idx != num)
+            if (dress.Value.ref_hero_idx != hero_idx)
                 continue;
 
             // 생성..

@@ -34,24 +34,24 @@ public class CPopupDroneBox : MonoBehaviour
 	public void refresh()
 	{
 		int ref_adv_idx = CSingletonMonobehaviour<CDataManager>.Instance.user.account.dronebox.ref_adv_idx;
-		RefAdvertising refAdvertising = CSingletonMonobehaviour<CTableManager>.Instance.advertising[ref_adv_idx];
-		string text = string.Empty;
-		string text2 = string.Empty;
+		RefAdvertising ref_advertising = CSingletonMonobehaviour<CTableManager>.Instance.advertising[ref_adv_idx];
+		string icon_name = string.Empty;
+		string reward_text = string.Empty;
 		// A positive cash reward is shown as diamonds. Otherwise the row's reward_skill is looked
 		// up and its icon and description are shown instead.
-		if (refAdvertising.reward_cash > 0)
+		if (ref_advertising.reward_cash > 0)
 		{
-			text = "icon_reward_jewel";
-			text2 = string.Format("{0} {1}", Localization.Get("monetary_diamond"), refAdvertising.reward_cash);
+			icon_name = "icon_reward_jewel";
+			reward_text = string.Format("{0} {1}", Localization.Get("monetary_diamond"), ref_advertising.reward_cash);
 		}
 		else
 		{
-			RefSkillList refSkillList = RefSkillList.find(refAdvertising.reward_skill);
-			text = refSkillList.icon_name;
-			text2 = Localization.Get(refSkillList.description_name);
+			RefSkillList ref_skill = RefSkillList.find(ref_advertising.reward_skill);
+			icon_name = ref_skill.icon_name;
+			reward_text = Localization.Get(ref_skill.description_name);
 		}
-		this.item_icon.spriteName = text;
-		this.desc.text = string.Format(Localization.Get("popup_ad/txt"), text2);
+		this.item_icon.spriteName = icon_name;
+		this.desc.text = string.Format(Localization.Get("popup_ad/txt"), reward_text);
 		int ad_skip_count = CSingletonMonobehaviour<CDataManager>.Instance.user.account.ad_skip_count;
 		// While any skips remain, only the skip button is shown, and its label shows the count. At
 		// zero, the normal ad button replaces it.

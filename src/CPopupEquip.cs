@@ -48,11 +48,11 @@ public class CPopupEquip : MonoBehaviour
             Destroy(slot.gameObject);
         slots.Clear();
 
-        int num = (int)ref_equip_gruop;
+        int equip_group = (int)ref_equip_gruop;
 
         foreach (Item item in CSingletonMonobehaviour<CDataManager>.Instance.user.items.elements)
         {
-            if (CSingletonMonobehaviour<CTableManager>.Instance.item_list[item.ref_item_idx].equip_group != num)
+            if (CSingletonMonobehaviour<CTableManager>.Instance.item_list[item.ref_item_idx].equip_group != equip_group)
             {
                 continue;
             }
@@ -64,7 +64,7 @@ public class CPopupEquip : MonoBehaviour
 
             // Items worn elsewhere in the current preset are hidden, but the item already in this
             // slot's group stays listed; equip_items is indexed by group value minus one.
-            if(TeamPresetInventory.wearing_this_item_in_current_preset(item.item_idx) && ref_slot.ref_data.equip_items[num-1].item_idx != item.item_idx)
+            if(TeamPresetInventory.wearing_this_item_in_current_preset(item.item_idx) && ref_slot.ref_data.equip_items[equip_group-1].item_idx != item.item_idx)
             {
                 continue;
             }
