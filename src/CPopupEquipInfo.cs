@@ -121,7 +121,7 @@ public class CPopupEquipInfo : MonoBehaviour
             label_b_video_ads_time = root.Find("b_break/time").GetComponent<UILabel>();
             // This reduction label is written once at construction and is never updated
             // afterwards.
-            label_b_video_ads_time.text = string.Format("[ffd800]-{0}[-]H", (object)3);
+            label_b_video_ads_time.text = string.Format("[ffd800]-{0}[-]H", 3);
             label_b_video_ads_txt = root.Find("b_break/txt").GetComponent<UILabel>();
 
             button_b_video_ads_gray = root.Find("b_break_gray").GetComponent<UIButton>();
@@ -132,7 +132,7 @@ public class CPopupEquipInfo : MonoBehaviour
             UILabel label_ad_skip_txt = button_ad_skip.transform.Find("txt").GetComponent<UILabel>();
             // The skip button's main label shows the same 3-hour reduction. Its "txt (1)" child is
             // filled later with the ticket count.
-            label_ad_skip_txt.text = string.Format("[ffd800]-{0}[-]H", (object)3);
+            label_ad_skip_txt.text = string.Format("[ffd800]-{0}[-]H", 3);
         }
 
         public void set_visible(bool flag)
@@ -246,10 +246,10 @@ public class CPopupEquipInfo : MonoBehaviour
         }
 
         // 수리 필요한 아이템이면 느낌표 아이콘을 넣는다.
-        bool flag = ((GameServer.Models.userdata.Item.ITEM_STATE)item.state == GameServer.Models.userdata.Item.ITEM_STATE.BROKEN);
+        bool needs_repair = (item.state == GameServer.Models.userdata.Item.ITEM_STATE.BROKEN);
         // The repair-needed icon follows item.state. The new and mounted icons are always cleared
         // here. show_normal may turn the mounted icon back on.
-        icon_need_repair.enabled = flag;
+        icon_need_repair.enabled = needs_repair;
         icon_new_item.enabled = false;
         icon_mounted_item.enabled = false;
 
@@ -257,8 +257,8 @@ public class CPopupEquipInfo : MonoBehaviour
         view_broken.set_visible(false);
         view_repairing.set_visible(false);
         view_normal.set_visible(false);
-        StringBuilder temp = new StringBuilder();
-        temp.Length = 0;
+        StringBuilder info_text = new StringBuilder();
+        info_text.Length = 0;
 
         // Only Weapon, Ammo and Accessory fill the info text. Any other group leaves info1 empty
         // and item_type unchanged.
@@ -274,7 +274,7 @@ public class CPopupEquipInfo : MonoBehaviour
                                     Localization.Get(RefItemType.get_item_type(attack_type).description_name));
 
             // 타입N. (, 부가, 메인, 특수)
-            if (((GameServer.Models.userdata.Item.ITEM_STATE)item.state == GameServer.Models.userdata.Item.ITEM_STATE.NORMAL))
+            if (item.state == GameServer.Models.userdata.Item.ITEM_STATE.NORMAL)
             {
                 // A level-0 item shows its base damage from the table. Upgraded or broken items
                 // take their values from CCoreSettings, with the difference shown after them:
@@ -289,7 +289,7 @@ public class CPopupEquipInfo : MonoBehaviour
                     float damage = ref_data.damage;
                     float attack_count = ref_data.attack_count;
 
-                    temp.Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_damage"),
+                    info_text.Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_damage"),
                                                         string.Format("[D8FF00]{0}[-]", CCoreSettings.damage_to_string_F2(damage)),
                                                         attack_count));
                 }
@@ -304,7 +304,7 @@ public class CPopupEquipInfo : MonoBehaviour
                     float damage = CCoreSettings.get_item_damage(GameServer.Models.userdata.Item.ITEM_STATE.NORMAL, ref_data.damage, item.level);
                     float attack_count = ref_data.attack_count;
                     float add_damage = CCoreSettings.get_item_add_damage(GameServer.Models.userdata.Item.ITEM_STATE.NORMAL, ref_data.damage, item.level);
-                    temp.Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_damage") + " [54FF00](+{2})[-]",
+                    info_text.Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_damage") + " [54FF00](+{2})[-]",
                                                         string.Format("[54FF00]{0}[-]", CCoreSettings.damage_to_string_F2(damage)),
                                                         attack_count,
                                                         CCoreSettings.damage_to_string_F2(add_damage)));
@@ -320,7 +320,7 @@ public class CPopupEquipInfo : MonoBehaviour
                 float damage = CCoreSettings.get_item_damage(GameServer.Models.userdata.Item.ITEM_STATE.BROKEN, ref_data.damage, item.level);
                 float attack_count = ref_data.attack_count;
                 float add_damage = CCoreSettings.get_item_add_damage(GameServer.Models.userdata.Item.ITEM_STATE.BROKEN, ref_data.damage, item.level);
-                temp.Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_damage") + " [DF0000](-{2})[-]",
+                info_text.Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_damage") + " [DF0000](-{2})[-]",
                                                     string.Format("[DF0000]{0}[-]", CCoreSettings.damage_to_string_F2(damage)),
                                                     attack_count,
                                                     CCoreSettings.damage_to_string_F2(add_damage)));
@@ -329,9 +329,9 @@ public class CPopupEquipInfo : MonoBehaviour
             // 장전수
             // 사거리
             int reload_count = (int)ref_data.reload_count;
-            temp.Append("\n").Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_ammo"),
+            info_text.Append("\n").Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_ammo"),
                                                     ref_data.ammo, reload_count));
-            temp.Append("\n").Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_range"),
+            info_text.Append("\n").Append(string.Format(Localization.Get("popup_equip_info/info/info1@weapon_range"),
                                                     ref_data.range));
         }
         else if (equip_group == EQUIP_GROUP.Ammo ||
@@ -342,7 +342,7 @@ public class CPopupEquipInfo : MonoBehaviour
                                     string.Format("[ffb400]{0}[-]",
                                     Localization.Get(RefItemType.get_item_type(ref_data.type).description_name));
 
-            if (((GameServer.Models.userdata.Item.ITEM_STATE)item.state == GameServer.Models.userdata.Item.ITEM_STATE.NORMAL))
+            if (item.state == GameServer.Models.userdata.Item.ITEM_STATE.NORMAL)
             {
                 if (item.level == 0)
                 {
@@ -352,7 +352,7 @@ public class CPopupEquipInfo : MonoBehaviour
 
                     // 체력/ 방어력 + / -
                     float damage = ref_data.damage * 100;
-                    temp.Append(string.Format(Localization.Get("popup_equip_info/info/info1@damage"),
+                    info_text.Append(string.Format(Localization.Get("popup_equip_info/info/info1@damage"),
                                                         string.Format("[D8FF00]{0}%[-]", damage.ToString("F0"))));
                 }
                 else
@@ -365,7 +365,7 @@ public class CPopupEquipInfo : MonoBehaviour
                     // 체력/ 방어력 + / -
                     float damage = CCoreSettings.get_item_damage(GameServer.Models.userdata.Item.ITEM_STATE.NORMAL, ref_data.damage, item.level) * 100;
                     float add_damage = CCoreSettings.get_item_add_damage(GameServer.Models.userdata.Item.ITEM_STATE.NORMAL, ref_data.damage, item.level) * 100;
-                    temp.Append(string.Format(Localization.Get("popup_equip_info/info/info1@damage") + " [54FF00](+{1}%)[-]",
+                    info_text.Append(string.Format(Localization.Get("popup_equip_info/info/info1@damage") + " [54FF00](+{1}%)[-]",
                                                         string.Format("[54FF00]{0}%[-]", damage.ToString("F0")), add_damage.ToString("F0")));
                 }
             }
@@ -378,16 +378,16 @@ public class CPopupEquipInfo : MonoBehaviour
                 // 체력/ 방어력 + / -
                 float damage = CCoreSettings.get_item_damage(GameServer.Models.userdata.Item.ITEM_STATE.BROKEN, ref_data.damage, item.level) * 100;
                 float add_damage = CCoreSettings.get_item_add_damage(GameServer.Models.userdata.Item.ITEM_STATE.BROKEN, ref_data.damage, item.level) * 100;
-                temp.Append(string.Format(Localization.Get("popup_equip_info/info/info1@damage") + " [DF0000](-{1}%)[-]",
+                info_text.Append(string.Format(Localization.Get("popup_equip_info/info/info1@damage") + " [DF0000](-{1}%)[-]",
                                                     string.Format("[DF0000]{0}%[-]", damage.ToString("F0")), add_damage.ToString("F0")));
             }
 
             // 성능
 
-            temp.Append("\n").Append(CCoreSettings.get_item_ability(ref_data));
+            info_text.Append("\n").Append(CCoreSettings.get_item_ability(ref_data));
         }
 
-        view_info.info1.text = temp.ToString();
+        view_info.info1.text = info_text.ToString();
 
         // With only_info true, the info panel and OK button are the only things shown. All action
         // views stay hidden and the tutorials are not refreshed.
@@ -539,13 +539,13 @@ public class CPopupEquipInfo : MonoBehaviour
         // "1H".
         if (fix_time == 60)
         {
-            view_broken.label_b_repair_time.text = string.Format("{0}M", (int)(fix_time / 60));
-            view_broken.label_b_repair_gray_time.text = string.Format("{0}M", (int)(fix_time / 60));
+            view_broken.label_b_repair_time.text = string.Format("{0}M", fix_time / 60);
+            view_broken.label_b_repair_gray_time.text = string.Format("{0}M", fix_time / 60);
         }
         else
         {
-            view_broken.label_b_repair_time.text = string.Format("{0}H", (int)(fix_time / 3600));
-            view_broken.label_b_repair_gray_time.text = string.Format("{0}H", (int)(fix_time / 3600));
+            view_broken.label_b_repair_time.text = string.Format("{0}H", fix_time / 3600);
+            view_broken.label_b_repair_gray_time.text = string.Format("{0}H", fix_time / 3600);
         }
 
         // 분해 버튼 텍스트.

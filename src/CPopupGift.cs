@@ -21,11 +21,11 @@ public class CPopupGift : MonoBehaviour
 	{
 		// True on every tenth stage. Stages 10 and 20 show the x2 life gauge and its text; stage 7
 		// shows x1.
-		bool flag = CSingletonMonobehaviour<CDataManager>.Instance.user.stage_progress.stage % 10 == 0;
-		transform.Find("b_bonus_life/gage/x1").gameObject.SetActive(!flag);
-		transform.Find("b_bonus_life/gage/x2").gameObject.SetActive(flag);
-		transform.Find("b_bonus_life/gage/txt").gameObject.SetActive(flag);
-        transform.Find("b_bonus_life/gage/txt (1)").gameObject.SetActive(!flag);
+		bool is_tenth_stage = CSingletonMonobehaviour<CDataManager>.Instance.user.stage_progress.stage % 10 == 0;
+		transform.Find("b_bonus_life/gage/x1").gameObject.SetActive(!is_tenth_stage);
+		transform.Find("b_bonus_life/gage/x2").gameObject.SetActive(is_tenth_stage);
+		transform.Find("b_bonus_life/gage/txt").gameObject.SetActive(is_tenth_stage);
+        transform.Find("b_bonus_life/gage/txt (1)").gameObject.SetActive(!is_tenth_stage);
     }
 
 	public static void show()

@@ -252,11 +252,11 @@ public class CPopupLanguage : MonoBehaviour
 		value = value + "Device : " + SystemInfo.deviceModel + "\r\n";
 		value = value + "OS Version : " + SystemInfo.operatingSystem + "\r\n";
 		value += "-------------------------------------------";
-		string value2 = "contact@support.example";
+		string address = "contact@support.example";
 		// EscapeURL encodes spaces as '+', which mail clients show literally in a mailto link.
 		// Swapping in %20 keeps the spaces readable.
-		string value3 = global::UnityEngine.WWW.EscapeURL("LAST ZOMBIE - TRANSLATE").Replace("+", "%20");
-		string value4 = global::UnityEngine.WWW.EscapeURL(value).Replace("+", "%20");
-		Application.OpenURL("mailto:" + value2 + "?subject=" + value3 + "&body=" + value4);
+		string subject = global::UnityEngine.WWW.EscapeURL("LAST ZOMBIE - TRANSLATE").Replace("+", "%20");
+		string body = global::UnityEngine.WWW.EscapeURL(value).Replace("+", "%20");
+		Application.OpenURL("mailto:" + address + "?subject=" + subject + "&body=" + body);
 	}
 }

@@ -124,8 +124,8 @@ public class CPopupMoney : MonoBehaviour
 	/// </summary>
 	private void add_offtime_gold(float ratio)
 	{
-		double count = CSingletonMonobehaviour<CGameManager>.Instance.local_offtime_manager.gold * (double)ratio;
-		CSingletonMonobehaviour<CDataManager>.Instance.user.add_gold(count);
+		double gold = CSingletonMonobehaviour<CGameManager>.Instance.local_offtime_manager.gold * ratio;
+		CSingletonMonobehaviour<CDataManager>.Instance.user.add_gold(gold);
 		CSingletonMonobehaviour<CDataManager>.Instance.save();
 		CSingletonMonobehaviour<CGameManager>.Instance.local_offtime_manager.gold = 0.0;
 	}

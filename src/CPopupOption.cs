@@ -323,10 +323,10 @@ public class CPopupOption : MonoBehaviour
 		value = value + "Device : " + SystemInfo.deviceModel + "\r\n";
 		value = value + "OS Version : " + SystemInfo.operatingSystem + "\r\n";
 		value += "-------------------------------------------";
-		string value2 = "cs@support.example";
-		string value3 = global::UnityEngine.WWW.EscapeURL("LAST ZOMBIE - CS").Replace("+", "%20");
-		string value4 = global::UnityEngine.WWW.EscapeURL(value).Replace("+", "%20");
-		Application.OpenURL("mailto:" + value2 + "?subject=" + value3 + "&body=" + value4);
+		string address = "cs@support.example";
+		string subject = global::UnityEngine.WWW.EscapeURL("LAST ZOMBIE - CS").Replace("+", "%20");
+		string body = global::UnityEngine.WWW.EscapeURL(value).Replace("+", "%20");
+		Application.OpenURL("mailto:" + address + "?subject=" + subject + "&body=" + body);
 	}
 
 	private void on_restore()
