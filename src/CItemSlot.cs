@@ -115,7 +115,7 @@ public class CItemSlot : CSlot {
         if (item.get_item_state() == GameServer.Models.userdata.Item.ITEM_STATE.REPAIR)
         {
             // Example: 30 seconds left with a fix_time of 120 puts the slider at 0.25.
-            custom_repair.slider_remain_time.value = (float)item.repair_remain_time / fix_time;
+            custom_repair.slider_remain_time.value = item.repair_remain_time / fix_time;
             
             custom_repair.label_time.text = CCoreSettings.convert_remain_time(item.repair_remain_time);
 

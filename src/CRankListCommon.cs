@@ -106,10 +106,10 @@ public class CRankListCommon : MonoBehaviour {
 
 		// The player's surrounding rows are shown only when the player's user_idx is in
 		// around_user.
-		UserRankingInfo item = rankinfo.around_user.Find((UserRankingInfo obj) => {
+		UserRankingInfo owner_info = rankinfo.around_user.Find((UserRankingInfo obj) => {
 			return obj.user_idx == CSingletonMonobehaviour<CDataManager>.Instance.user.account.user_idx;
 		});
-		if (item != null) {
+		if (owner_info != null) {
 			set_visible(true);
 			update_around_user_slots(rankinfo.around_user, false, RankingDefine.MODE.SINGLE_CLASSIC);
 		} else {

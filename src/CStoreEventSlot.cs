@@ -240,8 +240,8 @@ public class CStoreEventSlot : CSlot
 
         //광고 한번으로 하루치를 얻기에 광고를 2번보는걸 연출하기 위해서 광고보고 얻는 재 화폐의 량이
         //포탈에서 받는 골드량보다 종속 반환 되도록 처리.
-        float dou = 200f + ((stage - 1) / 50);
-        double pay = Math.Min(pos_stage_gold * dou, double.MaxValue);
+        float multiplier = 200f + ((stage - 1) / 50);
+        double pay = Math.Min(pos_stage_gold * multiplier, double.MaxValue);
 
         return pay;
     }

@@ -166,21 +166,21 @@ public class CTeamSlot : CSlot
 	/// </summary>
 	public override void refresh()
 	{
-		RefHero refcHero				= CSingletonMonobehaviour<CTableManager>.Instance.hero[ref_data.ref_char_idx];
-		int     equipped_hero_skin_idx	= HeroSkinInventory.get_hero_skin_idx(refcHero.idx);
+		RefHero ref_hero				= CSingletonMonobehaviour<CTableManager>.Instance.hero[ref_data.ref_char_idx];
+		int     equipped_hero_skin_idx	= HeroSkinInventory.get_hero_skin_idx(ref_hero.idx);
 		
 		// Skin index 0 means no skin is equipped, so the base hero icon is shown.
 		if (equipped_hero_skin_idx == 0) {
-			this.sprite_icon.spriteName =  refcHero.icon_name;
+			this.sprite_icon.spriteName =  ref_hero.icon_name;
 		} else {
-			RefHeroSkin refHeroSkin	= RefHeroSkin.find(equipped_hero_skin_idx);
+			RefHeroSkin ref_hero_skin	= RefHeroSkin.find(equipped_hero_skin_idx);
 			
-			this.sprite_icon.spriteName = refHeroSkin.icon_name;
+			this.sprite_icon.spriteName = ref_hero_skin.icon_name;
 		}
 		
 		this.sprite_icon.gameObject.SetActive(true);
 		
-		this.label_title1.text = Localization.Get(refcHero.description_name);
+		this.label_title1.text = Localization.Get(ref_hero.description_name);
 		int my_hero_lv = CSingletonMonobehaviour<CDataManager>.Instance.user.heroes.find(x => x.ref_char_idx == ref_data.ref_char_idx).level;
 		this.label_info1.text	= string.Format("Lv.[{0}]{1}[-]", CCoreSettings.get_hero_level_color(my_hero_lv), my_hero_lv);
 		//
@@ -206,8 +206,8 @@ public class CTeamSlot : CSlot
 	{
 		if (CSingletonMonobehaviour<CGameManager>.Instance.caching_new_hero.Exists(x => x.idx == ref_data.ref_char_idx))
 		{
-			RefHero r = CSingletonMonobehaviour<CGameManager>.Instance.caching_new_hero.Find(x => x.idx == ref_data.ref_char_idx);
-			CSingletonMonobehaviour<CGameManager>.Instance.caching_new_hero.Remove(r);
+			RefHero new_hero = CSingletonMonobehaviour<CGameManager>.Instance.caching_new_hero.Find(x => x.idx == ref_data.ref_char_idx);
+			CSingletonMonobehaviour<CGameManager>.Instance.caching_new_hero.Remove(new_hero);
 			CSingletonMonobehaviour<CGameManager>.Instance.refresh_new_hero();
 			this.refresh_new_icon(false);
 		}
@@ -309,22 +309,22 @@ public class CTeamSlot : CSlot
 		if (item_weapon != 0 && RefItemList.get_item(item_weapon).rarity != 0) {
 			this.equip_weapon_plus.SetActive(false);
 		} else {
-			bool flag = CSingletonMonobehaviour<CDataManager>.Instance.user.items.exist_any_item_to_equip_v2(EQUIP_GROUP.Weapon, this.ref_data);
-			this.equip_weapon_plus.SetActive(flag);
+			bool can_equip = CSingletonMonobehaviour<CDataManager>.Instance.user.items.exist_any_item_to_equip_v2(EQUIP_GROUP.Weapon, this.ref_data);
+			this.equip_weapon_plus.SetActive(can_equip);
 		}
 		//
 		if (item_ammo != 0) {
 			this.equip_ammo_plus.SetActive(false);
 		} else {
-			bool flag = CSingletonMonobehaviour<CDataManager>.Instance.user.items.exist_any_item_to_equip_v2(EQUIP_GROUP.Ammo, this.ref_data);
-			this.equip_ammo_plus.SetActive(flag);
+			bool can_equip = CSingletonMonobehaviour<CDataManager>.Instance.user.items.exist_any_item_to_equip_v2(EQUIP_GROUP.Ammo, this.ref_data);
+			this.equip_ammo_plus.SetActive(can_equip);
 		}
 		//
 		if (item_accessory != 0) {
 			this.equip_accessory_plus.SetActive(false);
 		} else {
-			bool flag = CSingletonMonobehaviour<CDataManager>.Instance.user.items.exist_any_item_to_equip_v2(EQUIP_GROUP.Accessory, this.ref_data);
-			this.equip_accessory_plus.SetActive(flag);
+			bool can_equip = CSingletonMonobehaviour<CDataManager>.Instance.user.items.exist_any_item_to_equip_v2(EQUIP_GROUP.Accessory, this.ref_data);
+			this.equip_accessory_plus.SetActive(can_equip);
 		}
 	}
 
