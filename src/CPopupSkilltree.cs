@@ -169,18 +169,18 @@ public class CPopupSkilltree : MonoBehaviour
 			icon.spriteName = ref_skill.icon_name;
 			title.text = Localization.Get( ref_skill.description_name );
 
-			// bper marks skills with no range and no accuracy as percentage skills, whose values
+			// is_percent marks skills with no range and no accuracy as percentage skills, whose values
 			// are multiplied by 100 for display. Other values are shown as they are.
-			bool bper = ref_skill.range == 0f && ref_skill.accuracy == 0f ? true : false;
+			bool is_percent = ref_skill.range == 0f && ref_skill.accuracy == 0f ? true : false;
 
-			Debug.Log( string.Format( "{0} = range: {1}, accuracy: {2}", bper, ref_skill.range, ref_skill.accuracy ) );
+			Debug.Log( string.Format( "{0} = range: {1}, accuracy: {2}", is_percent, ref_skill.range, ref_skill.accuracy ) );
 			// Not learned yet. The panel shows level 0 with the base value and lists prerequisites
 			// in place of a next-level value.
 			if ( skill_data == null )
 			{
-				float value1 = CCoreSettings.get_buff_value_by_skill_idx( skill_idx );
+				float base_value = CCoreSettings.get_buff_value_by_skill_idx( skill_idx );
 				txt1.text = string.Format( "Lv.{0}", 0 );
-				txt2.text = string.Format( Localization.Get( ref_skill.description_text ), bper ? value1 * 100f : value1 );
+				txt2.text = string.Format( Localization.Get( ref_skill.description_text ), is_percent ? base_value * 100f : base_value );
 
 				next_title.text = Localization.Get( "popup_skilltree/character/upgrade/title@2" );
 
@@ -258,10 +258,10 @@ public class CPopupSkilltree : MonoBehaviour
 				float next_value = CCoreSettings.get_skill_value( skill_data.buff_value, skill_data.level + 1 );
 
 				txt1.text = string.Format( "Lv.{0}", skill_data.level );
-				txt2.text = string.Format( Localization.Get( ref_skill.description_text ), bper ? curr_value * 100f : curr_value );
+				txt2.text = string.Format( Localization.Get( ref_skill.description_text ), is_percent ? curr_value * 100f : curr_value );
 
 				next_title.text = Localization.Get( "popup_skilltree/character/upgrade/title@1" );
-				next_txt2.text = string.Format( Localization.Get( ref_skill.description_text ), bper ? next_value * 100f : next_value );
+				next_txt2.text = string.Format( Localization.Get( ref_skill.description_text ), is_percent ? next_value * 100f : next_value );
 				
 				int cost_idx = RefSkillGrowthType.find( ref_skill.growth_type ).upgrade_cost;
 				int lv = skill_data.level;

@@ -37,8 +37,7 @@ public class CPopupTimeMachine : MonoBehaviour
 	{
 		this.reflab = reflab;
 
-		string str = string.Format( "x{0}", CSingletonMonobehaviour< CDataManager >.Instance.user.account.calculate_reward_skillpoint() );
-		label_reward.text = str;
+		label_reward.text = string.Format( "x{0}", CSingletonMonobehaviour< CDataManager >.Instance.user.account.calculate_reward_skillpoint() );
 	}
 
 	/// <summary>

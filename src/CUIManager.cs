@@ -48,7 +48,7 @@ public class CUIManager : CSingletonMonobehaviour<CUIManager>
         // 19.5:9 phone gives 2.17 × 33.75 ≈ 73, clamped to 67.
         float cur_ratio = (float)Screen.height / (float)Screen.width;
         float normal_ratio = 33.75f;
-        float ret_ratio = Mathf.Clamp((float)cur_ratio * normal_ratio, 60f, 67f);
+        float ret_ratio = Mathf.Clamp(cur_ratio * normal_ratio, 60f, 67f);
         return ret_ratio;
     }
     public float get_resize_ratio()
@@ -134,27 +134,27 @@ public class CUIManager : CSingletonMonobehaviour<CUIManager>
     }
     private void add_object(UI_STATE state, string ui_name)
     {
-        GameObject e = find(ui_name);
-        ui_states.Add(state, e);
+        GameObject ui_object = find(ui_name);
+        ui_states.Add(state, ui_object);
     }
     private void add_object<T>(UI_STATE state, string ui_name) where T : Component
     {
-        GameObject e = find(ui_name);
+        GameObject ui_object = find(ui_name);
 
         // add component
-        e = e.AddComponent<T>().gameObject;
+        ui_object = ui_object.AddComponent<T>().gameObject;
 
-        ui_states.Add(state, e);
-        ui_states_by_type.Add(typeof(T), e);
+        ui_states.Add(state, ui_object);
+        ui_states_by_type.Add(typeof(T), ui_object);
     }
     private GameObject find(string name)
     {
-        Transform transform = root.Find(name);
+        Transform child = root.Find(name);
         // Debug.Assert is stripped from release builds; a missing child then fails with a
         // NullReferenceException on the next line.
-        Debug.Assert(transform != null, "UI GameObject \"" + name + "\" was not found.");
+        Debug.Assert(child != null, "UI GameObject \"" + name + "\" was not found.");
 
-        return transform.gameObject;
+        return child.gameObject;
     }
     private bool is_exist(UI_STATE state)
     {
@@ -195,15 +195,15 @@ public class CUIManager : CSingletonMonobehaviour<CUIManager>
     }
     public void hide_all()
     {
-        foreach (KeyValuePair<UI_STATE, GameObject> scene in ui_states)
+        foreach (KeyValuePair<UI_STATE, GameObject> pair in ui_states)
         {
             // MAIN_DAY stays in its current active state whenever everything else is hidden.
-            if (scene.Key == UI_STATE.MAIN_DAY)
+            if (pair.Key == UI_STATE.MAIN_DAY)
             {
                 continue;
             }
 
-            hide(scene.Key);
+            hide(pair.Key);
         }
     }
     public GameObject get_object(UI_STATE state)

@@ -32,9 +32,9 @@ public class TeamPresetInventory : Inventory<TeamPreset> {
 	/// </summary>
 	public static bool wearing_this_item_in_current_preset(long instance_id)
 	{
-		TeamPreset presets = TeamPresetInventory.get_team_preset(CSingletonMonobehaviour<CDataManager>.Instance.user.get_active_preset_number());
+		TeamPreset preset = TeamPresetInventory.get_team_preset(CSingletonMonobehaviour<CDataManager>.Instance.user.get_active_preset_number());
 		bool return_value = false;
-		foreach (TeamSlot slot in presets.slots)
+		foreach (TeamSlot slot in preset.slots)
 		{
 			foreach (EquipmentItems equip_item in slot.equip_items)
 			{
@@ -47,9 +47,9 @@ public class TeamPresetInventory : Inventory<TeamPreset> {
 	public static bool wearing_this_item(long instance_id)
 	{
 		bool return_value = false;
-		foreach (TeamPreset presets in CSingletonMonobehaviour<CDataManager>.Instance.user.team_presets.elements)
+		foreach (TeamPreset preset in CSingletonMonobehaviour<CDataManager>.Instance.user.team_presets.elements)
 		{
-			foreach (TeamSlot slot in presets.slots)
+			foreach (TeamSlot slot in preset.slots)
 			{
 				foreach (EquipmentItems equip_item in slot.equip_items)
 				{
@@ -70,9 +70,9 @@ public class TeamPresetInventory : Inventory<TeamPreset> {
 	{
 		RefItemList item = RefItemList.get_item(ref_item_idx);
 		EQUIP_GROUP equip_group = (EQUIP_GROUP)item.equip_group;
-		foreach (TeamPreset presets in CSingletonMonobehaviour<CDataManager>.Instance.user.team_presets.elements)
+		foreach (TeamPreset preset in CSingletonMonobehaviour<CDataManager>.Instance.user.team_presets.elements)
 		{
-			foreach (TeamSlot slot in presets.slots)
+			foreach (TeamSlot slot in preset.slots)
 			{
 				foreach (EquipmentItems equip_item in slot.equip_items)
 				{
